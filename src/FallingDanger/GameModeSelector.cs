@@ -1,0 +1,69 @@
+using UnityEngine;
+
+namespace FallingDanger
+{
+	[ScriptOrder(-96)]
+	public class GameModeSelector : MonoBehaviour
+	{
+		/// <summary>
+		/// Values are fixed at 0 and 1 so they can be selected by integer index.
+		/// </summary>
+		public enum FD_GAME_MODE
+		{
+			CASUAL = 0,
+			CHALLENGE = 1
+		}
+
+		public static GameModeSelector _instance;
+
+		public GameModeProgression casual;
+
+		public GameModeProgression challenge;
+
+		public GameModeProgression currentProgression;
+
+		/// <summary>
+		/// Keeps the first GameModeSelector found in the scene. Any other copy destroys its own
+		/// GameObject.
+		/// </summary>
+		private void Awake()
+		{
+			_instance = Object.FindObjectOfType<GameModeSelector>();
+			if (_instance != this)
+			{
+				Object.Destroy(base.gameObject);
+			}
+			Object.DontDestroyOnLoad(this);
+		}
+
+		private void OnEnable()
+		{
+		}
+
+		/// <summary>
+		/// Disables the previous progression before enabling and starting the new one, so only one
+		/// runs at a time. Unknown values fall back to challenge.
+		/// </summary>
+		public void SelectMode(FD_GAME_MODE mode)
+		{
+			if (currentProgression != null)
+			{
+				currentProgression.enabled = false;
+			}
+			switch (mode)
+			{
+			case FD_GAME_MODE.CASUAL:
+				currentProgression = casual;
+				break;
+			case FD_GAME_MODE.CHALLENGE:
+				currentProgression = challenge;
+				break;
+			default:
+				currentProgression = challenge;
+				break;
+			}
+			currentProgression.enabled = true;
+			currentProgression.Begin();
+		}
+	}
+}

@@ -1,0 +1,24 @@
+using System.Collections;
+using UnityEngine;
+
+namespace FallingDanger
+{
+    public class Heaven : MonoBehaviour
+    {
+        public GameObject mapCh;
+
+        public void HeavenM()
+        {
+
+            // map becomes 7 only after 0.35 s, and never if this object is deactivated first.
+            StartCoroutine(MyCoroutine());
+            mapCh.SetActive(true);
+        }
+
+        IEnumerator MyCoroutine()
+        {
+            yield return new WaitForSeconds(.35f);
+            MapPasirinkimas.map = 7;
+        }
+    }
+}

@@ -1,0 +1,34 @@
+using UnityEngine;
+
+namespace FallingDanger
+{
+	public class SelfDestruct : MonoBehaviour
+	{
+		private float timer;
+		public float countDown = 10f;
+
+		void OnEnable()
+		{
+			// Reset on each enable, so re-enabling restarts the full countDown.
+			timer = countDown;
+			UnityEngine.Events.UnityAction transitionCb = () =>
+			{
+				if (gameObject != null)
+				{
+					Destroy(gameObject);
+				}
+			};
+			// A stage switch also destroys it before the timer runs out.
+			GameModeProgression.onStageSwitchTrigger.AddListener(transitionCb);
+		}
+
+		void Update()
+		{
+			timer -= Time.deltaTime;
+			if (timer <= 0.0f)
+			{
+				Destroy(gameObject);
+			}
+		}
+	}
+}

@@ -1,0 +1,23 @@
+using UnityEngine;
+
+namespace JumpingSky
+{
+	/// <summary>
+	/// Holds no behaviour of its own.
+	/// </summary>
+	public class skyController : MonoBehaviour
+	{
+
+		// Use this for initialization
+		void Start ()
+		{
+		
+		}
+	
+		// Update is called once per frame
+		void Update ()
+		{
+	
+		}
+	}
+}

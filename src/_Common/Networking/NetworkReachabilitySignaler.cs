@@ -1,0 +1,72 @@
+using UnityEngine;
+using Zenject;
+using System;
+using _Common.Signals;
+
+namespace _Common.Networking
+{
+	/// <summary>
+	/// Turns verifier status changes into signals. The lost and verified signals fire only on
+	/// transitions.
+	/// </summary>
+	public class NetworkReachabilitySignaler : IInitializable, IDisposable {
+
+		[Inject] ReachabilityChangedSignal _netStatusChangeSignal;
+		[Inject] ReachabilityVerifiedSignal _netVerifiedSignal;
+		[Inject] ReachabilityLostSignal _netLostSignal;
+
+		[Inject] InternetReachabilityVerifier verifier;
+
+		public bool IsReachable { 
+			get { return curStatus.Equals (ReachabilityStatus.NetVerified); }
+		}
+
+		/// <summary>
+		/// Both statuses start at the enum default until the first change.
+		/// </summary>
+		ReachabilityStatus prevStatus, curStatus;
+
+		public void Initialize()
+		{
+			verifier.statusChangedDelegate += VerifierStatusChangeDelegate;
+		}
+
+		/// <summary>
+		/// Unsubscribing here keeps the verifier from calling into a disposed signaler.
+		/// </summary>
+		public void Dispose()
+		{
+			verifier.statusChangedDelegate -= VerifierStatusChangeDelegate;
+		}
+
+		void VerifierStatusChangeDelegate(InternetReachabilityVerifier.Status st)
+		{
+			this.prevStatus = this.curStatus;
+			this.curStatus = ReachabilityStatusMethods.FromIRVStatus (st);
+
+			Debug.Log (string.Format ("Network Status Changed: {0}, {1}, {2}", st.ToString (), this.prevStatus.ToString (), this.curStatus.ToString ()));
+
+			// The changed signal fires on every update, including pending ones.
+			_netStatusChangeSignal.Fire (
+				new IValue<ReachabilityStatus> (this.prevStatus),
+				new IValue<ReachabilityStatus> (this.curStatus)
+			);
+
+			// Pending updates skip the transition checks. Because prevStatus is still overwritten,
+			// a verified to pending to verified sequence fires neither lost nor verified.
+			if (this.curStatus.IsPendingStatus()) { return; }
+
+			if (this.prevStatus.IsReachableStatus() && !this.curStatus.IsReachableStatus())
+			{
+				Debug.Log ("Firing NetLost signal");
+				_netLostSignal.Fire ();
+			}
+
+			if (!this.prevStatus.IsReachableStatus() && this.curStatus.IsReachableStatus())
+			{
+				Debug.Log ("Firing NetVerified signal");
+				_netVerifiedSignal.Fire ();
+			}
+		}
+	}
+}

@@ -1,0 +1,48 @@
+using UnityEngine;
+using Zenject;
+using System;
+using _Common.Signals;
+
+namespace _Common.Networking
+{
+	public static class ReachabilityStatusMethods 
+	{
+		/// <summary>
+		/// Only NetVerified counts as reachable.
+		/// </summary>
+		public static bool IsReachableStatus(this ReachabilityStatus s1)
+		{
+			return s1.Equals (ReachabilityStatus.NetVerified);
+		}
+
+		public static bool IsPendingStatus(this ReachabilityStatus s1)
+		{
+			return s1.Equals (ReachabilityStatus.PendingVerification);
+		}
+
+		public static ReachabilityStatus FromIRVStatus(InternetReachabilityVerifier.Status st)
+		{
+			switch (st)
+			{
+			case InternetReachabilityVerifier.Status.Error: 
+				return ReachabilityStatus.Error;
+
+			case InternetReachabilityVerifier.Status.Mismatch: 
+				return ReachabilityStatus.Mismatch;
+
+			case InternetReachabilityVerifier.Status.NetVerified:
+				return ReachabilityStatus.NetVerified;
+
+			case InternetReachabilityVerifier.Status.Offline: 
+				return ReachabilityStatus.Offline;
+
+			case InternetReachabilityVerifier.Status.PendingVerification:
+				return ReachabilityStatus.PendingVerification;
+
+			// Any unknown verifier status is treated as Offline.
+			default:
+				return ReachabilityStatus.Offline;
+			}
+		}
+	}
+}
