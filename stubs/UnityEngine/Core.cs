@@ -1,0 +1,266 @@
+// Stand-in for the engine's static services: Time (a virtual clock), Debug (to stdout), PlayerPrefs
+// (one JSON file in the data folder), Application, Screen, yield instructions and attributes.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using UnityEngine.Hosting;
+
+namespace UnityEngine
+{
+    public static class Time
+    {
+        public static float time { get; private set; }
+        public static float unscaledTime { get; private set; }
+        public static float realtimeSinceStartup { get { return unscaledTime; } }
+        public static float timeSinceLevelLoad { get { return time; } }
+        static float frameDelta;
+        internal static bool inFixed;
+        public static float deltaTime { get { return inFixed ? fixedDeltaTime : frameDelta; } }
+        public static float unscaledDeltaTime { get; private set; }
+        public static float smoothDeltaTime { get { return deltaTime; } }
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float fixedTime { get; private set; }
+        public static float timeScale { get; set; } = 1f;
+        public static int frameCount { get; private set; }
+
+        internal static void ResetClock()
+        {
+            time = unscaledTime = frameDelta = unscaledDeltaTime = fixedTime = 0;
+            fixedDeltaTime = 0.02f; timeScale = 1f; frameCount = 0; inFixed = false;
+        }
+
+        internal static void BeginFrame(float dt)
+        {
+            frameCount++;
+            unscaledDeltaTime = dt;
+            unscaledTime += dt;
+            frameDelta = dt * timeScale;
+            time += frameDelta;
+        }
+    }
+
+    public enum LogType { Error = 0, Assert = 1, Warning = 2, Log = 3, Exception = 4 }
+
+    public static class Debug
+    {
+        public static bool isDebugBuild { get { return true; } }
+        public static void Log(object message) { Write("log", message); }
+        public static void Log(object message, Object context) { Log(message); }
+        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
+        public static void LogWarning(object message) { Write("warning", message); }
+        public static void LogWarning(object message, Object context) { LogWarning(message); }
+        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
+        public static void LogError(object message) { Write("error", message); }
+        public static void LogError(object message, Object context) { LogError(message); }
+        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
+        public static void LogException(Exception e) { Write("error", e.GetType().Name + ": " + e.Message + FirstFrame(e)); }
+        public static void LogException(Exception e, Object context) { LogException(e); }
+        public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
+        public static void Assert(bool condition, object message) { if (!condition) LogError(message); }
+        public static void DrawLine(Vector3 a, Vector3 b) { }
+        public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
+        public static void DrawRay(Vector3 a, Vector3 d) { }
+        public static void DrawRay(Vector3 a, Vector3 d, Color c) { }
+        public static void Break() { }
+
+        static string FirstFrame(Exception e)
+        {
+            var line = (e.StackTrace ?? "").Split('\n').FirstOrDefault()?.Trim();
+            return string.IsNullOrEmpty(line) ? "" : " (" + line + ")";
+        }
+
+        static void Write(string kind, object message)
+        {
+            var text = message == null ? "Null" : message.ToString();
+            Engine.Out.WriteLine(kind + ": " + text);
+            Application.RaiseLog(text, kind == "log" ? LogType.Log : kind == "warning" ? LogType.Warning : LogType.Error);
+        }
+    }
+
+    public static class PlayerPrefs
+    {
+        static Dictionary<string, object> values = new Dictionary<string, object>();
+        static bool loaded;
+        static string FilePath { get { return Path.Combine(Application.persistentDataPath, "playerprefs.json"); } }
+
+        static Dictionary<string, object> Values { get { if (!loaded) Load(); return values; } }
+
+        internal static void Load()
+        {
+            loaded = true;
+            values = new Dictionary<string, object>();
+            if (!File.Exists(FilePath)) return;
+            using (var doc = JsonDocument.Parse(File.ReadAllText(FilePath)))
+                foreach (var p in doc.RootElement.EnumerateObject())
+                {
+                    var v = p.Value;
+                    if (v.ValueKind == JsonValueKind.String) values[p.Name] = v.GetString();
+                    else if (v.TryGetInt32(out var i) && !v.GetRawText().Contains(".")) values[p.Name] = i;
+                    else values[p.Name] = (float)v.GetDouble();
+                }
+        }
+
+        public static void Save()
+        {
+            Directory.CreateDirectory(Application.persistentDataPath);
+            var sorted = Values.OrderBy(k => k.Key, StringComparer.Ordinal).ToDictionary(k => k.Key, k => k.Value is float f ? (object)(double)f : k.Value);
+            File.WriteAllText(FilePath, JsonSerializer.Serialize(sorted, new JsonSerializerOptions { WriteIndented = true }));
+        }
+
+        public static IEnumerable<KeyValuePair<string, object>> All { get { return Values.OrderBy(k => k.Key, StringComparer.Ordinal).ToArray(); } }
+
+        public static int GetInt(string key) { return GetInt(key, 0); }
+        public static int GetInt(string key, int defaultValue) { return Values.TryGetValue(key, out var v) && v is int i ? i : defaultValue; }
+        public static float GetFloat(string key) { return GetFloat(key, 0f); }
+        public static float GetFloat(string key, float defaultValue) { return Values.TryGetValue(key, out var v) && v is float f ? f : defaultValue; }
+        public static string GetString(string key) { return GetString(key, ""); }
+        public static string GetString(string key, string defaultValue) { return Values.TryGetValue(key, out var v) && v is string s ? s : defaultValue; }
+        public static void SetInt(string key, int value) { Values[key] = value; }
+        public static void SetFloat(string key, float value) { Values[key] = value; }
+        public static void SetString(string key, string value) { Values[key] = value ?? ""; }
+        public static bool HasKey(string key) { return Values.ContainsKey(key); }
+        public static void DeleteKey(string key) { Values.Remove(key); }
+        public static void DeleteAll() { Values.Clear(); }
+    }
+
+    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
+    public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
+    public enum SystemLanguage { English = 10, Unknown = 42 }
+
+    public static class Application
+    {
+        /// <summary>The data folder: the environment variable GAMES_DATA_DIR, or .data/ under the working folder.</summary>
+        public static string persistentDataPath
+        {
+            get
+            {
+                var d = Environment.GetEnvironmentVariable("GAMES_DATA_DIR");
+                return Path.GetFullPath(string.IsNullOrEmpty(d) ? ".data" : d);
+            }
+        }
+        public static string dataPath { get { return AppContext.BaseDirectory; } }
+        public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
+        public static string temporaryCachePath { get { return Path.Combine(persistentDataPath, "tmp"); } }
+        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+        public static bool isEditor { get { return false; } }
+        public static bool isMobilePlatform { get { return false; } }
+        public static bool isPlaying { get { return true; } }
+        public static string version { get; set; } = "1.0";
+        public static string productName { get; set; } = "Games";
+        public static string identifier { get; set; } = "com.games.hub";
+        public static string bundleIdentifier { get { return identifier; } }
+        public static int targetFrameRate { get; set; } = 60;
+        public static bool runInBackground { get; set; }
+        public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
+        public static NetworkReachability internetReachability { get { return HostInput.Online ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable; } }
+
+        /// <summary>URLs that the code asked to open (the host prints them).</summary>
+        public static readonly List<string> OpenedUrls = new List<string>();
+        public static void OpenURL(string url) { OpenedUrls.Add(url); Engine.Out.WriteLine("open: " + url); }
+        public static void Quit() { HostInput.QuitRequested = true; }
+
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+        public static event LogCallback logMessageReceived;
+        internal static void RaiseLog(string text, LogType type) { logMessageReceived?.Invoke(text, "", type); }
+
+        public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
+        public static void LoadLevel(int index) { SceneManagement.SceneManager.LoadScene(index); }
+        public static string loadedLevelName { get { return SceneManagement.SceneManager.GetActiveScene().name; } }
+    }
+
+    public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
+
+    public static class Screen
+    {
+        public static int width { get; set; } = 720;
+        public static int height { get; set; } = 1280;
+        public static float dpi { get { return 320f; } }
+        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
+        public static bool autorotateToPortrait { get; set; }
+        public static bool autorotateToPortraitUpsideDown { get; set; }
+        public static bool autorotateToLandscapeLeft { get; set; }
+        public static bool autorotateToLandscapeRight { get; set; }
+        public static int sleepTimeout { get; set; }
+        public static bool fullScreen { get; set; }
+        public static Rect safeArea { get { return new Rect(0, 0, width, height); } }
+    }
+
+    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
+
+    public static class SystemInfo
+    {
+        public static string deviceUniqueIdentifier { get { return Environment.GetEnvironmentVariable("GAMES_DEVICE_ID") ?? "device-0001"; } }
+        public static string deviceModel { get { return "Host"; } }
+        public static string deviceName { get { return "host"; } }
+        public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
+        public static int systemMemorySize { get { return 4096; } }
+        public static int processorCount { get { return Environment.ProcessorCount; } }
+    }
+
+    public static class Handheld
+    {
+        public static int Vibrations { get; private set; }
+        public static void Vibrate() { Vibrations++; }
+    }
+
+    public class WaitForSeconds : YieldInstruction
+    {
+        internal float seconds;
+        public WaitForSeconds(float seconds) { this.seconds = seconds; }
+    }
+    public class WaitForSecondsRealtime : CustomYieldInstruction
+    {
+        public float waitTime { get; set; }
+        readonly float until;
+        public WaitForSecondsRealtime(float time) { waitTime = time; until = Time.realtimeSinceStartup + time; }
+        public override bool keepWaiting { get { return Time.realtimeSinceStartup < until; } }
+    }
+    public sealed class WaitForEndOfFrame : YieldInstruction { }
+    public sealed class WaitForFixedUpdate : YieldInstruction { }
+    public abstract class CustomYieldInstruction : IEnumerator
+    {
+        public abstract bool keepWaiting { get; }
+        public object Current { get { return null; } }
+        public bool MoveNext() { return keepWaiting; }
+        public virtual void Reset() { }
+    }
+    public sealed class WaitUntil : CustomYieldInstruction
+    {
+        readonly Func<bool> predicate;
+        public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
+        public override bool keepWaiting { get { return !predicate(); } }
+    }
+    public sealed class WaitWhile : CustomYieldInstruction
+    {
+        readonly Func<bool> predicate;
+        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
+        public override bool keepWaiting { get { return predicate(); } }
+    }
+
+    [AttributeUsage(AttributeTargets.Class, Inherited = true)]
+    public class DefaultExecutionOrder : Attribute
+    {
+        public DefaultExecutionOrder(int order) { this.order = order; }
+        public int order { get; private set; }
+    }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
+    [AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
+    [AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
+    [AttributeUsage(AttributeTargets.Field)] public class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
+    [AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
+    [AttributeUsage(AttributeTargets.Field)] public class MultilineAttribute : Attribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
+    [AttributeUsage(AttributeTargets.Field)] public class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int min, int max) { } }
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public sealed class RequireComponent : Attribute { public RequireComponent(Type type) { } public RequireComponent(Type a, Type b) { } }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
+    [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
+    [AttributeUsage(AttributeTargets.Class)]
+    public sealed class CreateAssetMenuAttribute : Attribute { public string fileName { get; set; } public string menuName { get; set; } public int order { get; set; } }
+    [AttributeUsage(AttributeTargets.Method)] public sealed class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
+    [AttributeUsage(AttributeTargets.Method)] public sealed class RuntimeInitializeOnLoadMethodAttribute : Attribute { }
+}

@@ -1,0 +1,30 @@
+// Stand-in for the engine's pointer handling of a click: the host's `click` presses and releases
+// on an object, and whichever handler it has answers.
+using System.Linq;
+
+namespace UnityEngine.Hosting
+{
+    /// <summary>A stand-in component that answers a click itself (a UI or NGUI button).</summary>
+    public interface IHostClickable
+    {
+        void HostClick();
+    }
+
+    public static class HostActions
+    {
+        public static void Click(GameObject g)
+        {
+            if (g == null || !g.activeInHierarchy) return;
+            foreach (var c in g.GetComponents<Component>().ToArray())
+            {
+                if (c is IHostClickable clickable && (!(c is Behaviour b) || b.enabled)) clickable.HostClick();
+            }
+            foreach (var b in g.GetComponents<MonoBehaviour>().ToArray())
+            {
+                Engine.Call(b, "OnMouseDown");
+                Engine.Call(b, "OnMouseUp");
+                Engine.Call(b, "OnMouseUpAsButton");
+            }
+        }
+    }
+}

@@ -1,0 +1,42 @@
+using System;
+using System.IO;
+using Host;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Games.Tests
+{
+    /// <summary>A host session on a fresh data folder, driven with the host's own commands.</summary>
+    public class HostRun
+    {
+        public readonly StringWriter Output = new StringWriter();
+        public readonly Session Session;
+
+        public HostRun(string scene, Action<string> beforeStart = null)
+        {
+            var data = Path.Combine(Path.GetTempPath(), "games-tests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(data);
+            Environment.SetEnvironmentVariable("GAMES_DATA_DIR", data);
+            beforeStart?.Invoke(data);
+            Session = new Session(Output);
+            Assert.True(Session.Start(scene));
+        }
+
+        public HostRun Do(params string[] lines)
+        {
+            foreach (var line in lines) Session.Run(line);
+            return this;
+        }
+
+        public GameObject Find(string spec) { return Session.Resolve(spec, true); }
+
+        /// <summary>Taps an object where the main camera shows it.</summary>
+        public HostRun TapOn(string spec)
+        {
+            var p = Camera.main.WorldToScreenPoint(Find(spec).transform.position);
+            return Do(FormattableString.Invariant($"tap {p.x} {p.y}"));
+        }
+    }
+}
