@@ -56,7 +56,7 @@ namespace Host
             switch (command)
             {
                 case "wait": Engine.Wait(F(a[0])); break;
-                case "click": Click(a[0]); break;
+                case "click": Click(string.Join(" ", a)); break;
                 case "key": HostInput.PressKey(a[0]); Engine.Step(); break;
                 case "tap": Tap(new Vector2(F(a[0]), F(a[1]))); break;
                 case "swipe": Swipe(new Vector2(F(a[0]), F(a[1])), new Vector2(F(a[2]), F(a[3])), F(a[4])); break;
@@ -64,7 +64,7 @@ namespace Host
                 case "pinch": Pinch(new Vector2(F(a[0]), F(a[1])), F(a[2]), F(a[3]), F(a[4])); break;
                 case "scroll": HostInput.SetAxis("Mouse ScrollWheel", F(a[0])); Engine.Step(); break;
                 case "scene": SceneManager.LoadScene(a[0]); Engine.Step(); Engine.Step(); break;
-                case "show": Show(a[0]); break;
+                case "show": Show(string.Join(" ", a)); break;
                 case "tree": foreach (var root in Engine.AllRoots()) Tree(root, 0); break;
                 case "prefs": foreach (var kv in PlayerPrefs.All) output.WriteLine(kv.Key + " = " + Format(kv.Value)); break;
                 case "quit": PlayerPrefs.Save(); Quit = true; break;

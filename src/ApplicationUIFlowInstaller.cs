@@ -33,6 +33,12 @@ public class ApplicationUIFlowInstaller : MonoInstaller
                 BringInHomePanel();
             });
 
+        Container.BindSignal<AuthStatusAnonymousSignOnSignal>()
+            .To(()=>{
+                Debug.Log("Anonymous signon detected, transitioning to home panel");
+                BringInHomePanel();
+            });
+
         Container.BindSignal<AuthStatusSignedOutSignal>()
             .To(()=>{
                 Debug.Log("Signout detected, reloading app");

@@ -87,6 +87,7 @@ using System.Collections.Generic;
            // returns a cached instance, which keeps the delegates consistent.
            _eventManager.StartListening(showToyboxNavBarEventName, Panel.TransitionIn);
            _eventManager.StartListening(hideToyboxNavBarEventName, Panel.TransitionOut);
+           _eventManager.StartListening(Capsules.TwoFingerSwipeActionEventTrigger.twoFingerSwipeActionEventName, SwipeActionEventRespond);
       }
 
       void OnDisable()
@@ -94,6 +95,7 @@ using System.Collections.Generic;
            SceneManager.activeSceneChanged -= SceneLoadedDelegate;
            _eventManager.StopListening(showToyboxNavBarEventName, Panel.TransitionIn);
            _eventManager.StopListening(hideToyboxNavBarEventName, Panel.TransitionOut);
+           _eventManager.StopListening(Capsules.TwoFingerSwipeActionEventTrigger.twoFingerSwipeActionEventName, SwipeActionEventRespond);
       }
 
       private void SceneLoadedDelegate(Scene s1, Scene s2)

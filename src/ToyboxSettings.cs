@@ -50,6 +50,24 @@ public class ToyboxSettings : ScriptableObject {
 
 	public bool loadBundlesWithLocalStorageFallForward;
 
+	public string bootstrapSceneName;
+
+	public string loadSceneName;
+
+	public float proceedWithOfflineGameDataTimeout;
+
+	public bool thruCdn;
+
+	public bool assetBundleCachingEnabled;
+
+	public float bundleManifestUpdateMinGuardTime;
+
+	public int cacheItemExpirationDelayInDays;
+
+	public int maximumAvailableStorageSpacePerCacheInMb;
+
+	public _Common.AssetBundles.AssetBundleLoadingContext toyboxAppBundleLoadingContext;
+
 	/// <summary>
 	/// These statics are set outside the asset, so their values are shared by all instances.
 	/// </summary>

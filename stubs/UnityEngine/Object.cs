@@ -111,6 +111,8 @@ namespace UnityEngine
         public Component AddComponent(Type type)
         {
             if (type == typeof(Transform)) return tr;
+            foreach (RequireComponent r in Attribute.GetCustomAttributes(type, typeof(RequireComponent), true))
+                foreach (var needed in r.types) if (GetComponent(needed) == null) AddComponent(needed);
             var c = (Component)Activator.CreateInstance(type, true);
             AttachComponent(c);
             Engine.ComponentAdded(c);

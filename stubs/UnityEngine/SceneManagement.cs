@@ -25,6 +25,8 @@ namespace UnityEngine
             return op;
         }
 
+        internal static void Track(AsyncOperation op) { Pending.Add(op); }
+
         internal void Complete()
         {
             progress = 1f;

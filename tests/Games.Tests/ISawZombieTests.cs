@@ -37,7 +37,7 @@ namespace Games.Tests
             Assert.True(run.Find("BladeB").transform.position.y < -1f);
             Assert.Equal(1, zombie.GetComponents<AudioSource>().Sum(a => a.plays));
             Assert.Contains(Skin(zombie), new[] { "da xam", "da xanh", "toc do", "toc vang" });
-            Assert.Equal(Animation(run.Find("ZombieB")), "idle");
+            Assert.Equal("idle", Animation(run.Find("ZombieB")));
         }
 
         [Fact]

@@ -1,3 +1,4 @@
+using System;
 using _Common.Networking;
 using UniRx;
 using UnityEngine;

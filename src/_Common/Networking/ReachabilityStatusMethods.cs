@@ -20,7 +20,7 @@ namespace _Common.Networking
 			return s1.Equals (ReachabilityStatus.PendingVerification);
 		}
 
-		public static ReachabilityStatus FromIRVStatus(InternetReachabilityVerifier.Status st)
+		public static ReachabilityStatus FromIRVStatus(this InternetReachabilityVerifier.Status st)
 		{
 			switch (st)
 			{

@@ -32,6 +32,7 @@ namespace UnityEngine.Hosting
         static readonly List<Object> destroyQueue = new List<Object>();
         static readonly List<KeyValuePair<float, Object>> delayedDestroys = new List<KeyValuePair<float, Object>>();
         static readonly List<Action> endOfFrame = new List<Action>();
+        static readonly List<Func<bool>> pollers = new List<Func<bool>>();
         static SceneData building;
         static SceneData ddol;
         internal static readonly SceneData Assets = new SceneData("(assets)");
@@ -46,6 +47,8 @@ namespace UnityEngine.Hosting
         public static TextWriter Out = Console.Out;
         /// <summary>Called once a frame after LateUpdate (the host and library stand-ins hook here).</summary>
         public static event Action FrameEnded;
+        /// <summary>Raised at the start of Reset, so that stand-ins clear their own state.</summary>
+        public static event Action Resetting;
 
         public static void RegisterScene(string name, Action builder) { builders[name] = builder; }
         public static bool HasScene(string name) { return builders.ContainsKey(name); }
@@ -54,8 +57,9 @@ namespace UnityEngine.Hosting
         /// <summary>Clears every object, scene, timer and input state, and reads PlayerPrefs again.</summary>
         public static void Reset()
         {
+            Resetting?.Invoke();
             foreach (var g in objects.ToArray()) { g.destroyed = true; foreach (var c in g.components) c.destroyed = true; }
-            objects.Clear(); behaviours.Clear(); scenes.Clear(); destroyQueue.Clear(); delayedDestroys.Clear(); endOfFrame.Clear();
+            objects.Clear(); behaviours.Clear(); scenes.Clear(); destroyQueue.Clear(); delayedDestroys.Clear(); endOfFrame.Clear(); pollers.Clear();
             Coroutines.Clear(); Invokes.Clear(); SceneManager.Clear(); AsyncOperation.Pending.Clear();
             ddol = null; ActiveSceneData = null; building = null; suspended = 0; fixedAccumulator = 0;
             FrameEnded = null;
@@ -225,6 +229,7 @@ namespace UnityEngine.Hosting
                 Physics2D.Simulate(Time.fixedDeltaTime);
                 Time.inFixed = false;
             }
+            foreach (var p in pollers.ToArray()) if (p()) pollers.Remove(p);
             StartPending();
             foreach (var b in Running()) Call(b, "Update");
             Invokes.Tick();
@@ -248,6 +253,10 @@ namespace UnityEngine.Hosting
             int frames = Math.Max(1, (int)Math.Round(seconds / FrameTime));
             for (int i = 0; i < frames; i++) Step();
         }
+
+        /// <summary>Checks a condition once a frame, before Update, until it answers true (for
+        /// answers that arrive on a later frame).</summary>
+        public static void Poll(Func<bool> done) { pollers.Add(done); }
 
         /// <summary>Runs an action at the end of this frame.</summary>
         public static void AtEndOfFrame(Action a) { endOfFrame.Add(a); }

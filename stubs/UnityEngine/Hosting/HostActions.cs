@@ -1,6 +1,7 @@
 // Stand-in for the engine's pointer handling of a click: the host's `click` presses and releases
 // on an object, and whichever handler it has answers.
 using System.Linq;
+using UnityEngine.EventSystems;
 
 namespace UnityEngine.Hosting
 {
@@ -19,6 +20,10 @@ namespace UnityEngine.Hosting
             {
                 if (c is IHostClickable clickable && (!(c is Behaviour b) || b.enabled)) clickable.HostClick();
             }
+            var pointer = new PointerEventData(null) { pointerPress = g, clickCount = 1 };
+            foreach (var h in g.GetComponents<IPointerDownHandler>()) h.OnPointerDown(pointer);
+            foreach (var h in g.GetComponents<IPointerUpHandler>()) h.OnPointerUp(pointer);
+            foreach (var h in g.GetComponents<IPointerClickHandler>()) h.OnPointerClick(pointer);
             foreach (var b in g.GetComponents<MonoBehaviour>().ToArray())
             {
                 Engine.Call(b, "OnMouseDown");

@@ -1,0 +1,9 @@
+namespace _Common.Auth
+{
+    public enum AuthenticationStatus
+    {
+        Unauthenticated,
+        Anonymous,
+        Identified
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace _Common
+{
+    /// <summary>
+    /// Gives the transform that new objects are placed under.
+    /// </summary>
+    public delegate Transform ParentTransformGetterDelegate();
+}
