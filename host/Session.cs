@@ -63,6 +63,8 @@ namespace Host
                 case "touch2": TwoFingers(new Vector2(F(a[0]), F(a[1])), new Vector2(F(a[2]), F(a[3])), new Vector2(F(a[4]), F(a[5])), F(a[6])); break;
                 case "pinch": Pinch(new Vector2(F(a[0]), F(a[1])), F(a[2]), F(a[3]), F(a[4])); break;
                 case "scroll": HostInput.SetAxis("Mouse ScrollWheel", F(a[0])); Engine.Step(); break;
+                case "type": Type(a[0], line.Substring(line.IndexOf(a[0], line.IndexOf("type", StringComparison.Ordinal) + 4, StringComparison.Ordinal) + a[0].Length).Trim()); break;
+                case "net": HostInput.SetOnline(a[0] == "online"); Engine.Step(); break;
                 case "scene": SceneManager.LoadScene(a[0]); Engine.Step(); Engine.Step(); break;
                 case "show": Show(string.Join(" ", a)); break;
                 case "tree": foreach (var root in Engine.AllRoots()) Tree(root, 0); break;
@@ -104,6 +106,14 @@ namespace Host
         {
             var g = Resolve(spec, false);
             if (g != null) HostActions.Click(g);
+            Engine.Step();
+        }
+
+        void Type(string spec, string text)
+        {
+            var g = Resolve(spec, false);
+            var field = g == null ? null : g.GetComponent<UnityEngine.UI.InputField>();
+            if (field != null) field.HostType(text);
             Engine.Step();
         }
 

@@ -2,6 +2,7 @@
 using PigeonCoopToolkit.AllTheTags;
 using UnityEngine;
 using UnityEngine.Hosting;
+using UnityEngine.UI;
 
 namespace Host.Scenes
 {
@@ -51,6 +52,43 @@ namespace Host.Scenes
         {
             foreach (var t in tags) g.AddTag(t);
             return g;
+        }
+    
+        // ---------------------------------------------------------------- UI
+
+        public static T Ui<T>(string name, Transform parent) where T : Component
+        {
+            return Object(name, 0, 0, parent).AddComponent<T>();
+        }
+
+        public static Text Label(string name, Transform parent, string text = "")
+        {
+            var t = Ui<Text>(name, parent);
+            t.text = text;
+            return t;
+        }
+
+        public static Button Button(string name, Transform parent, string label)
+        {
+            var b = Ui<Button>(name, parent);
+            b.gameObject.AddComponent<Image>().sprite = Blank(name);
+            Label("Text", b.transform, label);
+            return b;
+        }
+
+        public static InputField Input(string name, Transform parent, bool interactable = true)
+        {
+            var f = Ui<InputField>(name, parent);
+            f.interactable = interactable;
+            return f;
+        }
+
+        /// <summary>A panel that its CanvasGroup shows or hides (alpha, interaction).</summary>
+        public static T Panel<T>(string name, Transform parent, bool shown) where T : _Common.CanvasGroupControl
+        {
+            var p = Ui<T>(name, parent);
+            if (shown) p.Show(); else p.Hide();
+            return p;
         }
     }
 }

@@ -364,9 +364,9 @@ namespace UniRx.Triggers
 
     public class ObservableDestroyTrigger : MonoBehaviour
     {
-        readonly System.Reactive.Subjects.Subject<Unit> destroyed = new System.Reactive.Subjects.Subject<Unit>();
-        public IObservable<Unit> OnDestroyAsObservable() { return destroyed; }
-        void OnDestroy() { destroyed.OnNext(Unit.Default); destroyed.OnCompleted(); }
+        readonly System.Reactive.Subjects.Subject<Unit> onDestroy = new System.Reactive.Subjects.Subject<Unit>();
+        public IObservable<Unit> OnDestroyAsObservable() { return onDestroy; }
+        void OnDestroy() { onDestroy.OnNext(Unit.Default); onDestroy.OnCompleted(); }
     }
 
     public class ObservableDragTrigger : MonoBehaviour, IDragHandler

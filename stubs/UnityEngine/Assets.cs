@@ -108,6 +108,15 @@ namespace UnityEngine
             return null;
         }
 
+        /// <summary>Every asset of the type in a folder of the Resources folder, in name order.</summary>
+        public static T[] LoadAll<T>(string path) where T : Object
+        {
+            var folder = Path.Combine(Folder, path);
+            if (!Directory.Exists(folder)) return new T[0];
+            return Directory.GetFiles(folder, "*.json").OrderBy(f => f, StringComparer.Ordinal)
+                .Select(f => Load(Path.Combine(path, Path.GetFileNameWithoutExtension(f)), typeof(T)) as T).Where(a => a != null).ToArray();
+        }
+
         public static void UnloadAsset(Object asset) { }
         public static AsyncOperation UnloadUnusedAssets() { return AsyncOperation.Begin(null); }
     }

@@ -156,14 +156,15 @@ namespace Zenject
             binder.create = (c, p) =>
             {
                 Engine.Suspend();
+                GameObject go = null;
                 GameObjectContext context;
                 try
                 {
-                    var go = (GameObject)UnityEngine.Object.Instantiate(prefab);
+                    go = (GameObject)UnityEngine.Object.Instantiate(prefab);
                     context = go.GetComponent<GameObjectContext>();
                     context.Install(c, new object[] { p });
                 }
-                finally { Engine.Resume(); }
+                finally { Engine.Resume(go); }
                 return (TValue)context.Container.Resolve(typeof(TValue), null, false, null);
             };
             return binder;
@@ -331,13 +332,13 @@ namespace Zenject
         public T InstantiatePrefabForComponent<T>(UnityEngine.Object prefab, Transform parent)
         {
             Engine.Suspend();
-            GameObject go;
+            GameObject go = null;
             try
             {
                 go = (GameObject)UnityEngine.Object.Instantiate(prefab, parent);
                 InjectGameObject(go);
             }
-            finally { Engine.Resume(); }
+            finally { Engine.Resume(go); }
             return go.GetComponentInChildren<T>(true);
         }
 
@@ -534,15 +535,16 @@ namespace Zenject
                 {
                     var prefab = Resources.Load<GameObject>("ProjectContext");
                     Engine.Suspend();
+                    GameObject go = null;
                     try
                     {
-                        var go = prefab != null ? UnityEngine.Object.Instantiate(prefab) : new GameObject("ProjectContext", typeof(ProjectContext));
+                        go = prefab != null ? UnityEngine.Object.Instantiate(prefab) : new GameObject("ProjectContext", typeof(ProjectContext));
                         go.name = "ProjectContext";
                         UnityEngine.Object.DontDestroyOnLoad(go);
                         instance = go.GetComponent<ProjectContext>();
                         instance.Install(null, new object[0]);
                     }
-                    finally { Engine.Resume(); }
+                    finally { Engine.Resume(go); }
                 }
                 return instance;
             }

@@ -129,7 +129,8 @@ namespace UnityEngine.Hosting
         internal static void EnabledChanged(Behaviour b) { Sync(b.go); }
 
         public static void Suspend() { suspended++; }
-        public static void Resume() { if (--suspended == 0) Sync(null); }
+        /// <summary>Ends a Suspend; the objects under scope (all objects when null) come to life.</summary>
+        public static void Resume(GameObject scope = null) { if (--suspended == 0) Sync(scope); }
 
         /// <summary>Brings scripts in line with their objects' state: OnDisable for those that went
         /// inactive, then Awake and OnEnable for those that became active, in script order.</summary>
@@ -344,7 +345,7 @@ namespace UnityEngine.Hosting
             if (src == null) return (T)original.CloneShallow();
             Suspend();
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
-            GameObject copy;
+            GameObject copy = null;
             try
             {
                 copy = CloneTree(src, null, map);
@@ -355,7 +356,7 @@ namespace UnityEngine.Hosting
                 if (pos.HasValue) copy.tr.position = pos.Value;
                 if (rot.HasValue) copy.tr.rotation = rot.Value;
             }
-            finally { Resume(); }
+            finally { Resume(copy); }
             return (T)map[original];
         }
 

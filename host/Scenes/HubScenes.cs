@@ -1,0 +1,167 @@
+// The hub's scenes and prefabs: the project context (the app installer, the game loader kept
+// across loads), the app UI scene "Toybox" (the app's first scene: splash, onboarding, auth and
+// home panels, the settings view, the navigation bar), the "Bootstrap" scene that a game load
+// passes through, and the "Loader" scene that shows a game's loading.
+using _Common;
+using _Common.AssetBundles;
+using _Common.UI;
+using _Toybox.UI;
+using Capsules;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.Hosting;
+using UnityEngine.UI;
+using Zenject;
+
+namespace Host.Scenes
+{
+    public static class HubScenes
+    {
+        public const string App = "Toybox";
+        public const string Bootstrap = "Bootstrap";
+        public const string Loader = "Loader";
+
+        public static void Register()
+        {
+            Resources.Register("ProjectContext", ProjectContextPrefab());
+            Engine.RegisterScene(App, BuildApp);
+            Engine.RegisterScene(Bootstrap, () => Build.MainCamera());
+            Engine.RegisterScene(Loader, BuildLoader);
+        }
+
+        static GameObject ProjectContextPrefab()
+        {
+            var root = Build.Prefab("ProjectContext");
+            var context = root.AddComponent<ProjectContext>();
+            var installer = root.AddComponent<ToyboxAppInstaller>();
+            installer.settings = Resources.Load<ToyboxSettings>("ToyboxSettings");
+            installer.gameContextPrefab = GameContextPrefab();
+            context.Installers.Add(installer);
+            var loader = Build.Object("GameLoaderManager", 0, 0, root.transform).AddComponent<GameLoaderManager>();
+            root.AddComponent<ZenjectBinding>().Components = new Component[] { loader };
+            return root;
+        }
+
+        static GameObject GameContextPrefab()
+        {
+            var root = Build.Prefab("GameContext");
+            var context = root.AddComponent<GameObjectContext>();
+            context.Installers.Add(root.AddComponent<GameContextInstaller>());
+            root.AddComponent<ZenjectBinding>().Components = new Component[] { root.AddComponent<GameContextFacade>() };
+            return root;
+        }
+
+        static void BuildApp()
+        {
+            var scene = Build.Object("SceneContext").AddComponent<SceneContext>();
+            var flow = scene.gameObject.AddComponent<ApplicationUIFlowInstaller>();
+            scene.Installers.Add(flow);
+            Build.MainCamera().gameObject.AddComponent<TwoFingerSwipeActionEventTrigger>();
+            Build.Object("EventSystem").AddComponent<EventSystem>();
+            Build.Object("DefaultSettings").AddComponent<LoadDefaultSettings>();
+
+            var canvas = Build.Object("Canvas").transform;
+            flow.splashPanelControl = Build.Panel<UIPanelControl>("Splash", canvas, true);
+            flow.onboardingPanelControl = Build.Panel<UIPanelControl>("Onboarding", canvas, false);
+            flow.authPanelControl = Build.Panel<UIPanelControl>("Auth", canvas, false);
+            flow.homePanelControl = Build.Panel<UIPanelControl>("Home", canvas, false);
+
+            var splash = flow.splashPanelControl.gameObject.AddComponent<SplashView>();
+            splash.splashPanel = flow.splashPanelControl;
+            splash.authPanel = flow.authPanelControl;
+
+            var auth = flow.authPanelControl.gameObject.AddComponent<AuthView>();
+            var a = auth.transform;
+            auth.inpUserEmail = Build.Input("Email", a);
+            auth.inpUserName = Build.Input("Username", a);
+            auth.inpUserPassword = Build.Input("Password", a);
+            auth.loginBtn = Build.Button("Login", a, "Sign in");
+            auth.signupBtn = Build.Button("Signup", a, "Sign up");
+            auth.facebookLoginBtn = Build.Button("Facebook", a, "Sign in with Facebook");
+            auth.anonymousLoginBtn = Build.Button("Anonymous", a, "Play as guest");
+            auth.txtMessage = Build.Label("Message", a);
+
+            var home = flow.homePanelControl.transform;
+            var games = Build.Object("Games", 0, 0, home).AddComponent<DashboardUIController>();
+            games.gameEntryPrefab = Build.Button("GameEntry", Build.Prefab("GameEntryPrefab").transform, "");
+            var settings = BuildSettingsView(home);
+            Build.Button("OpenSettings", home, "Settings").onClick.AddListener(() => settings.SetActive(true));
+            Build.Button("CloseSettings", settings.transform, "Close").onClick.AddListener(() => settings.SetActive(false));
+
+            var bar = Build.Panel<UIPanelControl>("NavigationBar", canvas, true);
+            var navigation = bar.gameObject.AddComponent<AutoShowNavigationBar>();
+            navigation.eventSystemPrefab = Build.Prefab("EventSystem");
+            navigation.eventSystemPrefab.AddComponent<EventSystem>();
+        }
+
+        static InputField ValidatedInput(string name, Transform parent, string pattern, out ValidatedInputField validator)
+        {
+            var input = Build.Input(name, parent, false);
+            validator = input.gameObject.AddComponent<ValidatedInputField>();
+            validator.pattern = pattern;
+            return input;
+        }
+
+        static GameObject BuildSettingsView(Transform home)
+        {
+            var page = Build.Object("Settings", 0, 0, home);
+            var t = page.transform;
+            var view = page.AddComponent<SettingsView>();
+            view.txtUserNameDisplay = Build.Label("UserName", t);
+            view.txtUserEmailDisplay = Build.Label("UserEmail", t);
+            view.txtUserPhoneDisplay = Build.Label("UserPhone", t);
+
+            view.inpUserPhone = ValidatedInput("PhoneInput", t, @"\+?[0-9 ]{7,15}", out view.inpUserPhoneValidator);
+            view.editPhoneBtn = Build.Button("EditPhone", t, "Edit phone");
+
+            var account = Build.Object("AccountInfo", 0, 0, t).transform;
+            view.inpUserName = ValidatedInput("UsernameInput", account, @"[A-Za-z0-9_]{3,20}", out view.inpUserNameValidator);
+            view.inpUserPassword = ValidatedInput("PasswordInput", account, @".{6,100}", out view.inpUserPasswordValidator);
+            var confirmRow = Build.Object("ConfirmRow", 0, 0, account);
+            view.inpConfirmPassword = ValidatedInput("ConfirmPasswordInput", confirmRow.transform, @".{6,100}", out view.inpConfirmPasswordValidator);
+            view.inpConfirmPasswordValidator.mustMatch = view.inpUserPassword;
+            confirmRow.SetActive(false);
+            view.inpUserEmail = ValidatedInput("EmailInput", account, @"[^@\s]+@[^@\s]+\.[^@\s]+", out view.inpUserEmailValidator);
+            view.addAccountInfoBtn = Build.Button("AddAccountInfo", account, "Add e-mail and password");
+
+            view.linkFBButton = Build.Button("LinkFacebook", t, "Link Facebook").gameObject;
+            view.unlinkFBButton = Build.Button("UnlinkFacebook", t, "Unlink Facebook").gameObject;
+            view.btnTOS = Build.Button("TermsOfService", t, "Terms of service");
+            view.btnPrivPol = Build.Button("PrivacyPolicy", t, "Privacy policy");
+            view.btnSupport = Build.Button("Support", t, "Support");
+            view.btnReqPsswdReset = Build.Button("ResetPassword", t, "Reset password");
+            view.btnReqPsswdReset.onClick.AddListener(view.RequestPasswordRetrieve);
+            view.logoutBtn = Build.Button("Logout", t, "Log out");
+
+            var loader = Build.Object("Loading", 0, 0, t);
+            view.loaderUI = loader.AddComponent<LoaderWithErrorDisplay>();
+            view.loaderUI.myCanvasGroup = loader.AddComponent<CanvasGroup>();
+            view.loaderUI.spinnerAnimation = Build.Object("Spinner", 0, 0, loader.transform);
+            view.loaderUI.errorDisplay = Build.Object("Error", 0, 0, loader.transform);
+            view.loaderUI.errorOut = Build.Label("ErrorText", view.loaderUI.errorDisplay.transform);
+            view.loaderUI.closeButton = Build.Button("Close", loader.transform, "Close");
+            loader.SetActive(false);
+
+            Build.Button("FacebookSignOn", t, "Continue with Facebook").gameObject.AddComponent<FBLoginUISignalTrigger>();
+            page.SetActive(false);
+            return page;
+        }
+
+        static void BuildLoader()
+        {
+            Build.MainCamera();
+            var canvas = Build.Object("Canvas").transform;
+            Build.Ui<Image>("progressBar", canvas).type = Image.Type.Filled;
+            Build.Label("progressText", canvas);
+
+            var error = Build.Panel<UIPanelControl>("ErrorUI", canvas, false);
+            Build.Label("Text", error.transform, "Something went wrong.");
+            Build.Button("Button", error.transform, "Restart");
+
+            var alert = Build.Panel<UIPanelControl>("AlertUI", canvas, false);
+            var dialog = Build.Object("Dialog", 0, 0, alert.transform).transform;
+            Build.Label("Text", dialog);
+            Build.Button("Button", dialog, "OK").onClick.AddListener(alert.TransitionOut);
+        }
+    }
+}
