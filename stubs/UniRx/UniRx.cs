@@ -108,7 +108,7 @@ namespace UniRx
         void Update() { MainThreadScheduler.Instance.Tick(); }
     }
 
-    public class ObservableYieldInstruction<T> : IEnumerator
+    public class ObservableYieldInstruction<T> : IEnumerator, IDisposable
     {
         readonly bool throwOnError;
         readonly IDisposable subscription;
@@ -171,7 +171,14 @@ namespace UniRx
 
         static IEnumerator Cancellable(IEnumerator routine, BooleanCancel cancel)
         {
-            while (!cancel.cancelled && routine.MoveNext()) yield return routine.Current;
+            try
+            {
+                while (!cancel.cancelled && routine.MoveNext()) yield return routine.Current;
+            }
+            finally
+            {
+                (routine as IDisposable)?.Dispose();
+            }
         }
 
         public static IObservable<long> EveryUpdate()

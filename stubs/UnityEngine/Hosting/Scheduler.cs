@@ -59,7 +59,14 @@ namespace UnityEngine.Hosting
                 var top = co.stack.Peek();
                 bool more;
                 try { more = top.MoveNext(); }
-                catch (Exception e) { Debug.LogException(e); Finish(co); return; }
+                catch (Exception e)
+                {
+                    // The coroutine ends; its iterators are abandoned, so their finally blocks run.
+                    Debug.LogException(e);
+                    Finish(co);
+                    while (co.stack.Count > 0) (co.stack.Pop() as IDisposable)?.Dispose();
+                    return;
+                }
                 if (!more)
                 {
                     co.stack.Pop();
