@@ -94,9 +94,9 @@ namespace Host.Scenes
             navigation.eventSystemPrefab.AddComponent<EventSystem>();
         }
 
-        static InputField ValidatedInput(string name, Transform parent, string pattern, out ValidatedInputField validator)
+        static InputField ValidatedInput(string name, Transform parent, string pattern, out ValidatedInputField validator, bool interactable = false)
         {
-            var input = Build.Input(name, parent, false);
+            var input = Build.Input(name, parent, interactable);
             validator = input.gameObject.AddComponent<ValidatedInputField>();
             validator.pattern = pattern;
             return input;
@@ -118,7 +118,8 @@ namespace Host.Scenes
             view.inpUserName = ValidatedInput("UsernameInput", account, @"[A-Za-z0-9_]{3,20}", out view.inpUserNameValidator);
             view.inpUserPassword = ValidatedInput("PasswordInput", account, @".{6,100}", out view.inpUserPasswordValidator);
             var confirmRow = Build.Object("ConfirmRow", 0, 0, account);
-            view.inpConfirmPassword = ValidatedInput("ConfirmPasswordInput", confirmRow.transform, @".{6,100}", out view.inpConfirmPasswordValidator);
+            // The confirmation is shown by showing its row.
+            view.inpConfirmPassword = ValidatedInput("ConfirmPasswordInput", confirmRow.transform, @".{6,100}", out view.inpConfirmPasswordValidator, true);
             view.inpConfirmPasswordValidator.mustMatch = view.inpUserPassword;
             confirmRow.SetActive(false);
             view.inpUserEmail = ValidatedInput("EmailInput", account, @"[^@\s]+@[^@\s]+\.[^@\s]+", out view.inpUserEmailValidator);

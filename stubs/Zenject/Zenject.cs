@@ -292,6 +292,11 @@ namespace Zenject
                 throw new ZenjectException("Unable to resolve type '" + type.Name + "'" + (id != null ? " with ID '" + id + "'" : "")
                     + (ctx != null && ctx.ObjectType != null ? " while building object with type '" + ctx.ObjectType.Name + "'" : "") + ".");
             }
+            return Provide(b, ctx);
+        }
+
+        object Provide(Binding b, InjectContext ctx)
+        {
             var p = b.provider;
             if (p.single && p.made) return p.instance;
             object made;
@@ -395,13 +400,13 @@ namespace Zenject
                 ((ISignal)signal).Listen(h.Value);
                 listening.Add(new KeyValuePair<object, Delegate>(signal, h.Value));
             }
-            foreach (var b in nonLazy.ToArray()) Resolve(b.contract, b.id, false, null);
+            foreach (var b in nonLazy.ToArray()) Provide(b, null);
         }
 
         internal void Initialize()
         {
             foreach (var b in bindings.Where(b => b.contract == typeof(IInitializable)).ToArray())
-                ((IInitializable)Resolve(b.contract, b.id, false, null)).Initialize();
+                ((IInitializable)Provide(b, null)).Initialize();
         }
 
         /// <summary>Unhooks the signal handlers and disposes the IDisposable bindings made.</summary>

@@ -32,6 +32,14 @@ namespace Games.Tests
 
         public GameObject Find(string spec) { return Session.Resolve(spec, true); }
 
+        public T Find<T>(string spec) { return Find(spec).GetComponent<T>(); }
+
+        /// <summary>A service of the app's project-wide container.</summary>
+        public static T App<T>() { return Zenject.ProjectContext.Instance.Container.Resolve<T>(); }
+
+        /// <summary>Whether a panel is in view (its CanvasGroup shown).</summary>
+        public bool Shown(string spec) { return Find<CanvasGroup>(spec).alpha == 1f; }
+
         /// <summary>Taps an object where the main camera shows it.</summary>
         public HostRun TapOn(string spec)
         {

@@ -63,6 +63,7 @@ namespace UnityEngine.Hosting
             Coroutines.Clear(); Invokes.Clear(); SceneManager.Clear(); AsyncOperation.Pending.Clear();
             ddol = null; ActiveSceneData = null; building = null; suspended = 0; fixedAccumulator = 0;
             FrameEnded = null;
+            Application.OpenedUrls.Clear();
             Time.ResetClock();
             HostInput.Reset();
             PlayerPrefs.Load();
