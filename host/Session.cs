@@ -82,16 +82,19 @@ namespace Host
             var path = spec.TrimStart('/');
             var slash = path.IndexOf('/');
             var roots = Engine.AllRoots();
+            var all = roots.SelectMany(r => r.GetComponentsInChildren<Transform>(true)).Select(t => t.gameObject);
             if (slash > 0)
             {
-                foreach (var r in roots.Where(r => r.name == path.Substring(0, slash)))
+                // From a scene root, or else from an object of that name.
+                var first = path.Substring(0, slash);
+                foreach (var r in roots.Where(r => r.name == first).Concat(all.Where(g => g.name == first)))
                 {
                     var t = r.transform.Find(path.Substring(slash + 1));
                     if (t != null && (includeInactive || t.gameObject.activeInHierarchy)) return t.gameObject;
                 }
                 return null;
             }
-            var all = roots.SelectMany(r => r.GetComponentsInChildren<Transform>(true)).Select(t => t.gameObject).Where(g => g.name == path);
+            all = all.Where(g => g.name == path);
             return all.FirstOrDefault(g => g.activeInHierarchy) ?? (includeInactive ? all.FirstOrDefault() : null);
         }
 

@@ -70,7 +70,7 @@ namespace PlayFab
         Success = 0, InvalidParams = 1000, AccountNotFound = 1001, InvalidEmailAddress = 1005, InvalidPassword = 1007,
         InvalidUsername = 1008, UsernameNotAvailable = 1009, EmailAddressNotAvailable = 1011, InvalidEmailOrPassword = 1142,
         InvalidUsernameOrPassword = 1003, LinkedAccountAlreadyClaimed = 1012, AccountNotLinked = 1014, NotAuthenticated = 1074,
-        FacebookAPIError = 1143
+        FacebookAPIError = 1143, ServiceUnavailable = 1123
     }
 
     public class PlayFabError
@@ -159,7 +159,11 @@ namespace PlayFab
         static void Answer<T>(Func<T> work, Action<T> ok, Action<PlayFabError> fail) where T : PlayFabResultCommon
         {
             T result = null; PlayFabError error = null;
-            try { result = work(); }
+            try
+            {
+                if (!HostInput.Online) Refuse(PlayFabErrorCode.ServiceUnavailable, "Cannot resolve destination host");
+                result = work();
+            }
             catch (Refusal r) { error = r.Error; }
             var frame = Time.frameCount;
             Engine.Poll(() =>

@@ -152,7 +152,8 @@ namespace UniRx
             return Rx.Create<T>(observer =>
             {
                 var cancel = new BooleanCancel();
-                MainThreadDispatcher.Ensure().StartCoroutine(Cancellable(coroutine(observer, new CancellationToken(cancel)), cancel));
+                // An exception in the coroutine ends the observable with that error.
+                Engine.StartCoroutine(MainThreadDispatcher.Ensure(), Cancellable(coroutine(observer, new CancellationToken(cancel)), cancel), observer.OnError);
                 return System.Reactive.Disposables.Disposable.Create(() => cancel.cancelled = true);
             });
         }

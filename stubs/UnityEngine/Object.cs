@@ -233,6 +233,7 @@ namespace UnityEngine
         internal object waitingFor;
         internal float resumeAt;
         internal bool done, endOfFrame, realtime;
+        internal Action<Exception> onError;
         internal int lastFrame;
     }
 

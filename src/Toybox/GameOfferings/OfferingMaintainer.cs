@@ -45,15 +45,25 @@ namespace Toybox.GameOfferings
                 yield break;
             }
 
-            // A cached version is read from the cache; the address is not asked.
-            var request = UnityWebRequest.GetAssetBundle(ctx.ManifestBundleName, manifestBundle, 0);
-            yield return request.SendWebRequest();
-            var bundle = DownloadHandlerAssetBundle.GetContent(request);
+            // The manifest bundle is read where it is: loaded already, or else from the cache (a
+            // cached version is read without asking the address), and unloaded again at once.
+            var bundle = AssetBundle.GetAllLoadedAssetBundles().FirstOrDefault(b => b.name == ctx.ManifestBundleName);
+            var loadedHere = bundle == null;
+            if (loadedHere)
+            {
+                var request = UnityWebRequest.GetAssetBundle(ctx.ManifestBundleName, manifestBundle, 0);
+                request.SendWebRequest();
+                while (!request.isDone)
+                {
+                    yield return null;
+                }
+                bundle = DownloadHandlerAssetBundle.GetContent(request);
+            }
             var manifest = bundle == null ? null : bundle.LoadAsset<AssetBundleManifest>("AssetBundleManifest");
             var available = manifest != null && manifest.GetAllAssetBundles()
                 .Where(name => Utility.RemapVariantName(manifest, name, ctx.activeBundleVariants) == name)
                 .All(name => Caching.IsVersionCached(Cached(name, manifest.GetAssetBundleHash(name))));
-            if (bundle != null)
+            if (loadedHere && bundle != null)
             {
                 bundle.Unload(false);
             }

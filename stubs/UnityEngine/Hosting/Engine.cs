@@ -256,6 +256,12 @@ namespace UnityEngine.Hosting
             for (int i = 0; i < frames; i++) Step();
         }
 
+        /// <summary>Starts a coroutine whose exception goes to onError instead of the log.</summary>
+        public static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, Action<Exception> onError)
+        {
+            return Coroutines.Start(owner, routine, onError);
+        }
+
         /// <summary>Checks a condition once a frame, before Update, until it answers true (for
         /// answers that arrive on a later frame).</summary>
         public static void Poll(Func<bool> done) { pollers.Add(done); }

@@ -12,9 +12,9 @@ namespace UnityEngine.Hosting
 
         public void Clear() { running.Clear(); }
 
-        public Coroutine Start(MonoBehaviour owner, IEnumerator routine)
+        public Coroutine Start(MonoBehaviour owner, IEnumerator routine, Action<Exception> onError = null)
         {
-            var co = new Coroutine { owner = owner, root = routine };
+            var co = new Coroutine { owner = owner, root = routine, onError = onError };
             if (routine == null) { co.done = true; return co; }
             if (!owner.go.activeInHierarchy)
             {
@@ -62,8 +62,8 @@ namespace UnityEngine.Hosting
                 catch (Exception e)
                 {
                     // The coroutine ends; its iterators are abandoned, so their finally blocks run.
-                    Debug.LogException(e);
                     Finish(co);
+                    if (co.onError != null) co.onError(e); else Debug.LogException(e);
                     while (co.stack.Count > 0) (co.stack.Pop() as IDisposable)?.Dispose();
                     return;
                 }
