@@ -146,6 +146,7 @@ namespace UniRx
         public static IObservable<T> Empty<T>() { return Rx.Empty<T>(ImmediateScheduler.Instance); }
         public static IObservable<T> Throw<T>(Exception error) { return Rx.Throw<T>(error, ImmediateScheduler.Instance); }
         public static IObservable<T> Never<T>() { return Rx.Never<T>(); }
+        public static IObservable<T> Defer<T>(Func<IObservable<T>> observableFactory) { return Rx.Defer(observableFactory); }
 
         public static IObservable<T> FromCoroutine<T>(Func<IObserver<T>, CancellationToken, IEnumerator> coroutine)
         {

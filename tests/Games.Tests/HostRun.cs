@@ -19,6 +19,7 @@ namespace Games.Tests
             var data = Path.Combine(Path.GetTempPath(), "games-tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(data);
             Environment.SetEnvironmentVariable("GAMES_DATA_DIR", data);
+            Environment.SetEnvironmentVariable("PLAYFAB_CONTENT_URL", null);
             beforeStart?.Invoke(data);
             Session = new Session(Output);
             Assert.True(Session.Start(scene));

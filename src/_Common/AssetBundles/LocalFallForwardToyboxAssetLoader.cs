@@ -22,19 +22,19 @@ namespace _Common.AssetBundles
 		public override IObservable<IEnumerable<T>> LoadAllAssets<T>(string bundleName, bool async, bool keepInMemory, IProgress<float> progress)
 		{
 			return localFactory.Create(bundleName).LoadAllAssets<T>(async, !keepInMemory, progress)
-				.Catch(remoteFactory.Create(bundleName).LoadAllAssets<T>(async, !keepInMemory, progress));
+				.Catch(Observable.Defer(() => remoteFactory.Create(bundleName).LoadAllAssets<T>(async, !keepInMemory, progress)));
 		}
 
 		public override IObservable<AssetBundle> LoadAssetBundle(string bundleName, IProgress<float> progress)
 		{
 			return localFactory.Create(bundleName).LoadAssetBundle(progress)
-				.Catch(remoteFactory.Create(bundleName).LoadAssetBundle(progress));
+				.Catch(Observable.Defer(() => remoteFactory.Create(bundleName).LoadAssetBundle(progress)));
 		}
 
 		public override IObservable<AsyncOperation> LoadLevel(string bundleName, string levelName, LoadSceneMode mode, bool async, bool keepInMemory, IProgress<float> progress)
 		{
 			return localFactory.Create(bundleName).LoadLevel(levelName, mode, async, !keepInMemory, progress)
-				.Catch(remoteFactory.Create(bundleName).LoadLevel(levelName, mode, async, !keepInMemory, progress));
+				.Catch(Observable.Defer(() => remoteFactory.Create(bundleName).LoadLevel(levelName, mode, async, !keepInMemory, progress)));
 		}
 	}
 }

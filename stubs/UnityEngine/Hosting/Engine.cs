@@ -38,6 +38,7 @@ namespace UnityEngine.Hosting
         internal static readonly SceneData Assets = new SceneData("(assets)");
         static int suspended;
         static float fixedAccumulator;
+        static EngineSynchronizationContext mainThread = new EngineSynchronizationContext();
 
         internal static SceneData ActiveSceneData;
         internal static readonly Coroutines Coroutines = new Coroutines();
@@ -69,6 +70,8 @@ namespace UnityEngine.Hosting
             PlayerPrefs.Load();
             Physics2D.Reset();
             Random.InitState(12345);
+            mainThread = new EngineSynchronizationContext();
+            System.Threading.SynchronizationContext.SetSynchronizationContext(mainThread);
         }
 
         // ---------------------------------------------------------------- objects
@@ -232,6 +235,7 @@ namespace UnityEngine.Hosting
                 Time.inFixed = false;
             }
             foreach (var p in pollers.ToArray()) if (p()) pollers.Remove(p);
+            mainThread.Run();
             StartPending();
             foreach (var b in Running()) Call(b, "Update");
             Invokes.Tick();
