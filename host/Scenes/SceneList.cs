@@ -14,6 +14,7 @@ namespace Host.Scenes
             HubScenes.Register();
             ISawZombieScenes.Register();
             CapsulesScenes.Register();
+            FallingDangerScenes.Register();
         }
     }
 }

@@ -53,7 +53,7 @@ namespace FallingDanger
 
         public void PirktiP()
         {
-            if (GoldScore.goldScore >= PRICE)
+            if (GoldScript.gold >= PRICE)
             {
                 pirkti.enabled = true;
                 image.enabled = false;

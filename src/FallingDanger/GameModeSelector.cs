@@ -38,6 +38,7 @@ namespace FallingDanger
 
 		private void OnEnable()
 		{
+			SelectMode(PlayerPrefs.GetInt("lvlPref") == 1 ? FD_GAME_MODE.CASUAL : FD_GAME_MODE.CHALLENGE);
 		}
 
 		/// <summary>

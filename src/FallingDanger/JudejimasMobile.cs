@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using PigeonCoopToolkit;
+using AllTheTags = PigeonCoopToolkit.AllTheTags;
 
 namespace FallingDanger {
 	[ScriptOrder(-78)]

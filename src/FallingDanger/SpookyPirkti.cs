@@ -34,7 +34,7 @@ namespace FallingDanger
 
 		public void PirktiP()
 		{
-			if (GoldScore.goldScore >= PRICE)
+			if (GoldScript.gold >= PRICE)
 			{
 				GoldScript.gold -= PRICE;
 				SetGoldText();

@@ -244,6 +244,34 @@ namespace UniRx
         public static IObservable<T> Delay<T>(this IObservable<T> source, TimeSpan dueTime) { return Rx.Delay(source, dueTime, Scheduler.MainThread); }
         public static IObservable<T> Amb<T>(this IObservable<T> source, IObservable<T> second) { return Rx.Amb(source, second); }
         public static IObservable<T> Aggregate<T>(this IObservable<T> source, Func<T, T, T> accumulator) { return Rx.Aggregate(source, accumulator); }
+        public static IObservable<T> TakeUntil<T, TOther>(this IObservable<T> source, IObservable<TOther> other) { return Rx.TakeUntil(source, other); }
+
+        /// <summary>The latest new value every frameCount frames; a value pending when the source
+        /// completes is still given at the next sample.</summary>
+        public static IObservable<T> SampleFrame<T>(this IObservable<T> source, int frameCount)
+        {
+            return Rx.Create<T>(observer =>
+            {
+                var latest = default(T); var pending = false; var completed = false;
+                var subscription = source.Subscribe(v => { latest = v; pending = true; }, observer.OnError, () => completed = true);
+                var ticks = FromCoroutine<Unit>((o, token) => Ticks(frameCount, o, token)).Subscribe(_ =>
+                {
+                    if (pending) { pending = false; observer.OnNext(latest); }
+                    if (completed) observer.OnCompleted();
+                });
+                return new System.Reactive.Disposables.CompositeDisposable(subscription, ticks);
+            });
+        }
+
+        static IEnumerator Ticks(int frameCount, IObserver<Unit> observer, CancellationToken token)
+        {
+            while (!token.IsCancellationRequested)
+            {
+                for (int i = 0; i < frameCount; i++) yield return null;
+                if (!token.IsCancellationRequested) observer.OnNext(Unit.Default);
+            }
+        }
+
         public static IObservable<T> Catch<T>(this IObservable<T> source, IObservable<T> second) { return Rx.Catch(source, second); }
         public static IObservable<Unit> AsUnitObservable<T>(this IObservable<T> source) { return Rx.Select(source, _ => Unit.Default); }
         public static IObservable<TR> ContinueWith<T, TR>(this IObservable<T> source, IObservable<TR> other) { return ContinueWith(source, _ => other); }
@@ -378,6 +406,13 @@ namespace UniRx.Triggers
         void OnDestroy() { onDestroy.OnNext(Unit.Default); onDestroy.OnCompleted(); }
     }
 
+    public class ObservableUpdateTrigger : MonoBehaviour
+    {
+        readonly System.Reactive.Subjects.Subject<Unit> updates = new System.Reactive.Subjects.Subject<Unit>();
+        public IObservable<Unit> UpdateAsObservable() { return updates; }
+        void Update() { updates.OnNext(Unit.Default); }
+    }
+
     public class ObservableDragTrigger : MonoBehaviour, IDragHandler
     {
         readonly System.Reactive.Subjects.Subject<PointerEventData> drags = new System.Reactive.Subjects.Subject<PointerEventData>();
@@ -394,6 +429,12 @@ namespace UniRx.Triggers
 
     public static class ObservableTriggerExtensions
     {
+        public static IObservable<Unit> UpdateAsObservable(this Component component)
+        {
+            var trigger = component.GetComponent<ObservableUpdateTrigger>() ?? component.gameObject.AddComponent<ObservableUpdateTrigger>();
+            return trigger.UpdateAsObservable();
+        }
+
         public static IObservable<Unit> OnDestroyAsObservable(this Component component)
         {
             var trigger = component.GetComponent<ObservableDestroyTrigger>() ?? component.gameObject.AddComponent<ObservableDestroyTrigger>();

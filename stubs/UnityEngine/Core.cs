@@ -88,26 +88,25 @@ namespace UnityEngine
 
         static Dictionary<string, object> Values { get { if (!loaded) Load(); return values; } }
 
+        /// <summary>The file keeps each kind apart: {"ints": {...}, "floats": {...}, "strings": {...}}.</summary>
         internal static void Load()
         {
             loaded = true;
             values = new Dictionary<string, object>();
             if (!File.Exists(FilePath)) return;
             using (var doc = JsonDocument.Parse(File.ReadAllText(FilePath)))
-                foreach (var p in doc.RootElement.EnumerateObject())
-                {
-                    var v = p.Value;
-                    if (v.ValueKind == JsonValueKind.String) values[p.Name] = v.GetString();
-                    else if (v.TryGetInt32(out var i) && !v.GetRawText().Contains(".")) values[p.Name] = i;
-                    else values[p.Name] = (float)v.GetDouble();
-                }
+                foreach (var kind in doc.RootElement.EnumerateObject())
+                    foreach (var p in kind.Value.EnumerateObject())
+                        values[p.Name] = kind.Name == "ints" ? p.Value.GetInt32() : kind.Name == "floats" ? (object)(float)p.Value.GetDouble() : p.Value.GetString();
         }
 
         public static void Save()
         {
             Directory.CreateDirectory(Application.persistentDataPath);
-            var sorted = Values.OrderBy(k => k.Key, StringComparer.Ordinal).ToDictionary(k => k.Key, k => k.Value is float f ? (object)(double)f : k.Value);
-            File.WriteAllText(FilePath, JsonSerializer.Serialize(sorted, new JsonSerializerOptions { WriteIndented = true }));
+            Func<Type, Dictionary<string, object>> kind = t => Values.Where(k => k.Value.GetType() == t).OrderBy(k => k.Key, StringComparer.Ordinal)
+                .ToDictionary(k => k.Key, k => k.Value is float f ? (object)(double)f : k.Value);
+            var file = new Dictionary<string, object> { { "ints", kind(typeof(int)) }, { "floats", kind(typeof(float)) }, { "strings", kind(typeof(string)) } };
+            File.WriteAllText(FilePath, JsonSerializer.Serialize(file, new JsonSerializerOptions { WriteIndented = true }));
         }
 
         public static IEnumerable<KeyValuePair<string, object>> All { get { return Values.OrderBy(k => k.Key, StringComparer.Ordinal).ToArray(); } }

@@ -14,9 +14,12 @@ namespace Games.Tests
         public readonly StringWriter Output = new StringWriter();
         public readonly Session Session;
 
-        public HostRun(string scene, Action<string> beforeStart = null)
+        public readonly string DataFolder;
+
+        /// <summary>A session on a fresh data folder, or on the data folder of an earlier session.</summary>
+        public HostRun(string scene, Action<string> beforeStart = null, string dataFolder = null)
         {
-            var data = Path.Combine(Path.GetTempPath(), "games-tests", Guid.NewGuid().ToString("N"));
+            var data = DataFolder = dataFolder ?? Path.Combine(Path.GetTempPath(), "games-tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(data);
             Environment.SetEnvironmentVariable("GAMES_DATA_DIR", data);
             Environment.SetEnvironmentVariable("PLAYFAB_CONTENT_URL", null);
@@ -34,6 +37,12 @@ namespace Games.Tests
         public GameObject Find(string spec) { return Session.Resolve(spec, true); }
 
         public T Find<T>(string spec) { return Find(spec).GetComponent<T>(); }
+
+        /// <summary>Writes saved PlayerPrefs for a session that has not started yet.</summary>
+        public static Action<string> Prefs(string json)
+        {
+            return data => File.WriteAllText(Path.Combine(data, "playerprefs.json"), json);
+        }
 
         /// <summary>A service of the app's project-wide container.</summary>
         public static T App<T>() { return Zenject.ProjectContext.Instance.Container.Resolve<T>(); }

@@ -232,6 +232,7 @@ namespace UnityEngine.Hosting
                 StartPending();
                 foreach (var b in Running()) Call(b, "FixedUpdate");
                 Physics2D.Simulate(Time.fixedDeltaTime);
+                Physics.Simulate(Time.fixedDeltaTime);
                 Time.inFixed = false;
             }
             foreach (var p in pollers.ToArray()) if (p()) pollers.Remove(p);

@@ -1,0 +1,293 @@
+// The play scene of src/FallingDanger: the 5x5 board with its floor and edge triggers, the player
+// (its skins, its shadow), the scene references (FD_References), the eight map roots with their
+// stages and level hazards, the game modes with their stage sequences and waves of falling rocks,
+// the score, ad and gold keepers, and the texts. Configurations and prefabs are plain data here;
+// art is blank.
+using FallingDanger;
+using PigeonCoopToolkit.AllTheTags;
+using UnityEngine;
+using UnityEngine.Hosting;
+using UnityEngine.UI;
+
+namespace Host.Scenes
+{
+    public static class FallingDangerScenes
+    {
+        public const string Play = "FallingDanger";
+
+        public static void Register()
+        {
+            Engine.RegisterScene(Play, BuildPlay);
+        }
+
+        static GameObject Cube(string name, Vector3 position, Vector3 size, Transform parent = null, bool trigger = true)
+        {
+            var g = Build.Object(name, 0, 0, parent);
+            g.transform.position = position;
+            var box = g.AddComponent<BoxCollider>();
+            box.size = size;
+            box.isTrigger = trigger;
+            return g;
+        }
+
+        static T Ui<T>(string name, Transform parent, string text = "") where T : Component
+        {
+            var c = Build.Ui<T>(name, parent);
+            if (c is Text t) t.text = text;
+            return c;
+        }
+
+        static Text Label(string name, Transform parent) { return Build.Label(name, parent); }
+
+        /// <summary>A rock of the waves: it kills the player it touches and bursts on the floor.</summary>
+        static GameObject RockPrefab()
+        {
+            var rock = Build.Prefab("Rock");
+            rock.AddComponent<AudioSource>().enabled = false;
+            var body = rock.AddComponent<Rigidbody>();
+            rock.AddComponent<SphereCollider>().radius = 0.4f;
+            rock.GetComponent<SphereCollider>().isTrigger = true;
+            var asteroid = rock.AddComponent<Asteroid>();
+            asteroid.rgb = body;
+            asteroid.target = rock;
+            asteroid.asteroid = rock.AddComponent<MeshRenderer>();
+            asteroid.plane = Build.Object("shadow", 0, 0, rock.transform);
+            asteroid.particles = Build.Object("particles", 0, 0, rock.transform);
+            asteroid.particles.SetActive(false);
+            asteroid.fire = Build.Object("Fire", 0, 0, rock.transform);
+            asteroid.fire.AddComponent<AudioSource>().enabled = false;
+            asteroid.fire.SetActive(false);
+            return rock;
+        }
+
+        static WaveSpawnerControl Wave(GameObject rock, bool targeted, Vector2 x, Vector2 z, int count, float delay, float minWait, float maxWait)
+        {
+            var spawn = ScriptableObject.CreateInstance<SpawnerConfiguration>();
+            spawn.fallingDangerPrefabs = new[] { rock };
+            spawn.targeted = targeted;
+            spawn.spawnRangeX = x;
+            spawn.spawnRangeZ = z;
+            var wave = ScriptableObject.CreateInstance<WaveSpawnerControl>();
+            wave.spawns = new[] { spawn };
+            wave.spawnCount = count;
+            wave.delayStartSpawning = delay;
+            wave.spawnNextMinWait = minWait;
+            wave.spawnNextMaxWait = maxWait;
+            return wave;
+        }
+
+        static FallingDangerWaveConfiguration Waves(params WaveSpawnerControl[] waves)
+        {
+            var config = ScriptableObject.CreateInstance<FallingDangerWaveConfiguration>();
+            config.waves = waves;
+            config.waitSecondsAfterStageComplete = 3f;
+            return config;
+        }
+
+        static GameObject Animated(string name, Transform parent)
+        {
+            var g = Build.Object(name, 0, 0, parent);
+            g.AddComponent<Animator>().enabled = false;
+            return g;
+        }
+
+        /// <summary>A level hazard's spawner, off until the first move.</summary>
+        static T Spawner<T>(string name, Transform parent) where T : Behaviour
+        {
+            var spawner = Build.Object(name, 0, 0, parent).AddComponent<T>();
+            spawner.enabled = false;
+            return spawner;
+        }
+
+        /// <summary>A hazard that falls onto the floor: its body, trigger, shadow and burst particles.</summary>
+        static GameObject Falling(GameObject g, out Rigidbody body, out GameObject shadow, out GameObject particles)
+        {
+            body = g.AddComponent<Rigidbody>();
+            g.AddComponent<BoxCollider>().isTrigger = true;
+            shadow = Build.Object("plane", 0, 0, g.transform);
+            particles = Build.Object("particles", 0, 0, g.transform);
+            particles.SetActive(false);
+            return g;
+        }
+
+        static GameObject Prefab(string name, float y, params System.Type[] components)
+        {
+            var prefab = Build.Prefab(name);
+            prefab.transform.position = new Vector3(0, y, 0);
+            foreach (var c in components) prefab.AddComponent(c);
+            return prefab;
+        }
+
+        static void BuildPlay()
+        {
+            var references = Build.Object("References").AddComponent<FD_References>();
+            Build.MainCamera(6f).gameObject.AddComponent<PerlinShake>();
+            Build.Object("EventSystem").AddComponent<UnityEngine.EventSystems.EventSystem>();
+
+            // The board: its floor, the splash particles, the light, the edge triggers.
+            var board = Build.Object("Board").transform;
+            references.Vidinis = Build.Tagged(Cube("Vidinis", new Vector3(0, -0.1f, 0), new Vector3(5, 0.2f, 5), board, false), "Grindys", "AsteroidGrindys");
+            references.Vidinis.AddComponent<MeshRenderer>();
+            references.Rock_3 = Build.Object("Rock_3", 0, 0, board);
+            var splash = Build.Object("Particle System", 0, 0, references.Rock_3.transform);
+            splash.AddComponent<ParticleSystem>();
+            splash.AddComponent<MeshRenderer>();
+            references.Light = Build.Object("Light", 0, 0, board);
+            Build.Tagged(Cube("Lcol", new Vector3(0, 0.5f, 2.75f), new Vector3(5, 1, 0.9f), board), "Lcol");
+            Build.Tagged(Cube("Rcol", new Vector3(0, 0.5f, -2.75f), new Vector3(5, 1, 0.9f), board), "Rcol");
+            Build.Tagged(Cube("Dcol", new Vector3(2.75f, 0.5f, 0), new Vector3(0.9f, 1, 5), board), "Dcol");
+            Build.Tagged(Cube("Ucol", new Vector3(-2.75f, 0.5f, 0), new Vector3(0.9f, 1, 5), board), "Ucol");
+
+            // The player, its character with the skins, its shadow.
+            var player = Build.Tagged(Cube("Player", new Vector3(0, 0.5f, 0), new Vector3(0.8f, 0.8f, 0.8f), null, false), "Žaidėjas");
+            player.AddComponent<Rigidbody>().isKinematic = true;
+            player.AddComponent<AudioSource>();
+            player.AddComponent<PlayerUp>().enabled = false;
+            Build.Object("playerShadow", 0, -0.45f, player.transform).AddComponent<MeshRenderer>();
+            references.Player = player;
+            var character = Build.Object("Žaidėjas", 0, 0, player.transform);
+            character.AddComponent<Animator>();
+            foreach (var skin in new[] { "defaultss", "beachss", "rockerss", "spookyss", "angelss", "astronautss" }) Build.Object(skin, 0, 0, character.transform);
+            references.Žaidėjas = character;
+
+            // The texts and the intro, countdown, ad and menu objects.
+            var canvas = Build.Object("Canvas").transform;
+            references.stageTitle = Label("stageTitle", canvas);
+            references.stageTitle.gameObject.AddComponent<Button>();
+            references.scoreText = Label("scoreText", canvas);
+            references.scoreText.gameObject.AddComponent<Animator>();
+            references.gameModeText = Label("gameModeText", canvas);
+            references.goldText = Label("goldText", canvas);
+            references.goldTextEnd = Label("goldTextEnd", canvas);
+            references.Point = Build.Object("Point", 0, 0, canvas);
+            references.Count = Animated("Count", canvas);
+            references.StageClearCountDown = Label("StageClearCountDown", canvas).gameObject;
+            references.StageClearCountDown.SetActive(false);
+            references.ADS = Build.Object("ADS", 0, 0, canvas);
+            references.LevelNr = Build.Object("LevelNr", 0, 0, canvas);
+            references.ResetI = Build.Object("ResetI", 0, 0, canvas);
+            references.Dead = Build.Object("Dead", 0, 0, canvas);
+            references.Wardrobe = Build.Object("Wardrobe", 0, 0, canvas);
+            references.LvlD = Build.Object("LvlD", 0, 0, canvas);
+            references.LvlE = Build.Object("LvlE", 0, 0, canvas);
+            var scoreEnd = Label("scoreTextEnd", references.Dead.transform);
+            var buttons = Animated("Buttons", canvas).GetComponent<Animator>();
+
+            // The maps, their stages and the level hazards on them.
+            var maps = Build.Object("Maps").transform;
+            var names = new[] { "Default", "Desert", "Winter", "Swamp", "Island", "Spooky", "Heaven", "Space" };
+            var roots = new GameObject[names.Length];
+            for (int i = 0; i < names.Length; i++)
+            {
+                var root = Build.Object(names[i] + "M", 0, 0, maps);
+                root.AddComponent<AudioSource>().mute = true;
+                var map = root.AddComponent<MapScript>();
+                map.mapName = names[i].ToLowerInvariant();
+                map.gravity = -9.81f - i;
+                map.moveTime = 2.5f - 0.1f * i;
+                map.jumpAnimSpeed = 1f + 0.1f * i;
+                map.boardFloorColor = new Color(0.1f * i, 0.5f, 0.5f);
+                map.fallingDangersParticleColor = new Color(1f, 0.1f * i, 0.2f);
+                map.groundPhysicMaterial = new PhysicMaterial { name = names[i] + " ground", bounciness = 0.05f * i };
+                map.stage1 = Build.Object("stage1", 0, 0, root.transform);
+                map.stage2 = Build.Object("stage2", 0, 0, root.transform);
+                map.stage3 = Build.Object("stage3", 0, 0, root.transform);
+                map.DeactivateAllStages();
+                root.SetActive(false);
+                roots[i] = root;
+            }
+            references.DefaultM = roots[0]; references.DesertM = roots[1]; references.WinterM = roots[2]; references.SwampM = roots[3];
+            references.IslandM = roots[4]; references.SpookyM = roots[5]; references.HeavenM = roots[6]; references.SpaceM = roots[7];
+            Transform Stage(int map, int stage) { return roots[map].transform.Find("stage" + stage); }
+
+            references.Lvl3 = Spawner<Lighting>("Lvl3", Stage(1, 1)).gameObject;
+            references.Lvl3.GetComponent<Lighting>().lighting = Prefab("lighting", 1f, typeof(BoxCollider), typeof(LightingDestroy));
+            references.Lvl3.GetComponent<Lighting>().lighting.GetComponent<BoxCollider>().isTrigger = true;
+            references.Lvl6 = Spawner<Ball>("Lvl6", Stage(2, 1)).gameObject;
+            references.Lvl6.GetComponent<Ball>().ball = Prefab("ball", 0.5f, typeof(BoxCollider), typeof(BallDestroy));
+            references.Lvl6.GetComponent<Ball>().ball.GetComponent<BoxCollider>().isTrigger = true;
+            references.Lvl7 = Spawner<Asteroidlvl>("Lvl7", Stage(7, 1)).gameObject;
+            references.Lvl7.GetComponent<Asteroidlvl>().asteroid = RockPrefab();
+            references.Lvl10 = Spawner<VarveklisLvl>("Lvl10", Stage(2, 2)).gameObject;
+            var icicle = Prefab("varveklis", 12f, typeof(Animator));
+            icicle.GetComponent<Animator>().enabled = false;
+            var varveklis = Falling(Build.Object("icicle", 0, 0, icicle.transform), out var icicleBody, out var icicleShadow, out var icicleBurst).AddComponent<Varveklis>();
+            varveklis.gameObject.AddComponent<AudioSource>().enabled = false;
+            varveklis.rigb = icicleBody; varveklis.plane = icicleShadow; varveklis.particles = icicleBurst;
+            varveklis.coll = varveklis.GetComponent<BoxCollider>(); varveklis.varv = icicle;
+            references.Lvl10.GetComponent<VarveklisLvl>().varveklis = icicle;
+            references.Lvl18 = Spawner<BombaLvl>("Lvl18", Stage(1, 2)).gameObject;
+            var bombPrefab = Falling(Prefab("bomb", 12f, typeof(Animator)), out var bombBody, out var bombShadow, out var bombBurst);
+            var bomb = bombPrefab.AddComponent<FallingDanger.Bomb>();
+            bomb.rigb = bombBody; bomb.plane = bombShadow; bomb.particles = bombBurst; bomb.bomba = bombPrefab.GetComponent<Animator>(); bomb.bombz = bombPrefab;
+            bomb.bomba.enabled = false;
+            references.Lvl18.GetComponent<BombaLvl>().bomb = bombPrefab;
+            references.Lvl14 = Spawner<CouldLvl>("Lvl14", Stage(6, 1)).gameObject;
+            references.Lvl14.GetComponent<CouldLvl>().cloud = Prefab("cloud", 3f);
+            references.Lvl4 = Spawner<PlaneLvl>("Lvl4", Stage(6, 2)).gameObject;
+            references.Lvl4.GetComponent<PlaneLvl>().plane = Prefab("plane", 6f);
+            references.Lvl23 = Spawner<HandsLvl>("Lvl23", Stage(5, 1)).gameObject;
+            references.Lvl23.GetComponent<HandsLvl>().trap = Prefab("hands", 0.5f);
+            references.Lvl24 = Spawner<SpiderLvl>("Lvl24", Stage(5, 2)).gameObject;
+            references.Lvl24.GetComponent<SpiderLvl>().spider = Prefab("spider", 8f);
+            references.Blade = Animated("Blade", Stage(3, 1));
+            references.Blade1 = Animated("Blade1", Stage(3, 1));
+            references.Spike = Animated("Spike", Stage(4, 1));
+            references.Spike.AddComponent<BoxCollider>().isTrigger = true;
+            references.Spike.AddComponent<Spike>();
+            references.Cannon = Animated("Cannon", Stage(4, 2));
+            references.GatesM = Animated("GatesM", Stage(0, 2));
+            references.Laser = Animated("Laser", Stage(7, 2));
+            references.Snowman = Animated("Snowman", Stage(2, 3));
+            references.Sharky = Animated("Sharky", Stage(4, 3));
+            references.Chicken = Animated("Chicken", Stage(0, 3));
+            references.LandAnim = Build.Object("LandAnim", 0, 0, Stage(3, 2));
+            references.LandAnim.SetActive(false);
+            var ufo = Build.Object("UFO", 0, 2, Stage(7, 3));
+            ufo.AddComponent<UFO>()._startPos = new Vector3(-2, 2, -2);
+            ufo.SetActive(false);
+            var chicken = Build.Object("chicken", 0, 0.5f, Stage(0, 3));
+            chicken.SetActive(false);
+
+            // The run: the waves, the stage selector, the modes and their sequences.
+            var rock = RockPrefab();
+            // Each wave is its own asset: rocks at the far corner, or rocks at the player.
+            System.Func<WaveSpawnerControl> corner = () => Wave(rock, false, new Vector2(2, 3), new Vector2(2, 3), 2, 0.5f, 0.5f, 0.5f);
+            System.Func<WaveSpawnerControl> targeted = () => Wave(rock, true, Vector2.zero, Vector2.zero, 3, 1f, 1f, 2f);
+            var run = Build.Object("Run");
+            run.AddComponent<FallingStones>().enabled = false;
+            run.AddComponent<StageSelector>();
+            var modes = Build.Object("GameModes");
+            var selector = modes.AddComponent<GameModeSelector>();
+            selector.casual = modes.AddComponent<GameModeProgression>();
+            selector.casual.modeName = "casual";
+            selector.casual.enabled = false;
+            selector.casual.gameModeSettings = new GameModeConfiguration
+            {
+                startAtRandomLevel = false, startAtRandomStage = false, randomLevelSequence = false, randomStageSequence = false,
+                orderedLevelSequence = true, orderedStageSequence = true, mapRoots = roots, waveConfig = Waves(corner(), corner())
+            };
+            selector.challenge = modes.AddComponent<GameModeProgression>();
+            selector.challenge.modeName = "challenge";
+            selector.challenge.enabled = false;
+            selector.challenge.gameModeSettings = new GameModeConfiguration { mapRoots = roots, waveConfig = Waves(targeted(), corner()) };
+
+            var mover = player.AddComponent<JudejimasMobile>();
+            mover.buttons = buttons;
+            mover.UFO = ufo;
+            mover.chicken = chicken;
+            var control = character.AddComponent<AnimatorControl>();
+            control.thePlayer = player;
+            control.jumpSource = player.GetComponent<AudioSource>();
+            control.jumpClip = Build.Clip("jump");
+
+            // The keepers of the score, the ad timer, the gold and the chosen skin and map.
+            var score = Build.Object("Score").AddComponent<Score>();
+            score.scoreText = references.scoreText;
+            score.scoreTextEnd = scoreEnd;
+            Build.Object("PagrValdymas").AddComponent<PagrValdymas>();
+            Build.Object("Gold").AddComponent<GoldScript>();
+            Build.Object("SkinPasirinkimas").AddComponent<SkinPasirinkimas>();
+        }
+    }
+}
