@@ -72,7 +72,7 @@ namespace Host.Scenes
         {
             var b = Ui<Button>(name, parent);
             b.gameObject.AddComponent<Image>().sprite = Blank(name);
-            Label("Text", b.transform, label);
+            if (label != null) Label("Text", b.transform, label);
             return b;
         }
 

@@ -30,13 +30,6 @@ namespace Host.Scenes
             return g;
         }
 
-        static T Ui<T>(string name, Transform parent, string text = "") where T : Component
-        {
-            var c = Build.Ui<T>(name, parent);
-            if (c is Text t) t.text = text;
-            return c;
-        }
-
         static Text Label(string name, Transform parent) { return Build.Label(name, parent); }
 
         /// <summary>A rock of the waves: it kills the player it touches and bursts on the floor.</summary>
@@ -288,6 +281,189 @@ namespace Host.Scenes
             Build.Object("PagrValdymas").AddComponent<PagrValdymas>();
             Build.Object("Gold").AddComponent<GoldScript>();
             Build.Object("SkinPasirinkimas").AddComponent<SkinPasirinkimas>();
+            Build.Object("MapPasirinkimas").AddComponent<MapPasirinkimas>();
+            BuildMenus(references, mover);
+        }
+
+        /// <summary>A button and the handler its onClick is wired to, as the editor wires it.</summary>
+        static Button Wired(string name, Transform parent, UnityEngine.Events.UnityAction onClick, string label = "")
+        {
+            var b = Build.Button(name, parent, label);
+            b.onClick.AddListener(onClick);
+            return b;
+        }
+
+        static Text Status(Transform parent, bool active)
+        {
+            var t = Label("Status", parent);
+            t.gameObject.SetActive(active);
+            return t;
+        }
+
+        /// <summary>The death menu with the map shop and the level panels; the wardrobe with the
+        /// skin shop; the level changer prompts.</summary>
+        static void BuildMenus(FD_References references, JudejimasMobile mover)
+        {
+            var dead = references.Dead.transform;
+            var mapChange = Build.Object("MapChange", 0, 0, dead);
+            mapChange.SetActive(false);
+
+            // The map previews: a map's button selects it once bought; its lock image carries the buy button.
+            var maps = Build.Object("Maps", 0, 0, dead).transform;
+            GameObject Preview(string name, out GameObject lockImage)
+            {
+                var preview = Build.Button(name, maps, name).gameObject;
+                preview.GetComponent<Button>().enabled = false;
+                lockImage = Build.Ui<Image>(name + "100", preview.transform).gameObject;
+                return preview;
+            }
+            // The buying scripts keep their map's purchase on an object that is always there.
+            var shop = Build.Object("MapShop", 0, 0, dead).transform;
+            T Buy<T>(GameObject lockImage, System.Func<T, UnityEngine.Events.UnityAction> handler) where T : MonoBehaviour
+            {
+                var script = Build.Object(typeof(T).Name, 0, 0, shop).AddComponent<T>();
+                Build.Button("Buy", lockImage.transform, "").onClick.AddListener(handler(script));
+                return script;
+            }
+            references.Default = Build.Button("Default", maps, "Default").gameObject;
+            var defaultMap = references.Default.AddComponent<Default>();
+            defaultMap.mapCh = mapChange;
+            references.Default.GetComponent<Button>().onClick.AddListener(defaultMap.DefaultM);
+
+            references.Desert = Preview("Desert", out references.Desert100);
+            var desert = references.Desert.AddComponent<Desert>(); desert.mapCh = mapChange;
+            references.Desert.GetComponent<Button>().onClick.AddListener(desert.DesertM);
+            var desertBuy = Buy<DesertPirkti>(references.Desert100, x => x.PirktiP);
+            desertBuy.goldText = references.goldText; desertBuy.goldTextEnd = references.goldTextEnd;
+
+            references.Winter = Preview("Winter", out references.Winter100);
+            var winter = references.Winter.AddComponent<Winter>(); winter.mapCh = mapChange;
+            references.Winter.GetComponent<Button>().onClick.AddListener(winter.WintertM);
+            var winterBuy = Buy<WinterPirkti>(references.Winter100, x => x.PirktiP);
+            winterBuy.goldText = references.goldText; winterBuy.goldTextEnd = references.goldTextEnd;
+
+            references.Swamp = Preview("Swamp", out references.Swamp100);
+            var swamp = references.Swamp.AddComponent<Swamp>(); swamp.mapCh = mapChange;
+            references.Swamp.GetComponent<Button>().onClick.AddListener(swamp.SwampM);
+            var swampBuy = Buy<SwampPirkti>(references.Swamp100, x => x.PirktiP);
+            swampBuy.goldText = references.goldText; swampBuy.goldTextEnd = references.goldTextEnd;
+
+            references.Island = Preview("Island", out references.Island100);
+            var island = references.Island.AddComponent<Island>(); island.mapCh = mapChange;
+            references.Island.GetComponent<Button>().onClick.AddListener(island.IslandM);
+            var islandBuy = Buy<IslandPirkti>(references.Island100, x => x.PirktiP);
+            islandBuy.goldText = references.goldText; islandBuy.goldTextEnd = references.goldTextEnd;
+
+            references.Spooky = Preview("Spooky", out references.Spooky100);
+            var spooky = references.Spooky.AddComponent<Spooky>(); spooky.mapCh = mapChange;
+            references.Spooky.GetComponent<Button>().onClick.AddListener(spooky.SpookyM);
+            var spookyBuy = Buy<SpookyPirkti>(references.Spooky100, x => x.PirktiP);
+            spookyBuy.goldText = references.goldText; spookyBuy.goldTextEnd = references.goldTextEnd;
+
+            references.Heaven = Preview("Heaven", out references.Heaven100);
+            var heaven = references.Heaven.AddComponent<Heaven>(); heaven.mapCh = mapChange;
+            references.Heaven.GetComponent<Button>().onClick.AddListener(heaven.HeavenM);
+            var heavenBuy = Buy<HeavenPirkti>(references.Heaven100, x => x.PirktiP);
+            heavenBuy.goldText = references.goldText; heavenBuy.goldTextEnd = references.goldTextEnd;
+
+            references.Space = Preview("Space", out references.Space100);
+            var space = references.Space.AddComponent<FallingDanger.Space>(); space.mapCh = mapChange;
+            references.Space.GetComponent<Button>().onClick.AddListener(space.SpaceM);
+            var spaceBuy = Buy<SpacePirkti>(references.Space100, x => x.PirktiP);
+            spaceBuy.goldText = references.goldText; spaceBuy.goldTextEnd = references.goldTextEnd;
+
+            var mapRight = Build.Button("MapRight", dead, ">").gameObject.AddComponent<DesineButton>();
+            mapRight.GetComponent<Button>().onClick.AddListener(mapRight.Desine);
+            var mapLeft = Build.Button("MapLeft", dead, "<").gameObject.AddComponent<KaireButton>();
+            mapLeft.GetComponent<Button>().onClick.AddListener(mapLeft.Kaire);
+
+            // The level panels: the level display on (LvlE) or off (LvlD).
+            var off = Build.Object("LevelOff", 0, 0, dead);
+            off.SetActive(false);
+            var levelEnable = references.LvlE.AddComponent<LvlE>();
+            levelEnable.mapB = maps.gameObject; levelEnable.mapCh = mapChange;
+            Build.Label("Text", references.LvlE.transform);
+            references.LvlE.AddComponent<Button>().onClick.AddListener(levelEnable.LevelEnable);
+            var levelDisable = references.LvlD.AddComponent<LvlD>();
+            levelDisable.mapB = maps.gameObject; levelDisable.mapCh = mapChange; levelDisable.off = off;
+            Build.Label("Text", references.LvlD.transform);
+            references.LvlD.AddComponent<Button>().onClick.AddListener(levelDisable.LevelDisable);
+
+            // The wardrobe: the skin thumbnails and their tiles in an unlock chain, and its arrows.
+            var wardrobe = references.Wardrobe.transform;
+            Wired("OpenWardrobe", dead, () => { references.Wardrobe.SetActive(true); references.Dead.SetActive(false); }, "Skins");
+            var exit = Build.Button("ExitWardrobe", wardrobe, "Back").gameObject.AddComponent<ExitSkins>();
+            exit.GetComponent<Button>().onClick.AddListener(exit.ExitSkinsB);
+            var thumbnails = new[] { "defaults", "beachs", "rockers", "spookys", "angels", "astronauts" };
+            var objects = new GameObject[thumbnails.Length];
+            for (int i = 0; i < thumbnails.Length; i++) objects[i] = Build.Ui<Image>(thumbnails[i], wardrobe).gameObject;
+            references.defaults = objects[0]; references.beachs = objects[1]; references.rockers = objects[2];
+            references.spookys = objects[3]; references.angels = objects[4]; references.astronauts = objects[5];
+
+            GameObject Tile(string name, out GameObject price)
+            {
+                var tile = Build.Button(name, wardrobe, null);
+                tile.enabled = false;
+                price = Build.Ui<Image>(name.Substring(0, name.Length - 1) + "50", tile.transform).gameObject;
+                Label("Price", price.transform);
+                Status(tile.transform, false);
+                return tile.gameObject;
+            }
+            T Skin<T>(GameObject tile, System.Func<T, UnityEngine.Events.UnityAction> handler) where T : MonoBehaviour
+            {
+                var script = tile.AddComponent<T>();
+                tile.GetComponent<Button>().onClick.AddListener(handler(script));
+                return script;
+            }
+            T SkinBuy<T>(GameObject price, System.Func<T, UnityEngine.Events.UnityAction> handler) where T : MonoBehaviour
+            {
+                var script = price.AddComponent<T>();
+                price.AddComponent<Button>().onClick.AddListener(handler(script));
+                return script;
+            }
+            references.DefaultB = Build.Button("DefaultB", wardrobe, null).gameObject;
+            Label("Status", references.DefaultB.transform);
+            Skin<Defaultskin>(references.DefaultB, x => x.defaultB);
+            references.BeachB = Tile("BeachB", out references.Beach50);
+            Skin<Beachskin>(references.BeachB, x => x.beachB);
+            var beachBuy = SkinBuy<BeachSkinPirkti>(references.Beach50, x => x.PirktiP);
+            beachBuy.goldText = references.goldText; beachBuy.goldTextEnd = references.goldTextEnd;
+            references.RockerB = Tile("RockerB", out references.Rocker50);
+            Skin<RockerSkin>(references.RockerB, x => x.rockerB);
+            var rockerBuy = SkinBuy<RockerSkinPirkti>(references.Rocker50, x => x.PirktiP);
+            rockerBuy.goldText = references.goldText; rockerBuy.goldTextEnd = references.goldTextEnd;
+            references.SpookyB = Tile("SpookyB", out references.Spooky50);
+            Skin<SpookySkin>(references.SpookyB, x => x.spookyB);
+            var spookyBuySkin = SkinBuy<SpookySkinPirkti>(references.Spooky50, x => x.PirktiP);
+            spookyBuySkin.goldText = references.goldText; spookyBuySkin.goldTextEnd = references.goldTextEnd;
+            references.AngelB = Tile("AngelB", out references.Angel50);
+            Skin<Angelskin>(references.AngelB, x => x.angelB);
+            var angelBuy = SkinBuy<AngelSkinPirkti>(references.Angel50, x => x.PirktiP);
+            angelBuy.goldText = references.goldText; angelBuy.goldTextEnd = references.goldTextEnd;
+            references.AstronautB = Tile("AstronautB", out references.Astronaut50);
+            Skin<Astronautskin>(references.AstronautB, x => x.astronautB);
+            var astronautBuy = SkinBuy<AstronautSkinPirkti>(references.Astronaut50, x => x.PirktiP);
+            astronautBuy.goldText = references.goldText; astronautBuy.goldTextEnd = references.goldTextEnd;
+
+            var skinRight = Build.Button("SkinRight", wardrobe, ">").gameObject.AddComponent<Desine>();
+            skinRight.GetComponent<Button>().onClick.AddListener(skinRight.Desines);
+            var skinLeft = Build.Button("SkinLeft", wardrobe, "<").gameObject.AddComponent<Kaire>();
+            skinLeft.GetComponent<Button>().onClick.AddListener(skinLeft.Kaires);
+            references.Wardrobe.SetActive(false);
+
+            // The level changer prompt: it locks the mover until its exit is chosen.
+            var prompt = Build.Object("LevelPrompt", 0, 0, references.Dead.transform.parent);
+            var swipeHint = Build.Object("SwipeHint", 0, 0, prompt.transform);
+            var choices = Build.Object("LevelChoices", 0, 0, prompt.transform);
+            choices.SetActive(false);
+            var changerText = Label("LevelChanger", prompt.transform);
+            var changer = changerText.gameObject.AddComponent<LevelChanger>();
+            var exitLevel = Build.Button("ExitLevel", prompt.transform, "Done").gameObject.AddComponent<ExitLevl>();
+            exitLevel.GetComponent<Button>().onClick.AddListener(exitLevel.Changer);
+            exitLevel.off = choices; exitLevel.txt = changerText.gameObject;
+            exitLevel.gameObject.SetActive(false);
+            changer.on = choices; changer.exit = exitLevel.gameObject; changer.swipe = swipeHint; changer.resetI = references.ResetI;
+            changerText.gameObject.AddComponent<Button>().onClick.AddListener(changer.Changer);
         }
     }
 }

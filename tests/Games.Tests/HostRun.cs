@@ -1,5 +1,9 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -24,8 +28,22 @@ namespace Games.Tests
             Environment.SetEnvironmentVariable("GAMES_DATA_DIR", data);
             Environment.SetEnvironmentVariable("PLAYFAB_CONTENT_URL", null);
             beforeStart?.Invoke(data);
+            ReloadScripts();
             Session = new Session(Output);
             Assert.True(Session.Start(scene));
+        }
+
+        /// <summary>The project's static fields as the program starts with them.</summary>
+        static readonly Dictionary<FieldInfo, object> initialStatics = typeof(Constant).Assembly.GetTypes()
+            .Where(t => !t.IsGenericTypeDefinition)
+            .SelectMany(t => { RuntimeHelpers.RunClassConstructor(t.TypeHandle); return t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic); })
+            .Where(f => !f.IsLiteral && !f.IsInitOnly)
+            .ToDictionary(f => f, f => f.GetValue(null));
+
+        /// <summary>Gives the project's scripts fresh static fields, as a new start of the program does.</summary>
+        static void ReloadScripts()
+        {
+            foreach (var kv in initialStatics) kv.Key.SetValue(null, kv.Value);
         }
 
         public HostRun Do(params string[] lines)

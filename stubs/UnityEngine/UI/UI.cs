@@ -83,7 +83,12 @@ namespace UnityEngine.UI
     {
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
-        public void HostClick() { if (IsInteractable()) onClick.Invoke(); }
+        /// <summary>A press reaches the button through its graphic: a hidden one takes none.</summary>
+        public void HostClick()
+        {
+            var graphic = GetComponent<Graphic>();
+            if (IsInteractable() && (graphic == null || graphic.enabled)) onClick.Invoke();
+        }
     }
 
     public class Toggle : Selectable, IHostClickable
