@@ -55,7 +55,7 @@ namespace JumpingSky
 		public List<GameObject> arrLeaf;				//mang laef
 		public ArrayList gameRainArr;					//mang mua
 		
-		public enum GameSate { PLAYING, REPLAY, GAMEOVER, PAUSEINGAME,PAUSE };
+		public enum GameSate { PLAYING, REPLAY, GAMEOVER, PAUSEINGAME,PAUSE, RUNNING = PLAYING, INGAME = PLAYING };
 		#endregion
 		private void OnApplicationPause(bool pauseStatus) 
 		{

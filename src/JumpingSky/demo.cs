@@ -97,7 +97,7 @@ namespace JumpingSky
 			, float delay
 			, Keyframe[] arr
 			, int PlayStyle
-		, EventDelegate eventCallBack){
+		, EventDelegate eventCallBack = null){
 
 			TweenAlpha ply = TargetObject.AddComponent<TweenAlpha> ();
 			ply.animationCurve = new AnimationCurve (arr);

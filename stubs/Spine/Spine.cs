@@ -59,8 +59,15 @@ namespace Spine.Unity
 {
     public class SkeletonAnimation : MonoBehaviour, UnityEngine.Hosting.ICloneHook
     {
-        public string AnimationName;
+        string animationName;
         public bool loop;
+        /// <summary>Setting it plays that animation on track 0.</summary>
+        public string AnimationName
+        {
+            get { return animationName; }
+            set { animationName = value; if (started && !string.IsNullOrEmpty(value)) state.SetAnimation(0, value, loop); }
+        }
+        bool started;
         public float timeScale = 1f;
         public Skeleton skeleton = new Skeleton();
         public AnimationState state = new AnimationState();
@@ -71,6 +78,7 @@ namespace Spine.Unity
 
         void Start()
         {
+            started = true;
             if (!string.IsNullOrEmpty(AnimationName)) state.SetAnimation(0, AnimationName, loop);
         }
 

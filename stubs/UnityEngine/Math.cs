@@ -1,6 +1,7 @@
 // Stand-in for the engine's math types: Vector2, Vector3, Quaternion, Color, Mathf, Random, Rect, Bounds.
 using System;
 using System.Globalization;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -279,6 +280,35 @@ namespace UnityEngine
         public bool Intersects(Bounds o)
         {
             return min.x <= o.max.x && max.x >= o.min.x && min.y <= o.max.y && max.y >= o.min.y && min.z <= o.max.z && max.z >= o.min.z;
+        }
+    }
+}
+
+namespace UnityEngine
+{
+    public struct Keyframe
+    {
+        public float time, value;
+        public Keyframe(float time, float value) { this.time = time; this.value = value; }
+    }
+
+    /// <summary>A curve through its keys, straight between them.</summary>
+    public class AnimationCurve
+    {
+        public Keyframe[] keys;
+        public AnimationCurve(params Keyframe[] keys) { this.keys = keys.OrderBy(k => k.time).ToArray(); }
+        public int length { get { return keys.Length; } }
+        public float Evaluate(float time)
+        {
+            if (keys.Length == 0) return 0;
+            if (time <= keys[0].time) return keys[0].value;
+            for (int i = 1; i < keys.Length; i++)
+                if (time <= keys[i].time)
+                {
+                    var a = keys[i - 1]; var b = keys[i];
+                    return b.time == a.time ? b.value : a.value + (b.value - a.value) * (time - a.time) / (b.time - a.time);
+                }
+            return keys[keys.Length - 1].value;
         }
     }
 }

@@ -1,0 +1,74 @@
+using System;
+using UnityEngine;
+using AppStore;
+
+/// <summary>
+/// Buys the games' in-app products through the app store and tells the games what was bought or
+/// restored.
+/// </summary>
+public class InAppPurchase : MonoBehaviour
+{
+	public const string RemoveAdsProduct = "remove_ads";
+	public const string PackProduct = "diamond_pack";
+	public const string Section3Product = "section_3";
+	public const string Section4Product = "section_4";
+
+	public delegate void OnRemoveAd();
+	public delegate void OnRestore();
+
+	public static event OnRemoveAd onRemoveAd;
+	public static event OnRestore onRestore;
+	public static event Action onPurchasePack;
+	public static event Action onPurchaseFail;
+
+	public void removeAds()
+	{
+		Buy(RemoveAdsProduct, () => { if (onRemoveAd != null) onRemoveAd(); });
+	}
+
+	/// <summary>
+	/// Restores the products bought before: a bought ad removal is told to onRestore.
+	/// </summary>
+	public void querryItem()
+	{
+		AppStoreStandIn.Restore(owned =>
+		{
+			if (Array.IndexOf(owned, RemoveAdsProduct) >= 0 && onRestore != null)
+			{
+				onRestore();
+			}
+		});
+	}
+
+	public void buyPack()
+	{
+		Buy(PackProduct, () => { if (onPurchasePack != null) onPurchasePack(); });
+	}
+
+	public void buySection3()
+	{
+		Buy(Section3Product, () => { if (onPurchasePack != null) onPurchasePack(); });
+	}
+
+	public void buySection4()
+	{
+		Buy(Section4Product, () => { if (onPurchasePack != null) onPurchasePack(); });
+	}
+
+	void Buy(string product, Action bought)
+	{
+		AppStoreStandIn.Purchase(product, (ok, reason) =>
+		{
+			if (ok)
+			{
+				bought();
+				return;
+			}
+			Debug.Log("Purchase of " + product + " failed: " + reason);
+			if (onPurchaseFail != null)
+			{
+				onPurchaseFail();
+			}
+		});
+	}
+}
