@@ -15,6 +15,7 @@ namespace Host.Scenes
             ISawZombieScenes.Register();
             CapsulesScenes.Register();
             FallingDangerScenes.Register();
+            JumpingSkyScenes.Register();
         }
     }
 }

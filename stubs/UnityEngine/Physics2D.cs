@@ -198,11 +198,13 @@ namespace UnityEngine
             return Math.Abs(d.x) <= ea.x + eb.x && Math.Abs(d.y) <= ea.y + eb.y;
         }
 
-        /// <summary>One fixed step: move the bodies, then send the contact messages.</summary>
+        /// <summary>One fixed step: move the bodies, land the falling ones, then send the contact messages.</summary>
         internal static void Simulate(float dt)
         {
+            var moved = new Dictionary<Rigidbody2D, float>();
             foreach (var body in Engine.LiveObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<Rigidbody2D>()).ToArray())
             {
+                moved[body] = body.transform.position.y;
                 if (!body.simulated || body.bodyType == RigidbodyType2D.Static) continue;
                 if (body.bodyType == RigidbodyType2D.Dynamic) body.velocity += gravity * body.gravityScale * dt;
                 if ((body.constraints & RigidbodyConstraints2D.FreezePositionX) != 0) body.velocity = new Vector2(0, body.velocity.y);
@@ -210,6 +212,7 @@ namespace UnityEngine
                 if (body.velocity.sqrMagnitude > 0) body.transform.position += (Vector3)(body.velocity * dt);
             }
             var live = Live().ToArray();
+            Land(moved, live);
             var now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < live.Length; i++)
                 for (int j = i + 1; j < live.Length; j++)
@@ -225,6 +228,30 @@ namespace UnityEngine
             foreach (var pair in contacts.Where(p => !now.Contains(p)).ToArray()) Send(pair, "Exit");
             contacts.Clear();
             foreach (var p in now) contacts.Add(p);
+        }
+
+        /// <summary>The one collision response: a dynamic body falling onto a solid that is static or
+        /// kinematic comes to rest on its top.</summary>
+        static void Land(Dictionary<Rigidbody2D, float> startY, Collider2D[] live)
+        {
+            foreach (var kv in startY)
+            {
+                var body = kv.Key;
+                if (body.destroyed || body.bodyType != RigidbodyType2D.Dynamic || !body.simulated || body.velocity.y > 0) continue;
+                var rise = body.transform.position.y - kv.Value;
+                foreach (var c in live.Where(c => !c.isTrigger && c.attachedRigidbody == body))
+                    foreach (var solid in live)
+                    {
+                        if (solid.isTrigger || solid == c) continue;
+                        var rb = solid.attachedRigidbody;
+                        if (rb != null && rb.bodyType == RigidbodyType2D.Dynamic) continue;
+                        if (ignoredLayers.Contains((c.gameObject.layer, solid.gameObject.layer)) || !Overlaps(c, solid)) continue;
+                        float top = solid.Center.y + solid.Extents.y, bottom = c.Center.y - c.Extents.y;
+                        if (bottom - rise < top - 1e-3f) continue;
+                        body.transform.position += new Vector3(0, top - bottom, 0);
+                        body.velocity = new Vector2(body.velocity.x, 0);
+                    }
+            }
         }
 
         static void Send((Collider2D, Collider2D) pair, string phase)

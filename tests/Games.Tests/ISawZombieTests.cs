@@ -34,7 +34,7 @@ namespace Games.Tests
             var zombie = run.Find("ZombieA");
             Assert.Equal("die 2", Animation(zombie));
             run.Do("wait 0.6");
-            Assert.True(run.Find("BladeB").transform.position.y < -1f);
+            Assert.True(run.Find("BladeB").transform.position.y < 1.5f);
             Assert.Equal(1, zombie.GetComponents<AudioSource>().Sum(a => a.plays));
             Assert.Contains(Skin(zombie), new[] { "da xam", "da xanh", "toc do", "toc vang" });
             Assert.Equal("idle", Animation(run.Find("ZombieB")));
