@@ -9,6 +9,9 @@ namespace Host
     {
         public static int Main(string[] args)
         {
+            // The games' score server runs beside the program unless the setting names one.
+            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAMES_SCORE_SERVER")))
+                Environment.SetEnvironmentVariable("GAMES_SCORE_SERVER", ScoreServer.ScoreServerStandIn.Start());
             var session = new Session(Console.Out);
             var scene = args.Length > 0 ? args[0] : Scenes.SceneList.First;
             if (!session.Start(scene))

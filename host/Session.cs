@@ -115,7 +115,7 @@ namespace Host
         void Type(string spec, string text)
         {
             var g = Resolve(spec, false);
-            var field = g == null ? null : g.GetComponent<UnityEngine.UI.InputField>();
+            var field = g == null ? null : g.GetComponent<IHostTypable>();
             if (field != null) field.HostType(text);
             Engine.Step();
         }

@@ -18,6 +18,7 @@ namespace Host.Scenes
         public static void Register()
         {
             Engine.RegisterScene(Play, BuildPlay);
+            RegisterMenus();
         }
 
         /// <summary>The leaves' layer: the landing rays and the fire's ray look for it.</summary>

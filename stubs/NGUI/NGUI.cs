@@ -1,6 +1,6 @@
 // Stand-in for the NGUI user-interface library: widgets keep their values (text, sprite, alpha,
-// slider value) for the host's `show`; a UIButton answers the host's `click` with its onClick
-// delegates and the OnClick message; tweens play over unscaled time (as NGUI's do) and call their
+// slider value) for the host's `show`; the host's `click` runs a UIButton's onClick delegates and
+// sends the OnClick message, as NGUI's camera does; tweens play over unscaled time (as NGUI's do) and call their
 // onFinished delegates; a grid keeps its children; centring on a child tells its listeners.
 using System;
 using System.Collections.Generic;
@@ -73,7 +73,6 @@ public class UIButton : MonoBehaviour, IHostClickable
     {
         if (!isEnabled) return;
         EventDelegate.Execute(onClick);
-        gameObject.SendMessage("OnClick");
     }
 
     public override string HostState() { return Camera.Join(base.HostState(), isEnabled ? "" : "not enabled"); }
@@ -87,6 +86,19 @@ public class UISlider : UIWidget
 }
 
 public class UIScrollView : MonoBehaviour { }
+
+/// <summary>A text input: what is typed goes to its label; a disabled collider takes no typing.</summary>
+public class UIInput : MonoBehaviour, IHostTypable
+{
+    public UILabel label;
+    public string value { get { return label == null ? "" : label.text; } set { if (label != null) label.text = value; } }
+    public void HostType(string text)
+    {
+        var collider = GetComponent<Collider>();
+        if (collider != null && !collider.enabled) return;
+        value = text;
+    }
+}
 
 public class UIGrid : MonoBehaviour
 {
@@ -126,6 +138,16 @@ public class UICenterOnChild : MonoBehaviour
 
     public void Recenter() { if (centeredObject != null) CenterOn(centeredObject.transform); }
     public override string HostState() { return Camera.Join(base.HostState(), "centered " + (centeredObject == null ? "none" : centeredObject.name)); }
+}
+
+/// <summary>A click centres its scroll view's grid on this child.</summary>
+public class UICenterOnClick : MonoBehaviour
+{
+    void OnClick()
+    {
+        var center = GetComponentInParent<UICenterOnChild>();
+        if (center != null) center.CenterOn(transform);
+    }
 }
 
 public abstract class UITweener : MonoBehaviour

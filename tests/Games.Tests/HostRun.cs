@@ -29,6 +29,8 @@ namespace Games.Tests
             Environment.SetEnvironmentVariable("PLAYFAB_CONTENT_URL", null);
             beforeStart?.Invoke(data);
             ReloadScripts();
+            Environment.SetEnvironmentVariable("GAMES_SCORE_SERVER", ScoreServer.ScoreServerStandIn.Start());
+            ScoreServer.ScoreServerStandIn.Clear();
             Session = new Session(Output);
             Assert.True(Session.Start(scene));
         }

@@ -11,6 +11,12 @@ namespace UnityEngine.Hosting
         void HostClick();
     }
 
+    /// <summary>A stand-in component that takes typed text itself (an input field).</summary>
+    public interface IHostTypable
+    {
+        void HostType(string text);
+    }
+
     public static class HostActions
     {
         public static void Click(GameObject g)
@@ -29,6 +35,7 @@ namespace UnityEngine.Hosting
                 Engine.Call(b, "OnMouseDown");
                 Engine.Call(b, "OnMouseUp");
                 Engine.Call(b, "OnMouseUpAsButton");
+                Engine.Call(b, "OnClick");
             }
         }
     }

@@ -132,6 +132,8 @@ namespace UnityEngine.Networking
         internal bool Poll()
         {
             if (isDone) return true;
+            // A frame takes its real time while a request is in flight, as on a device.
+            if (pending != null && !pending.IsCompleted) pending.Wait(16);
             if (pending == null || !pending.IsCompleted) return false;
             if (pending.IsFaulted || pending.IsCanceled) { Fail(pending.Exception?.InnerException?.Message ?? "Request timeout"); return true; }
             var response = pending.Result;

@@ -110,7 +110,7 @@ namespace UnityEngine.UI
         public float value { get { return v; } set { v = Mathf.Clamp(value, minValue, maxValue); onValueChanged.Invoke(v); } }
     }
 
-    public class InputField : Selectable
+    public class InputField : Selectable, IHostTypable
     {
         [Serializable] public class SubmitEvent : UnityEvent<string> { }
         [Serializable] public class OnChangeEvent : UnityEvent<string> { }
