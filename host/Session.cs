@@ -64,6 +64,12 @@ namespace Host
                 case "pinch": Pinch(new Vector2(F(a[0]), F(a[1])), F(a[2]), F(a[3]), F(a[4])); break;
                 case "scroll": HostInput.SetAxis("Mouse ScrollWheel", F(a[0])); Engine.Step(); break;
                 case "type": Type(a[0], line.Substring(line.IndexOf(a[0], line.IndexOf("type", StringComparison.Ordinal) + 4, StringComparison.Ordinal) + a[0].Length).Trim()); break;
+                case "console":
+                    var answer = Opencoding.CommandHandlerSystem.CommandHandlers.Run(line.Substring(line.IndexOf("console", StringComparison.Ordinal) + 7).Trim());
+                    if (answer != "") output.WriteLine(answer);
+                    Engine.Step();
+                    break;
+                case "drag": Drag(string.Join(" ", a.Take(a.Length - 3)), new Vector2(F(a[a.Length - 3]), F(a[a.Length - 2])), F(a[a.Length - 1])); break;
                 case "net": HostInput.SetOnline(a[0] == "online"); Engine.Step(); break;
                 case "scene": SceneManager.LoadScene(a[0]); Engine.Step(); Engine.Step(); break;
                 case "show": Show(string.Join(" ", a)); break;
@@ -117,6 +123,25 @@ namespace Host
             var g = Resolve(spec, false);
             var field = g == null ? null : g.GetComponent<IHostTypable>();
             if (field != null) field.HostType(text);
+            Engine.Step();
+        }
+
+        /// <summary>A pointer drag on an object: begin, move by delta over the time, end.</summary>
+        void Drag(string spec, Vector2 delta, float seconds)
+        {
+            var g = Resolve(spec, false);
+            if (g == null) { Engine.Step(); return; }
+            var n = Frames(seconds);
+            var pointer = new UnityEngine.EventSystems.PointerEventData(null) { delta = Vector2.zero };
+            foreach (var h in g.GetComponents<UnityEngine.EventSystems.IBeginDragHandler>()) h.OnBeginDrag(pointer);
+            Engine.Step();
+            for (int k = 0; k < n; k++)
+            {
+                pointer = new UnityEngine.EventSystems.PointerEventData(null) { delta = delta / n };
+                foreach (var h in g.GetComponents<UnityEngine.EventSystems.IDragHandler>()) h.OnDrag(pointer);
+                Engine.Step();
+            }
+            foreach (var h in g.GetComponents<UnityEngine.EventSystems.IEndDragHandler>()) h.OnEndDrag(pointer);
             Engine.Step();
         }
 

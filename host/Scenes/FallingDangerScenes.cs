@@ -279,7 +279,6 @@ namespace Host.Scenes
             score.scoreText = references.scoreText;
             score.scoreTextEnd = scoreEnd;
             Build.Object("PagrValdymas").AddComponent<PagrValdymas>();
-            Build.Object("Gold").AddComponent<GoldScript>();
             Build.Object("SkinPasirinkimas").AddComponent<SkinPasirinkimas>();
             Build.Object("MapPasirinkimas").AddComponent<MapPasirinkimas>();
             BuildMenus(references, mover);

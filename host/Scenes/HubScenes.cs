@@ -38,6 +38,8 @@ namespace Host.Scenes
             installer.gameContextPrefab = GameContextPrefab();
             context.Installers.Add(installer);
             var loader = Build.Object("GameLoaderManager", 0, 0, root.transform).AddComponent<GameLoaderManager>();
+            // The console stays with the app across scene loads, so that it reaches the games too.
+            Build.Object("TouchConsole", 0, 0, root.transform).AddComponent<TouchConsoleCommands>();
             root.AddComponent<ZenjectBinding>().Components = new Component[] { loader };
             return root;
         }
@@ -88,10 +90,59 @@ namespace Host.Scenes
             Build.Button("OpenSettings", home, "Settings").onClick.AddListener(() => settings.SetActive(true));
             Build.Button("CloseSettings", settings.transform, "Close").onClick.AddListener(() => settings.SetActive(false));
 
+            BuildHomeComponents(home);
+
             var bar = Build.Panel<UIPanelControl>("NavigationBar", canvas, true);
             var navigation = bar.gameObject.AddComponent<AutoShowNavigationBar>();
             navigation.eventSystemPrefab = Build.Prefab("EventSystem");
             navigation.eventSystemPrefab.AddComponent<EventSystem>();
+        }
+
+        /// <summary>The home panel's small components: the two swiped pages, the scroll area, the
+        /// object selector, a canvas group panel, the orientation, the audio settings and stopper,
+        /// the animation sounds, and a rising-water floor with its hazards.</summary>
+        static void BuildHomeComponents(Transform home)
+        {
+            var pages = Build.Object("Pages", 0, 0, home);
+            pages.AddComponent<UniRx.Triggers.ObservableBeginDragTrigger>();
+            pages.AddComponent<UniRx.Triggers.ObservableDragTrigger>();
+            var swipe = pages.AddComponent<TwoPageVerticalSwipe>();
+            swipe.panelTop = Build.Panel<UIPanelControl>("TopPage", pages.transform, true);
+            swipe.panelBottom = Build.Panel<UIPanelControl>("BottomPage", pages.transform, false);
+
+            var scroll = Build.Object("ScrollArea", 0, 0, home);
+            scroll.AddComponent<ScrollRect>();
+            scroll.AddComponent<ScrollAreaStartPosition>();
+
+            var widget = Build.Prefab("SelectorWidget");
+            var widgetScript = widget.AddComponent<ObjectSelectorPanelWidget>();
+            widgetScript.OnSelected = new ObjectSelectorPanelWidget.SelectedEvent();
+            widget.AddComponent<Image>();
+            widget.AddComponent<Button>().onClick.AddListener(widgetScript.Press);
+            var panel = Build.Object("Selector", 0, 0, home);
+            panel.SetActive(false);
+            var selector = panel.AddComponent<ObjectSelectorPanel>();
+            selector.selectorWidgetPrefab = widget;
+            selector.selectableObjects = new[] { Build.Object("Option0", 0, 0, home), Build.Object("Option1", 0, 0, home) };
+            selector.selectionListeners = new UnityEngine.Events.UnityEvent<GameObject>();
+            panel.SetActive(true);
+
+            Build.Panel<CanvasGroupControl>("GroupPanel", home, true);
+            Build.Object("Orientation", 0, 0, home).AddComponent<SetScreenOrientation>().orientation = ScreenOrientation.Portrait;
+            var audio = Build.Object("Audio", 0, 0, home);
+            audio.AddComponent<AudioSettingsService>();
+            var sounds = audio.AddComponent<AnimationSounds>();
+            sounds.splash = audio.AddComponent<AudioSource>();
+            sounds.splash2 = audio.AddComponent<AudioSource>();
+            sounds.die = audio.AddComponent<AudioSource>();
+            var stopper = Build.Object("StopAllAudio", 0, 0, home);
+            stopper.SetActive(false);
+            stopper.AddComponent<StopAllAudio>();
+            var floor = Build.Object("RisingWater", 0, 0, home);
+            floor.SetActive(false);
+            floor.AddComponent<RisingWaterFloor>().triggerInterval = 2f;
+            for (int i = 0; i < 3; i++) Build.Object("Hazard" + i, 0, 0, floor.transform).AddComponent<TriggerAnimator>();
+            floor.SetActive(true);
         }
 
         static InputField ValidatedInput(string name, Transform parent, string pattern, out ValidatedInputField validator, bool interactable = false)

@@ -3,21 +3,14 @@ using UnityEngine;
 namespace FallingDanger
 {
 	/// <summary>
-	/// The player's gold, which buys maps and skins; saved every frame and restored at start, like
-	/// the other saved values of the game.
+	/// The player's gold, which buys maps and skins; kept saved ("goldPref") as it changes.
 	/// </summary>
-	public class GoldScript : MonoBehaviour
+	public static class GoldScript
 	{
-		public static int gold;
-
-		void Start()
+		public static int gold
 		{
-			gold = PlayerPrefs.GetInt("goldPref");
-		}
-
-		void Update()
-		{
-			PlayerPrefs.SetInt("goldPref", gold);
+			get { return PlayerPrefs.GetInt("goldPref"); }
+			set { PlayerPrefs.SetInt("goldPref", value); }
 		}
 	}
 }

@@ -50,7 +50,14 @@ namespace UnityEngine
         public static T FindObjectOfType<T>() where T : Object { return Engine.FindObjectsOfType(typeof(T), false).OfType<T>().FirstOrDefault(); }
         public static Object FindObjectOfType(Type type) { return Engine.FindObjectsOfType(type, false).FirstOrDefault(); }
         public static T[] FindObjectsOfType<T>() where T : Object { return Engine.FindObjectsOfType(typeof(T), false).OfType<T>().ToArray(); }
-        public static Object[] FindObjectsOfType(Type type) { return Engine.FindObjectsOfType(type, false).ToArray(); }
+        /// <summary>The array's element type is the type asked for, so callers may cast it.</summary>
+        public static Object[] FindObjectsOfType(Type type)
+        {
+            var found = Engine.FindObjectsOfType(type, false).ToArray();
+            var typed = (Object[])Array.CreateInstance(type, found.Length);
+            Array.Copy(found, typed, found.Length);
+            return typed;
+        }
     }
 
     [Flags]

@@ -422,7 +422,8 @@ namespace UnityEngine.Hosting
 
         static object Remap(object v, Dictionary<object, object> map)
         {
-            if (v == null || v is string || v is Delegate || v.GetType().IsPrimitive || v.GetType().IsEnum) return v;
+            if (v is Delegate d) return RemapDelegate(d, map);
+            if (v == null || v is string || v.GetType().IsPrimitive || v.GetType().IsEnum) return v;
             if (map.TryGetValue(v, out var mapped)) return mapped;
             if (v is Object) return v;
             var type = v.GetType();
@@ -450,6 +451,16 @@ namespace UnityEngine.Hosting
                 return copy;
             }
             return v;
+        }
+
+        /// <summary>A handler wired to a script inside the copied objects is wired to its copy, as the
+        /// editor's persistent listeners are.</summary>
+        static object RemapDelegate(Delegate d, Dictionary<object, object> map)
+        {
+            var parts = d.GetInvocationList();
+            if (!parts.Any(p => p.Target != null && map.ContainsKey(p.Target))) return d;
+            return Delegate.Combine(parts.Select(p => p.Target != null && map.TryGetValue(p.Target, out var to)
+                ? Delegate.CreateDelegate(p.GetType(), to, p.Method) : p).ToArray());
         }
 
         internal static void Destroy(Object obj, float t)

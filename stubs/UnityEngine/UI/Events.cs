@@ -34,7 +34,7 @@ namespace UnityEngine.Events
     }
 
     [Serializable]
-    public abstract class UnityEvent<T0> : UnityEventBase
+    public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
         public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
@@ -42,7 +42,7 @@ namespace UnityEngine.Events
     }
 
     [Serializable]
-    public abstract class UnityEvent<T0, T1> : UnityEventBase
+    public class UnityEvent<T0, T1> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1> call) { listeners.Add(call); }
         public void RemoveListener(UnityAction<T0, T1> call) { listeners.Remove(call); }
