@@ -85,6 +85,14 @@ namespace Host
         /// <summary>An object by its path from a scene root, or by its name.</summary>
         public static GameObject Resolve(string spec, bool includeInactive)
         {
+            // "<obj>[<n>]": the object's child at that index.
+            var bracket = spec.LastIndexOf('[');
+            if (bracket > 0 && spec.EndsWith("]") && int.TryParse(spec.Substring(bracket + 1, spec.Length - bracket - 2), out var index))
+            {
+                var parent = Resolve(spec.Substring(0, bracket), includeInactive);
+                var child = parent == null || index >= parent.transform.childCount ? null : parent.transform.GetChild(index).gameObject;
+                return child != null && (includeInactive || child.activeInHierarchy) ? child : null;
+            }
             var path = spec.TrimStart('/');
             var slash = path.IndexOf('/');
             var roots = Engine.AllRoots();

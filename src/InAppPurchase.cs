@@ -23,16 +23,20 @@ public class InAppPurchase : MonoBehaviour
 
 	public void removeAds()
 	{
-		Buy(RemoveAdsProduct, () => { if (onRemoveAd != null) onRemoveAd(); });
+		Buy(RemoveAdsProduct, () => { SaveBought(new[] { RemoveAdsProduct }, RemoveAdsProduct, Constant.PURCHASE_REMOVE_AD); if (onRemoveAd != null) onRemoveAd(); });
 	}
 
 	/// <summary>
-	/// Restores the products bought before: a bought ad removal is told to onRestore.
+	/// Restores the products bought before, each saved under its key; a bought ad removal is told
+	/// to onRestore.
 	/// </summary>
 	public void querryItem()
 	{
 		AppStoreStandIn.Restore(owned =>
 		{
+			SaveBought(owned, RemoveAdsProduct, Constant.PURCHASE_REMOVE_AD);
+			SaveBought(owned, Section3Product, Constant.BUY_SECTION_3);
+			SaveBought(owned, Section4Product, Constant.BUY_SECTION_4);
 			if (Array.IndexOf(owned, RemoveAdsProduct) >= 0 && onRestore != null)
 			{
 				onRestore();
@@ -47,12 +51,22 @@ public class InAppPurchase : MonoBehaviour
 
 	public void buySection3()
 	{
-		Buy(Section3Product, () => { if (onPurchasePack != null) onPurchasePack(); });
+		Buy(Section3Product, () => { SaveBought(new[] { Section3Product }, Section3Product, Constant.BUY_SECTION_3); if (onPurchasePack != null) onPurchasePack(); });
 	}
 
 	public void buySection4()
 	{
-		Buy(Section4Product, () => { if (onPurchasePack != null) onPurchasePack(); });
+		Buy(Section4Product, () => { SaveBought(new[] { Section4Product }, Section4Product, Constant.BUY_SECTION_4); if (onPurchasePack != null) onPurchasePack(); });
+	}
+
+	/// <summary>A bought product is saved under the key that the games read it by.</summary>
+	static void SaveBought(string[] owned, string product, string key)
+	{
+		if (Array.IndexOf(owned, product) >= 0)
+		{
+			PlayerPrefs.SetInt(key, 1);
+			PlayerPrefs.Save();
+		}
 	}
 
 	void Buy(string product, Action bought)

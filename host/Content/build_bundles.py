@@ -1,7 +1,8 @@
 # The engine's bundle build, for the stand-in's plain bundle format: reads games.json (per game
 # context, its bundles and what each holds) and writes the content folder src/StreamingAssets:
 # <base>/<context>/<platform>/<bundle>/<hash>/<bundle>, the manifest bundle and its hash file.
-# The hash of a bundle is the MD5 of its file. Run after changing games.json: python3 build_bundles.py
+# The hash of a bundle is the MD5 of its file. A text asset may name its file ("textFile", beside
+# games.json) instead of giving its text. Run after changing games.json: python3 build_bundles.py
 import hashlib, json, os, shutil
 
 here = os.path.dirname(os.path.abspath(__file__))
@@ -20,6 +21,9 @@ for ctx, bundles in spec["contexts"].items():
     entries = {}
     for name, content in bundles.items():
         deps = content.pop("dependencies", [])
+        for asset in content.get("assets", []):
+            if "textFile" in asset:
+                asset["text"] = open(os.path.join(here, asset.pop("textFile"))).read()
         data = json.dumps(dict(name=name, **content), indent=1).encode()
         entries[name] = {"hash": write(folder, name, data), "dependencies": deps}
     manifest = "%s_%s_%s" % (ctx, spec["platform"], spec["buildVersion"])

@@ -40,6 +40,11 @@ namespace Host.Scenes
             var loader = Build.Object("GameLoaderManager", 0, 0, root.transform).AddComponent<GameLoaderManager>();
             // The console stays with the app across scene loads, so that it reaches the games too.
             Build.Object("TouchConsole", 0, 0, root.transform).AddComponent<TouchConsoleCommands>();
+            // So does the navigation bar: a game's pause dialog shows it.
+            var bar = Build.Panel<UIPanelControl>("NavigationBar", Build.Object("Canvas", 0, 0, root.transform).transform, true);
+            var navigation = bar.gameObject.AddComponent<AutoShowNavigationBar>();
+            navigation.eventSystemPrefab = Build.Prefab("EventSystem");
+            navigation.eventSystemPrefab.AddComponent<EventSystem>();
             root.AddComponent<ZenjectBinding>().Components = new Component[] { loader };
             return root;
         }
@@ -91,11 +96,6 @@ namespace Host.Scenes
             Build.Button("CloseSettings", settings.transform, "Close").onClick.AddListener(() => settings.SetActive(false));
 
             BuildHomeComponents(home);
-
-            var bar = Build.Panel<UIPanelControl>("NavigationBar", canvas, true);
-            var navigation = bar.gameObject.AddComponent<AutoShowNavigationBar>();
-            navigation.eventSystemPrefab = Build.Prefab("EventSystem");
-            navigation.eventSystemPrefab.AddComponent<EventSystem>();
         }
 
         /// <summary>The home panel's small components: the two swiped pages, the scroll area, the

@@ -20,7 +20,7 @@ namespace Host.Scenes
         }
 
         /// <summary>A dialog that scales in and out, hidden at start.</summary>
-        static GameObject Dialog(string name, Transform parent)
+        internal static GameObject Dialog(string name, Transform parent)
         {
             var dialog = Build.Object(name, 0, 0, parent);
             dialog.AddComponent<UIScaleAnimation>();
@@ -28,7 +28,17 @@ namespace Host.Scenes
             return dialog;
         }
 
-        static ToastMessage Toast(Transform parent)
+        /// <summary>The house-ad dialog: the ad's texture, the store link and the close button.</summary>
+        internal static GameObject AdDialog(Transform parent, EventDelegate.Callback open, EventDelegate.Callback close)
+        {
+            var dialog = Dialog("DialogAd", parent);
+            Widget<UITexture>("Texture", dialog.transform);
+            NguiButton("Open", dialog.transform, open);
+            NguiButton("Close", dialog.transform, close);
+            return dialog;
+        }
+
+        internal static ToastMessage Toast(Transform parent)
         {
             var toast = Dialog("Toast", parent).AddComponent<ToastMessage>();
             toast.msg = Widget<UILabel>("msg", toast.transform).gameObject;
@@ -59,10 +69,7 @@ namespace Host.Scenes
             NguiButton("Rate", menu.dialogRate.transform, menu.goToStore);
             NguiButton("Later", menu.dialogRate.transform, menu.remindLater);
             NguiButton("Close", menu.dialogRate.transform, menu.closeDialogRate);
-            menu.dialogAd = Dialog("DialogAd", root);
-            Widget<UITexture>("Texture", menu.dialogAd.transform);
-            NguiButton("Open", menu.dialogAd.transform, menu.openStoreAd);
-            NguiButton("Close", menu.dialogAd.transform, menu.closeAd);
+            menu.dialogAd = AdDialog(root, menu.openStoreAd, menu.closeAd);
             menu.dialogVersion = Dialog("DialogVersion", root);
             NguiButton("Close", menu.dialogVersion.transform, menu.closeNewversion);
             menu.dialogRemoveAd = Build.Object("DialogRemoveAd", 0, 0, root);

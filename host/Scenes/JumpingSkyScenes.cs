@@ -24,9 +24,9 @@ namespace Host.Scenes
         /// <summary>The leaves' layer: the landing rays and the fire's ray look for it.</summary>
         static int LeafLayer { get { return LayerMask.Define("leaf"); } }
 
-        static T Widget<T>(string name, Transform parent) where T : Component { return Build.Object(name, 0, 0, parent).AddComponent<T>(); }
+        internal static T Widget<T>(string name, Transform parent) where T : Component { return Build.Object(name, 0, 0, parent).AddComponent<T>(); }
 
-        static UIButton NguiButton(string name, Transform parent, EventDelegate.Callback onClick)
+        internal static UIButton NguiButton(string name, Transform parent, EventDelegate.Callback onClick)
         {
             var button = Widget<UIButton>(name, parent);
             button.gameObject.AddComponent<UISprite>().spriteName = name;

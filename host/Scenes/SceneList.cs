@@ -16,6 +16,7 @@ namespace Host.Scenes
             CapsulesScenes.Register();
             FallingDangerScenes.Register();
             JumpingSkyScenes.Register();
+            HexapipeScenes.Register();
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using System.IO;
+using ToastMessage = JumpingSky.ToastMessage;
 using System.Security.Cryptography;
 using DG.Tweening;
 using Facebook.Unity;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using ToastMessage = JumpingSky.ToastMessage;
 
 namespace Hexapipe
 {

@@ -16,12 +16,29 @@ public class EventDelegate
     readonly string methodName;
 
     public EventDelegate(Callback call) { callback = call; }
-    public EventDelegate(MonoBehaviour target, string methodName) { this.target = target; this.methodName = methodName; }
+    /// <summary>A call's argument, one per parameter of the named method.</summary>
+    public class Parameter { public object value; }
+    public Parameter[] parameters = new Parameter[0];
+
+    public EventDelegate(MonoBehaviour target, string methodName)
+    {
+        this.target = target;
+        this.methodName = methodName;
+        var m = Engine.FindMethod(target.GetType(), methodName);
+        if (m != null && m.GetParameters().Length > 0) parameters = new[] { new Parameter() };
+    }
 
     public void Execute()
     {
         if (callback != null) callback();
-        else if (target != null) Engine.Call(target, methodName);
+        else if (target != null) Engine.Call(target, methodName, parameters.Length > 0 ? parameters[0].value : null);
+    }
+
+    /// <summary>Replaces the list's delegates with this one.</summary>
+    public static void Set(List<EventDelegate> list, EventDelegate del)
+    {
+        list.Clear();
+        list.Add(del);
     }
 
     public static void Execute(List<EventDelegate> list)
@@ -68,10 +85,13 @@ public class UIButton : MonoBehaviour, IHostClickable
     public List<EventDelegate> onClick = new List<EventDelegate>();
     public string normalSprite = "";
     public bool isEnabled = true;
+    public Color defaultColor = Color.white, pressed = Color.white;
 
+    /// <summary>A press reaches the button through its collider: a disabled one takes none.</summary>
     public void HostClick()
     {
-        if (!isEnabled) return;
+        var hit = GetComponent<Collider>();
+        if (!isEnabled || (hit != null && !hit.enabled)) return;
         EventDelegate.Execute(onClick);
     }
 

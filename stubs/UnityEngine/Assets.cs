@@ -152,6 +152,8 @@ namespace UnityEngine
     {
         static readonly List<AssetBundle> loaded = new List<AssetBundle>();
         readonly List<Object> assets = new List<Object>();
+        // An asset listed with "names" stands under each of them as well.
+        readonly Dictionary<string, Object> aliases = new Dictionary<string, Object>();
         readonly List<string> scenes = new List<string>();
 
         static AssetBundle() { Engine.Resetting += () => loaded.Clear(); }
@@ -168,7 +170,13 @@ namespace UnityEngine
                     var root = doc.RootElement;
                     bundle = new AssetBundle { name = root.GetProperty("name").GetString() };
                     if (root.TryGetProperty("assets", out var assets))
-                        foreach (var a in assets.EnumerateArray()) bundle.assets.Add(AssetData.Read(a));
+                        foreach (var a in assets.EnumerateArray())
+                        {
+                            var asset = AssetData.Read(a);
+                            bundle.assets.Add(asset);
+                            if (a.TryGetProperty("names", out var names))
+                                foreach (var alias in names.EnumerateArray()) bundle.aliases[alias.GetString()] = asset;
+                        }
                     if (root.TryGetProperty("scenes", out var scenes))
                         foreach (var s in scenes.EnumerateArray()) bundle.scenes.Add(s.GetString());
                 }
@@ -192,12 +200,16 @@ namespace UnityEngine
 
         public bool isStreamedSceneAssetBundle { get { return scenes.Count > 0; } }
         public string[] GetAllScenePaths() { return scenes.ToArray(); }
-        public string[] GetAllAssetNames() { return assets.Select(a => a.name).ToArray(); }
-        public bool Contains(string name) { return assets.Any(a => a.name == name); }
+        public string[] GetAllAssetNames() { return assets.Select(a => a.name).Concat(aliases.Keys).ToArray(); }
+        public bool Contains(string name) { return assets.Any(a => a.name == name) || aliases.ContainsKey(name); }
 
         public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
         public T LoadAsset<T>(string name) where T : Object { return (T)LoadAsset(name, typeof(T)); }
-        public Object LoadAsset(string name, Type type) { return assets.FirstOrDefault(a => a.name == name && type.IsInstanceOfType(a)); }
+        public Object LoadAsset(string name, Type type)
+        {
+            return assets.FirstOrDefault(a => a.name == name && type.IsInstanceOfType(a))
+                ?? (aliases.TryGetValue(name, out var alias) && type.IsInstanceOfType(alias) ? alias : null);
+        }
         public Object[] LoadAllAssets() { return LoadAllAssets(typeof(Object)); }
         public T[] LoadAllAssets<T>() where T : Object { return LoadAllAssets(typeof(T)).Cast<T>().ToArray(); }
         public Object[] LoadAllAssets(Type type) { return assets.Where(type.IsInstanceOfType).ToArray(); }
