@@ -60,7 +60,7 @@ namespace Games.Tests
         }
 
         [Fact]
-        public void LockedSectionsSayWhyAndTheBoughtOneStaysUnpaid()
+        public void LockedSectionsSayWhyTheBoughtOneStaysUnpaidAndTheSoundSwitches()
         {
             var run = Game().Do("click Sections", "wait 0.3", "click Section2");
             Assert.Equal("Complete Level 1-30 First!", Text(run, "Toast/msg"));
@@ -71,6 +71,9 @@ namespace Games.Tests
             run.Do("click DialogPurchase/Buy", "wait 0.1");
             Assert.Equal("Restore purchased item at Menu", Text(run, "Toast/msg"));
             Assert.Equal(0, PlayerPrefs.GetInt(Constant.BUY_SECTION_4));
+            run.Do("click Sound");
+            Assert.Equal(0, PlayerPrefs.GetInt("soundOn"));
+            Assert.Equal("button-sound-2", run.Find<UISprite>("Sound").spriteName);
             run.Do("click Section1", "wait 0.1");
             Assert.Equal(HexapipeScenes.Levels, Active);
             Assert.Equal(1, PlayerPrefs.GetInt(Constant.SECTION_ID));
