@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 using AppStore;
 
@@ -13,6 +14,14 @@ public class InAppPurchase : MonoBehaviour
 	public const string Section3Product = "section_3";
 	public const string Section4Product = "section_4";
 
+	/// <summary>The key that the games read a bought product by; the pack is spent, not kept.</summary>
+	static readonly Dictionary<string, string> savedAs = new Dictionary<string, string>
+	{
+		{ RemoveAdsProduct, Constant.PURCHASE_REMOVE_AD },
+		{ Section3Product, Constant.BUY_SECTION_3 },
+		{ Section4Product, Constant.BUY_SECTION_4 }
+	};
+
 	public delegate void OnRemoveAd();
 	public delegate void OnRestore();
 
@@ -23,7 +32,7 @@ public class InAppPurchase : MonoBehaviour
 
 	public void removeAds()
 	{
-		Buy(RemoveAdsProduct, () => { SaveBought(new[] { RemoveAdsProduct }, RemoveAdsProduct, Constant.PURCHASE_REMOVE_AD); if (onRemoveAd != null) onRemoveAd(); });
+		Buy(RemoveAdsProduct, () => { if (onRemoveAd != null) onRemoveAd(); });
 	}
 
 	/// <summary>
@@ -34,9 +43,10 @@ public class InAppPurchase : MonoBehaviour
 	{
 		AppStoreStandIn.Restore(owned =>
 		{
-			SaveBought(owned, RemoveAdsProduct, Constant.PURCHASE_REMOVE_AD);
-			SaveBought(owned, Section3Product, Constant.BUY_SECTION_3);
-			SaveBought(owned, Section4Product, Constant.BUY_SECTION_4);
+			foreach (string product in owned)
+			{
+				SaveBought(product);
+			}
 			if (Array.IndexOf(owned, RemoveAdsProduct) >= 0 && onRestore != null)
 			{
 				onRestore();
@@ -51,18 +61,19 @@ public class InAppPurchase : MonoBehaviour
 
 	public void buySection3()
 	{
-		Buy(Section3Product, () => { SaveBought(new[] { Section3Product }, Section3Product, Constant.BUY_SECTION_3); if (onPurchasePack != null) onPurchasePack(); });
+		Buy(Section3Product, () => { if (onPurchasePack != null) onPurchasePack(); });
 	}
 
 	public void buySection4()
 	{
-		Buy(Section4Product, () => { SaveBought(new[] { Section4Product }, Section4Product, Constant.BUY_SECTION_4); if (onPurchasePack != null) onPurchasePack(); });
+		Buy(Section4Product, () => { if (onPurchasePack != null) onPurchasePack(); });
 	}
 
 	/// <summary>A bought product is saved under the key that the games read it by.</summary>
-	static void SaveBought(string[] owned, string product, string key)
+	static void SaveBought(string product)
 	{
-		if (Array.IndexOf(owned, product) >= 0)
+		string key;
+		if (savedAs.TryGetValue(product, out key))
 		{
 			PlayerPrefs.SetInt(key, 1);
 			PlayerPrefs.Save();
@@ -75,6 +86,7 @@ public class InAppPurchase : MonoBehaviour
 		{
 			if (ok)
 			{
+				SaveBought(product);
 				bought();
 				return;
 			}
