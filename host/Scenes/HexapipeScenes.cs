@@ -71,6 +71,7 @@ namespace Host.Scenes
                 tween.from = i == 0 ? new Vector3(0, -300, 0) : moves[i - 1];
                 tween.to = moves[i];
                 tween.duration = 2f;
+                tween.enabled = false;
             }
             var tweens = intro.nhanvat.GetComponents<TweenPosition>();
             tweens[0].onFinished.Add(new EventDelegate(intro.showLastText));
@@ -90,7 +91,7 @@ namespace Host.Scenes
                 intro.hieuungArray[i] = Widget<UISprite>("Effect" + i, intro.hieuung.transform).gameObject;
                 intro.hieuungArray[i].SetActive(false);
             }
-            intro.changeScene = NguiButton("ChangeScene", root, intro.toLevelScene).gameObject;
+            intro.changeScene = Fade("ChangeScene", root, 0f, 1f, intro.toLevelScene);
             intro.changeScene.SetActive(false);
         }
 
@@ -150,9 +151,21 @@ namespace Host.Scenes
             NguiButton("Back", root, levels.backToSection);
             NguiButton("Home", root, levels.goToHome);
             NguiButton("NextSection", root, levels.nextSection);
-            levels.changeScene = NguiButton("ChangeScene", root, levels.changeSection).gameObject;
+            levels.changeScene = Fade("ChangeScene", root, 0f, 1f, levels.changeSection);
             levels.changeScene.SetActive(false);
-            levels.showScene = NguiButton("ShowScene", root, levels.disableShowScene).gameObject;
+            levels.showScene = Fade("ShowScene", root, 1f, 0f, levels.disableShowScene);
+        }
+
+        /// <summary>A full-screen sprite whose alpha tween plays when it is enabled and calls
+        /// onFinished at its end.</summary>
+        static GameObject Fade(string name, Transform root, float from, float to, EventDelegate.Callback onFinished)
+        {
+            var tween = Widget<UISprite>(name, root).gameObject.AddComponent<TweenAlpha>();
+            tween.from = from;
+            tween.to = to;
+            tween.duration = 0.5f;
+            tween.onFinished.Add(new EventDelegate(onFinished));
+            return tween.gameObject;
         }
 
         /// <summary>A tile prefab: its look, and for the board's tiles the ports, the dirty water

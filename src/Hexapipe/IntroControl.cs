@@ -50,8 +50,7 @@ namespace Hexapipe
         void AnimHieuUng()
         {
             // Shows hieuungArray entries 0..7, one per 0.2 s tick; hieuungArray needs at least 8
-            // entries. This repeat is never cancelled, so after the ninth tick every further tick
-            // restarts AnimWater.
+            // entries. The ninth tick ends this repeat and starts AnimWater.
             if (hieuUngCount < 8)
             {
                 hieuungArray[hieuUngCount].SetActive(true);
@@ -60,6 +59,7 @@ namespace Hexapipe
             else
             {
                 hieuung.SetActive(false);
+                CancelInvoke("AnimHieuUng");
                 InvokeRepeating("AnimWater", 0.2f, 0.2f);
             }
         }

@@ -182,10 +182,9 @@ public abstract class UITweener : MonoBehaviour
     public float tweenFactor { get; private set; }
     float elapsed;
     int direction = 1;
-    bool started;
 
-    public void PlayForward() { direction = 1; enabled = true; started = true; }
-    public void PlayReverse() { direction = -1; enabled = true; started = true; }
+    public void PlayForward() { direction = 1; enabled = true; }
+    public void PlayReverse() { direction = -1; enabled = true; }
     public void ResetToBeginning() { elapsed = 0; tweenFactor = direction > 0 ? 0 : 1; Sample(tweenFactor); }
 
     protected abstract void OnUpdate(float factor);
@@ -194,7 +193,6 @@ public abstract class UITweener : MonoBehaviour
 
     void Update()
     {
-        if (!started) return;
         elapsed += ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
         if (elapsed < delay) return;
         var t = duration <= 0 ? 1f : (elapsed - delay) / duration;
@@ -207,7 +205,6 @@ public abstract class UITweener : MonoBehaviour
             if (done)
             {
                 enabled = false;
-                started = false;
                 EventDelegate.Execute(onFinished);
             }
             return;
@@ -246,7 +243,12 @@ public class TweenAlpha : UITweener
 
 public static class NGUITools
 {
-    public static void Destroy(UnityEngine.Object obj) { if (obj != null) UnityEngine.Object.Destroy(obj); }
+    public static void Destroy(UnityEngine.Object obj)
+    {
+        if (obj == null) return;
+        if (obj is GameObject go) go.transform.parent = null;
+        UnityEngine.Object.Destroy(obj);
+    }
     public static GameObject AddChild(GameObject parent, GameObject prefab)
     {
         var go = UnityEngine.Object.Instantiate(prefab, parent.transform);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using AppStore;
 using Hexapipe;
 using Host.Scenes;
@@ -52,9 +53,16 @@ namespace Games.Tests
         [Fact]
         public void TheIntroRunsToItsEndAndIsSavedAsPlayed()
         {
-            var run = Game().Do("click Play", "wait 30");
+            var run = Game().Do("click Play", "wait 36");
             Assert.False(run.Find("Intro/ChangeScene").activeSelf);
-            run.Do("wait 12", "click ChangeScene", "wait 0.1");
+            var water = new List<string>();
+            for (int i = 0; i < 40; i++)
+            {
+                var name = run.Do("wait 0.1").Find<UISprite>("Water").spriteName;
+                if (water.Count == 0 || water[water.Count - 1] != name) water.Add(name);
+            }
+            Assert.Equal(new[] { "", "n1", "n2", "n3", "n4", "n5", "n6", "n7", "n8" }, water);
+            run.Do("wait 3");
             Assert.Equal(HexapipeScenes.Levels, Active);
             Assert.Equal(1, PlayerPrefs.GetInt(Constant.INTRO_SCENE_PLAYED));
         }
@@ -88,9 +96,11 @@ namespace Games.Tests
             Assert.True(run.Find("Grid[2]").transform.Find("disable").gameObject.activeSelf);
             run.Do("click Grid[2]", "wait 0.1");
             Assert.Equal(HexapipeScenes.Levels, Active);
-            run.Do("click NextSection", "click ChangeScene", "wait 0.1");
+            run.Do("click NextSection", "wait 1");
             Assert.Equal(2, PlayerPrefs.GetInt(Constant.SECTION_ID));
             Assert.Equal("section-bg-2", run.Find<UITexture>("Background").mainTexture.name);
+            run.Do("click NextSection", "wait 1");
+            Assert.Equal(2, PlayerPrefs.GetInt(Constant.SECTION_ID));
             run.Do("click Grid[0]", "wait 0.2");
             Assert.Equal("Level 2 - 1", Text(run, "CurrentLevel"));
         }

@@ -27,10 +27,10 @@ namespace Games.Tests
             Directory.CreateDirectory(data);
             Environment.SetEnvironmentVariable("GAMES_DATA_DIR", data);
             Environment.SetEnvironmentVariable("PLAYFAB_CONTENT_URL", null);
-            beforeStart?.Invoke(data);
-            ReloadScripts();
             Environment.SetEnvironmentVariable("GAMES_SCORE_SERVER", ScoreServer.ScoreServerStandIn.Start());
             ScoreServer.ScoreServerStandIn.Clear();
+            beforeStart?.Invoke(data);
+            ReloadScripts();
             Session = new Session(Output);
             Assert.True(Session.Start(scene));
         }

@@ -116,19 +116,30 @@ namespace Games.Tests
         {
             var run = new HostRun(JumpingSkyScenes.Ranking, HostRun.Prefs("{\"ints\": {\"HighScore\": 7}, \"strings\": {\"tmpplayername\": \"User1\"}}"));
             run.Do("wait 1");
-            var rows = run.Find("Grid").transform.Cast<Transform>().Select(r => r.Find("playerText").GetComponent<UILabel>().text).ToArray();
-            Assert.Equal(new[] { "User1" }, rows);
+            Assert.Equal(new[] { "1 User1" }, Rows(run));
             Assert.Equal("1. User1", run.Find<UILabel>("PlayerName").text);
 
             run.Do("type InputName bob", "click Tick", "wait 1");
             Assert.Equal("bob", PlayerPrefs.GetString("playername"));
             Assert.False(run.Find("Tick").activeSelf);
 
-            var other = new HostRun(JumpingSkyScenes.Ranking, HostRun.Prefs("{\"ints\": {\"HighScore\": 3}, \"strings\": {\"tmpplayername\": \"User2\"}}"));
-            new System.Net.Http.HttpClient().PostAsync(ScoreServerStandIn.BaseUrl + "name?name=bob", null).Wait();
-            other.Do("wait 1", "type InputName bob", "click Tick", "wait 1");
+            var other = new HostRun(JumpingSkyScenes.Ranking, data =>
+            {
+                HostRun.Prefs("{\"ints\": {\"HighScore\": 3}, \"strings\": {\"tmpplayername\": \"User2\"}}")(data);
+                var client = new System.Net.Http.HttpClient();
+                client.PostAsync(ScoreServerStandIn.BaseUrl + "name?name=bob", null).Wait();
+                client.PostAsync(ScoreServerStandIn.BaseUrl + "score?name=bob&score=9", null).Wait();
+            });
+            other.Do("wait 1");
+            Assert.Equal(new[] { "1 bob", "2 User2" }, Rows(other));
+            other.Do("type InputName bob", "click Tick", "wait 1");
             Assert.Equal("Set user name fail", Toast(other));
             Assert.Equal("", PlayerPrefs.GetString("playername"));
+        }
+
+        static string[] Rows(HostRun run)
+        {
+            return run.Find("Grid").transform.Cast<Transform>().Select(r => r.Find("rankText").GetComponent<UILabel>().text + " " + r.Find("playerText").GetComponent<UILabel>().text).ToArray();
         }
     }
 
