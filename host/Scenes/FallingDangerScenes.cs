@@ -185,7 +185,7 @@ namespace Host.Scenes
                 map.stage1 = Build.Object("stage1", 0, 0, root.transform);
                 map.stage2 = Build.Object("stage2", 0, 0, root.transform);
                 map.stage3 = Build.Object("stage3", 0, 0, root.transform);
-                map.DeactivateAllStages();
+                foreach (var stage in new[] { map.stage1, map.stage2, map.stage3 }) stage.SetActive(false);
                 root.SetActive(false);
                 roots[i] = root;
             }

@@ -35,7 +35,7 @@ namespace FallingDanger
 			// Requires a child named "Fire" that has an AudioSource, or this throws.
 			source1 = base.transform.Find("Fire").GetComponent<AudioSource>();
 			moveScript = FD_References.Instance.Player.GetComponent<JudejimasMobile>();
-			ast = FD_References.Instance.Vidinis.GetComponent<Asteroidlvl>();
+			ast = FD_References.Instance.Lvl7.GetComponent<Asteroidlvl>();
 		}
 
 		private void OnTriggerEnter(Collider col)

@@ -23,7 +23,7 @@ namespace FallingDanger
 		private void OnEnable()
 		{
 			moveScript = FD_References.Instance.Player.GetComponent<JudejimasMobile>();
-			ast = FD_References.Instance.Vidinis.GetComponent<Asteroidlvl>();
+			ast = FD_References.Instance.Lvl7.GetComponent<Asteroidlvl>();
 		}
 
 		private void OnTriggerEnter(Collider col)

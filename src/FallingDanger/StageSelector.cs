@@ -35,7 +35,6 @@ namespace FallingDanger
 			}
 			mode.mapRoots[level].SetActive(true);
 			CurrentMap = mode.mapRoots[level].GetComponent<MapScript>();
-			CurrentMap.DeactivateAllStages();
 			CurrentMap.ActivateStage(stage);
 			CurrentSpawnSettings = CurrentMap.waveConfig != null ? CurrentMap.waveConfig : mode.waveConfig;
 		}

@@ -169,6 +169,7 @@ namespace Hexapipe
 
         public void playDemo()
         {
+            LevelScript.sectionID = PlayerPrefs.GetInt(Constant.SECTION_ID, 1);
             Application.LoadLevel("PlayScene");
         }
 

@@ -214,9 +214,9 @@ namespace JumpingSky
 			} else if (world.State == WorldController.GameSate.RUNNING 
 				&& world.Score >= sky2Score) {
 				
-				// Clearing arrPlannet to null is what stops this block from running again, so
-				// DeletePlannet must never be called while this band is still active.
-				if (sky2.GetComponent<SpriteRenderer> ().color.a == 1 && arrPlannet != null) {
+				// DeleteClound clearing arrClound to null is what stops this block from running
+				// again.
+				if (sky2.GetComponent<SpriteRenderer> ().color.a == 1 && arrClound != null) {
 					print ("bg 3");
 					Keyframe[] arr = new Keyframe[2];
 					arr[0] = new Keyframe (0, 0);

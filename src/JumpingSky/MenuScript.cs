@@ -231,11 +231,9 @@ namespace JumpingSky
 		{
 			vibrateOn = PlayerPrefs.GetInt ("vibrateOn", 1);
 			if (vibrateOn == 0) {
-				AudioListener.volume = 0;
 				this.vibrateButton.GetComponent<UISprite> ().spriteName = "vibrate 2";
 				this.vibrateButton.GetComponent<UIButton> ().normalSprite = "vibrate 2";
 			} else {
-				AudioListener.volume = 1.0f;
 				this.vibrateButton.GetComponent<UISprite> ().spriteName = "vibrate 1";
 				this.vibrateButton.GetComponent<UIButton> ().normalSprite = "vibrate 1";
 			}
@@ -245,12 +243,10 @@ namespace JumpingSky
 		{
 			vibrateOn = PlayerPrefs.GetInt ("vibrateOn", 1);
 			if (vibrateOn == 1) {
-				AudioListener.volume = 0;
 				PlayerPrefs.SetInt ("vibrateOn", 0);
 				this.vibrateButton.GetComponent<UISprite> ().spriteName = "vibrate 2";
 				this.vibrateButton.GetComponent<UIButton> ().normalSprite = "vibrate 2";
 			} else {
-				AudioListener.volume = 1.0f;
 				PlayerPrefs.SetInt ("vibrateOn", 1);
 				this.vibrateButton.GetComponent<UISprite> ().spriteName = "vibrate 1";
 				this.vibrateButton.GetComponent<UIButton> ().normalSprite = "vibrate 1";

@@ -72,6 +72,7 @@ namespace Games.Tests
             Assert.Equal(1, Count(run, "log: Player killed!"));
             Assert.Equal(1, Count(run, "log: GameModes: removing game event handlers"));
             Assert.Equal(1, Count(run, "log: wave 1 cancelled"));
+            Assert.Null(run.Find<Asteroidlvl>("Lvl7"));
             var spawned = Count(run, "spawning object");
             run.Do("wait 10", "key down", "wait 0.5");
             Assert.Equal(spawned, Count(run, "spawning object"));
@@ -113,7 +114,9 @@ namespace Games.Tests
             var character = run.Find<Animator>("Player/Žaidėjas");
             Assert.Equal(-9.81f, Physics.gravity.y, 3);
             Assert.Equal(2.5f, mover.moveDuration, 3);
-            run.Do("key down", "wait 26");
+            run.Do("key down", "wait 18");
+            Assert.True(run.Find("Maps/DefaultM/stage1").activeSelf && run.Find("Maps/DefaultM/stage2").activeSelf);
+            run.Do("wait 8");
             Assert.False(run.Find("Maps/DefaultM").activeSelf);
             Assert.True(run.Find("Maps/DesertM").activeSelf);
             Assert.Equal(-10.81f, Physics.gravity.y, 3);

@@ -33,9 +33,9 @@ namespace Games.Tests
             var run = SignedIn();
             Physics2D.gravity = new Vector2(0, -1);
             Screen.orientation = ScreenOrientation.LandscapeLeft;
-            run.Do("click Canvas/Home/Games/ISawZombie", "wait 0.25");
-            Assert.EndsWith("%", run.Find<UnityEngine.UI.Text>("progressText").text);
-            run.Do("wait 0.5");
+            run.Do("click Canvas/Home/Games/ISawZombie");
+            var shown = Enumerable.Range(0, 15).Select(_ => run.Do("wait 0.05").Let(_ => GameObject.Find("progressText")?.GetComponent<UnityEngine.UI.Text>().text)).ToList();
+            Assert.Contains(shown, t => t != null && t.EndsWith("%") && t != "0%" && t != "100%");
             Assert.Equal("ZombieMenu", ActiveScene);
             Assert.False(SceneManager.GetSceneByName(HubScenes.Loader).IsValid());
             Assert.Equal(new Vector2(0, -9.81f), Physics2D.gravity);

@@ -48,6 +48,7 @@ namespace Games.Tests
             Assert.Equal(HexapipeScenes.Intro, Active);
             Assert.Equal(HexapipeScenes.Levels, Game("\"introScenePlayed\": 1").Do("click Play", "wait 0.1").Let(_ => Active));
             Assert.Equal(HexapipeScenes.Sections, Game().Do("click Sections", "wait 0.1").Let(_ => Active));
+            Assert.Equal("Level 1 - 1", Text(Game().Do("click Demo", "wait 0.2"), "CurrentLevel"));
         }
 
         [Fact]

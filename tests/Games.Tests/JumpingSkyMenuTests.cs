@@ -31,7 +31,9 @@ namespace Games.Tests
         [Fact]
         public void SoundAndVibrateSwitchAndAreKept()
         {
-            var run = Open(JumpingSkyScenes.Menu).Do("click Settings", "click Sound", "click Vibrate");
+            var run = Open(JumpingSkyScenes.Menu).Do("click Settings", "click Vibrate");
+            Assert.Equal(1f, AudioListener.volume);
+            run.Do("click Sound");
             Assert.Equal(0f, AudioListener.volume);
             Assert.Equal("sound 2", run.Find<UISprite>("Sound").spriteName);
             Assert.Equal("vibrate 2", run.Find<UISprite>("Vibrate").spriteName);
@@ -40,6 +42,8 @@ namespace Games.Tests
             Assert.Equal(0, PlayerPrefs.GetInt("soundOn"));
             Assert.Equal("sound 2", again.Find<UISprite>("Sound").spriteName);
             Assert.Equal("vibrate 2", again.Find<UISprite>("Vibrate").spriteName);
+            again.Do("click Settings", "click Vibrate");
+            Assert.Equal(0f, AudioListener.volume);
         }
 
         [Fact]

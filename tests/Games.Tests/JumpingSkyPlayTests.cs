@@ -141,6 +141,9 @@ namespace Games.Tests
             var climb = Climb(Play(), 11);
             Assert.True(climb.Find<SpriteRenderer>("sky1").color.a < 1f);
             Assert.NotEmpty(Object.FindObjectsOfType<Star1>());
+            Climb(climb, 11);
+            Assert.True(World.Score > 20 && climb.Find<SpriteRenderer>("sky2").color.a < 1f);
+            Assert.DoesNotContain("error:", climb.Output.ToString());
         }
     }
 }

@@ -119,7 +119,7 @@ namespace _Common.AssetBundles
 
         private IEnumerator LoadAllAssetsFullProc<TAsset>(string bundleName, IObserver<IEnumerable<TAsset>> observer, CancellationToken cancellationToken,  bool loadAsync = true, bool unloadBundle = false, IProgress<float> progress = null) where TAsset : UnityEngine.Object {
             try {
-                var loadBundle = LoadAssetBundle(bundleName).ToYieldInstruction();
+                var loadBundle = LoadAssetBundle(bundleName, progress).ToYieldInstruction();
                 yield return loadBundle;
 
                 if (loadBundle.HasError)
@@ -130,7 +130,7 @@ namespace _Common.AssetBundles
 
                 AssetBundle bundle = loadBundle.Result;
 
-                var loadAssets = LoadAllAssetsFromBundle<TAsset>(bundle, loadAsync, unloadBundle).ToYieldInstruction();
+                var loadAssets = LoadAllAssetsFromBundle<TAsset>(bundle, loadAsync, unloadBundle, progress).ToYieldInstruction();
                 yield return loadAssets;
 
                 if (loadAssets.HasError)
