@@ -40,7 +40,8 @@ namespace Host.Scenes
             var loader = Build.Object("GameLoaderManager", 0, 0, root.transform).AddComponent<GameLoaderManager>();
             // The console stays with the app across scene loads, so that it reaches the games too.
             Build.Object("TouchConsole", 0, 0, root.transform).AddComponent<TouchConsoleCommands>();
-            // So does the navigation bar: a game's pause dialog shows it.
+            // So do the navigation bar, which a game's pause dialog shows, and the swipe that shows it.
+            Build.Object("TwoFingerSwipe", 0, 0, root.transform).AddComponent<TwoFingerSwipeActionEventTrigger>();
             var bar = Build.Panel<UIPanelControl>("NavigationBar", Build.Object("Canvas", 0, 0, root.transform).transform, true);
             var navigation = bar.gameObject.AddComponent<AutoShowNavigationBar>();
             navigation.eventSystemPrefab = Build.Prefab("EventSystem");
@@ -63,7 +64,7 @@ namespace Host.Scenes
             var scene = Build.Object("SceneContext").AddComponent<SceneContext>();
             var flow = scene.gameObject.AddComponent<ApplicationUIFlowInstaller>();
             scene.Installers.Add(flow);
-            Build.MainCamera().gameObject.AddComponent<TwoFingerSwipeActionEventTrigger>();
+            Build.MainCamera();
             Build.Object("EventSystem").AddComponent<EventSystem>();
             Build.Object("DefaultSettings").AddComponent<LoadDefaultSettings>();
 

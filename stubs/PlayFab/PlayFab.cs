@@ -1,10 +1,14 @@
 // Stand-in for the PlayFab client SDK, in process: accounts (custom ids, e-mail, username and
 // password, Facebook), logins, links, account info, user data, recovery e-mails (recorded) and
-// content download URLs, all kept in memory. Answers come back on a later frame; the errors are
-// the ones the service gives for bad input, taken names and missing logins.
+// content download URLs. The accounts, with their links and user data, and the device's signed-in
+// session are kept in one file in the data folder (playfab_accounts.json), as the service keeps
+// them on its side; the rest is kept in memory. Answers come back on a later frame; the errors are the ones the service gives for bad
+// input, taken names and missing logins.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text.Json;
 using System.Text.RegularExpressions;
 using PlayFab.ClientModels;
 using PlayFab.SharedModels;
@@ -93,26 +97,55 @@ namespace PlayFab
         public class Account
         {
             public string PlayFabId, Username, Email, Password, FacebookId;
-            public readonly HashSet<string> CustomIds = new HashSet<string>();
-            public readonly Dictionary<string, UserDataRecord> Data = new Dictionary<string, UserDataRecord>();
+            public HashSet<string> CustomIds = new HashSet<string>();
+            public Dictionary<string, UserDataRecord> Data = new Dictionary<string, UserDataRecord>();
             public DateTime Created = DateTime.UtcNow;
         }
 
-        public static readonly List<Account> Accounts = new List<Account>();
+        /// <summary>What the file holds: the accounts and the id of the signed-in one, if any.</summary>
+        class Store { public List<Account> Accounts = new List<Account>(); public string SignedIn; }
+
+        static Store store;
+        static Account current;
+        static string authKey;
+        static readonly JsonSerializerOptions json = new JsonSerializerOptions { IncludeFields = true };
+        static string StoreFile { get { return Path.Combine(Application.persistentDataPath, "playfab_accounts.json"); } }
+
+        /// <summary>Reads the file on first use; a session signed in when it was written is signed in again.</summary>
+        static void Load()
+        {
+            if (store != null) return;
+            store = File.Exists(StoreFile) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(StoreFile), json) : new Store();
+            ids = store.Accounts.Count;
+            var signedIn = store.Accounts.FirstOrDefault(a => a.PlayFabId == store.SignedIn);
+            if (signedIn != null) SignIn(signedIn, false);
+        }
+
+        public static List<Account> Accounts { get { Load(); return store.Accounts; } }
+        internal static Account Current { get { Load(); return current; } set { current = value; } }
+        internal static string AuthKey { get { Load(); return authKey; } set { authKey = value; } }
+
+        internal static void Save()
+        {
+            Load();
+            store.SignedIn = authKey == null ? null : current?.PlayFabId;
+            Directory.CreateDirectory(Application.persistentDataPath);
+            File.WriteAllText(StoreFile, JsonSerializer.Serialize(store, json));
+        }
+
         /// <summary>The addresses that a recovery e-mail was sent to.</summary>
         public static readonly List<string> RecoveryEmails = new List<string>();
         /// <summary>The content requests, in order (key and whether it went through the CDN).</summary>
         public static readonly List<GetContentDownloadUrlRequest> ContentRequests = new List<GetContentDownloadUrlRequest>();
-        internal static Account Current;
-        internal static string AuthKey;
         static int ids;
 
-        static PlayFabStandIn() { Engine.Resetting += () => { Accounts.Clear(); RecoveryEmails.Clear(); ContentRequests.Clear(); Current = null; AuthKey = null; }; }
+        static PlayFabStandIn() { Engine.Resetting += () => { store = null; current = null; authKey = null; RecoveryEmails.Clear(); ContentRequests.Clear(); }; }
 
         internal static Account Create()
         {
+            Load();
             var a = new Account { PlayFabId = (0x4A3B1000 + ++ids).ToString("X") };
-            Accounts.Add(a);
+            store.Accounts.Add(a);
             return a;
         }
 
@@ -144,6 +177,7 @@ namespace PlayFab.Internal
         {
             PlayFabStandIn.AuthKey = authKey;
             if (authKey == null) PlayFabStandIn.Current = null;
+            PlayFabStandIn.Save();
         }
     }
 }
@@ -163,6 +197,7 @@ namespace PlayFab
             {
                 if (!HostInput.Online) Refuse(PlayFabErrorCode.ServiceUnavailable, "Cannot resolve destination host");
                 result = work();
+                PlayFabStandIn.Save();
             }
             catch (Refusal r) { error = r.Error; }
             var frame = Time.frameCount;

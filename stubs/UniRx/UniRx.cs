@@ -153,8 +153,22 @@ namespace UniRx
             return Rx.Create<T>(observer =>
             {
                 var cancel = new BooleanCancel();
-                // An exception in the coroutine ends the observable with that error.
-                Engine.StartCoroutine(MainThreadDispatcher.Ensure(), Cancellable(coroutine(observer, new CancellationToken(cancel)), cancel), observer.OnError);
+                // An exception in the coroutine ends the observable with that error. One thrown by a
+                // subscriber (an error with no handler to take it rethrows) ends the coroutine and is
+                // logged, as the engine logs it.
+                var subscriberFailed = false;
+                void Guard(Action call) { try { call(); } catch { subscriberFailed = true; throw; } }
+                var guarded = System.Reactive.Observer.Create<T>(value => Guard(() => observer.OnNext(value)),
+                    error => Guard(() => observer.OnError(error)), () => Guard(observer.OnCompleted));
+                Engine.StartCoroutine(MainThreadDispatcher.Ensure(), Cancellable(coroutine(guarded, new CancellationToken(cancel)), cancel), e =>
+                {
+                    if (!subscriberFailed)
+                    {
+                        try { observer.OnError(e); return; }
+                        catch (Exception thrown) { e = thrown; }
+                    }
+                    Debug.LogException(e);
+                });
                 return System.Reactive.Disposables.Disposable.Create(() => cancel.cancelled = true);
             });
         }

@@ -124,6 +124,32 @@ namespace Games.Tests
         }
 
         [Fact]
+        public void AnAccountAndItsSessionAreKeptFromOneStartToTheNext()
+        {
+            var run = Start();
+            SignUp(run, "ann@example.com", "annie", "secret1");
+            run.Do("click Canvas/Home/OpenSettings", "wait 0.3", "click EditPhone", "type PhoneInput +1 555 0100", "click EditPhone", "wait 0.3", "quit");
+            var again = new HostRun(HubScenes.App, null, run.DataFolder).Do("wait 1.5");
+            Assert.True(again.Shown("Canvas/Home"));
+            again.Do("click Canvas/Home/OpenSettings", "wait 0.3", "click Logout", "wait 2",
+                "type Canvas/Auth/Email ann@example.com", "type Canvas/Auth/Password wrong12", "click Canvas/Auth/Login", "wait 0.2");
+            Assert.Equal("Invalid email address or password", Message(again));
+            again.Do("type Canvas/Auth/Password secret1", "click Canvas/Auth/Login", "wait 0.2", "click Canvas/Home/OpenSettings", "wait 0.3");
+            Assert.Equal("annie", again.Find<UnityEngine.UI.Text>("UserName").text);
+            Assert.Equal("+1 555 0100", again.Find<UnityEngine.UI.Text>("UserPhone").text);
+        }
+
+        [Fact]
+        public void SignedInAndOfflineTheNextStartShowsHomeAndACachedGame()
+        {
+            var run = Start().Do("click Canvas/Auth/Anonymous", "wait 0.2", "click Canvas/Home/Games/ISawZombie", "wait 1.5", "quit");
+            var again = new HostRun(HubScenes.App, null, run.DataFolder).Do("net offline", "wait 1.5");
+            Assert.True(again.Shown("Canvas/Home"));
+            again.Do("click Canvas/Home/Games/ISawZombie", "wait 1.5");
+            Assert.Equal("ZombieMenu", SceneManager.GetActiveScene().name);
+        }
+
+        [Fact]
         public void LogoutEndsTheSessionsAndReloadsTheApp()
         {
             var run = Start().Do("click Canvas/Auth/Anonymous", "wait 0.2", "click Canvas/Home/OpenSettings", "wait 0.3",
@@ -162,6 +188,11 @@ namespace Games.Tests
             events.TriggerEvent("hideToyboxNavBar", null);
             Assert.False(run.Shown("Canvas/NavigationBar"));
             run.Do("touch2 300 600 400 600 0 -300 0.1");
+            Assert.True(run.Shown("Canvas/NavigationBar"));
+            run.Do("touch2 300 600 400 600 0 300 0.1");
+            Assert.False(run.Shown("Canvas/NavigationBar"));
+            run.Do("click Canvas/Auth/Anonymous", "wait 0.2", "click Canvas/Home/Games/ISawZombie", "wait 1.5", "touch2 300 600 400 600 0 -300 0.1");
+            Assert.Equal("ZombieMenu", SceneManager.GetActiveScene().name);
             Assert.True(run.Shown("Canvas/NavigationBar"));
             run.Do("touch2 300 600 400 600 0 300 0.1");
             Assert.False(run.Shown("Canvas/NavigationBar"));

@@ -9,7 +9,8 @@ namespace _Toybox.UI
 
     /// <summary>
     /// When the splash sequence begins, hands on to the home panel if a user is signed on (through
-    /// the sign-on signals), or else to the auth panel.
+    /// the sign-on signals, the anonymous one when the account can't be reached), or else to the
+    /// auth panel.
     /// </summary>
     public class SplashView : MonoBehaviour
     {
@@ -55,7 +56,7 @@ namespace _Toybox.UI
                         anonymousSignOnSignal.Fire();
                     }
                 },
-                err => ShowAuthPanel());
+                err => anonymousSignOnSignal.Fire());
         }
 
         private void ShowAuthPanel()
