@@ -110,7 +110,7 @@ namespace Host.Scenes
             NguiButton("Close", shop.dialogPurchase.transform, shop.closeDialogPurchasse);
             shop.dialogPurchase.SetActive(false);
             shop.toastMessage = Toast(root).gameObject;
-            NguiButton("Back", root, () => Application.LoadLevel(Menu));
+            NguiButton("Back", root, shop.toMainMenu);
         }
 
         static void BuildRanking()

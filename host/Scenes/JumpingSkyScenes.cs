@@ -131,11 +131,14 @@ namespace Host.Scenes
             body.size = new Vector2(0.6f, 0.8f);
             var hero = player.AddComponent<Player>();
             hero.World = world;
-            hero.speedjumpX = 120f;
-            hero.speedjumpY = 280f;
+            // A hop rises into the next leaf's CheckFall box, and a hop across leaves its own side
+            // before it rises that high; a rocket (a quarter more) is still rising when rockettime
+            // ends, so its flight ends in a fresh CheckFall box on its side.
+            hero.speedjumpX = 220f;
+            hero.speedjumpY = 340f;
             hero.MinX = -1.2f;
             hero.MaxX = 1.2f;
-            hero.rockettime = 0.6f;
+            hero.rockettime = 0.3f;
             hero.layerMaskFall = 1 << LeafLayer;
             hero.bottomPoint = Build.Object("BottomPoint", 0, -0.4f, player.transform).transform;
             hero.deletePoint = Build.Object("DeletePoint", 0, -2f, player.transform).transform;

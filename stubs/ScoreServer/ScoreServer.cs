@@ -1,9 +1,12 @@
 // Stand-in for the games' score and news server, on this machine (127.0.0.1): it keeps the player
 // names and best scores in memory and answers the game client's calls — the latest game version,
 // a house ad or none, the top ten, a player's rank, setting a name (a taken name is refused) and
-// setting a score (it says whether the score is a new best).
+// setting a score (it says whether the score is a new best). The latest version and the house ad
+// come from the settings SCORE_SERVER_LATEST_VERSION (default the app's own version),
+// SCORE_SERVER_AD_IMAGE (an image file; unset, no ad) and SCORE_SERVER_AD_LINK (its store link).
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -19,11 +22,8 @@ namespace ScoreServer
         static readonly object gate = new object();
         static readonly HashSet<string> names = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
         static readonly Dictionary<string, int> scores = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
-        static byte[] adImage;
-        static string adLink;
-
-        /// <summary>The game version the server announces as the latest.</summary>
-        public static string LatestVersion = "1.0";
+        static string Setting(string name) { var v = Environment.GetEnvironmentVariable(name); return string.IsNullOrEmpty(v) ? null : v; }
+        static string AdImage { get { return Setting("SCORE_SERVER_AD_IMAGE"); } }
 
         /// <summary>Starts the server on a free loopback port (once); returns its base address.</summary>
         public static string Start()
@@ -46,16 +46,10 @@ namespace ScoreServer
 
         public static string BaseUrl { get; private set; }
 
-        /// <summary>Forgets every name, score and ad.</summary>
+        /// <summary>Forgets every name and score.</summary>
         public static void Clear()
         {
-            lock (gate) { names.Clear(); scores.Clear(); adImage = null; adLink = null; LatestVersion = "1.0"; }
-        }
-
-        /// <summary>The house ad the server hands out (image bytes and store link); null for none.</summary>
-        public static void SetAd(byte[] image, string storeLink)
-        {
-            lock (gate) { adImage = image; adLink = storeLink; }
+            lock (gate) { names.Clear(); scores.Clear(); }
         }
 
         static void Serve()
@@ -87,16 +81,17 @@ namespace ScoreServer
                 switch (request.HttpMethod + " " + request.Url.AbsolutePath)
                 {
                     case "GET /version":
-                        Json(response, new { version = LatestVersion });
+                        Json(response, new { version = Setting("SCORE_SERVER_LATEST_VERSION") ?? UnityEngine.Application.version });
                         return;
                     case "GET /ad":
-                        if (adImage == null) { response.StatusCode = 204; return; }
-                        Json(response, new { image = BaseUrl + "ad/image", storeLink = adLink });
+                        if (AdImage == null) { response.StatusCode = 204; return; }
+                        Json(response, new { image = BaseUrl + "ad/image", storeLink = Setting("SCORE_SERVER_AD_LINK") });
                         return;
                     case "GET /ad/image":
-                        if (adImage == null) { response.StatusCode = 404; return; }
+                        if (AdImage == null || !File.Exists(AdImage)) { response.StatusCode = 404; return; }
+                        var image = File.ReadAllBytes(AdImage);
                         response.ContentType = "image/png";
-                        response.OutputStream.Write(adImage, 0, adImage.Length);
+                        response.OutputStream.Write(image, 0, image.Length);
                         return;
                     case "GET /top10":
                         Json(response, scores.OrderByDescending(s => s.Value).ThenBy(s => s.Key, StringComparer.Ordinal).Take(10)

@@ -26,7 +26,8 @@ namespace Games.Tests
             var data = DataFolder = dataFolder ?? Path.Combine(Path.GetTempPath(), "games-tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(data);
             Environment.SetEnvironmentVariable("GAMES_DATA_DIR", data);
-            Environment.SetEnvironmentVariable("PLAYFAB_CONTENT_URL", null);
+            foreach (var setting in new[] { "PLAYFAB_CONTENT_URL", "SCORE_SERVER_LATEST_VERSION", "SCORE_SERVER_AD_IMAGE", "SCORE_SERVER_AD_LINK" })
+                Environment.SetEnvironmentVariable(setting, null);
             Environment.SetEnvironmentVariable("GAMES_SCORE_SERVER", ScoreServer.ScoreServerStandIn.Start());
             ScoreServer.ScoreServerStandIn.Clear();
             beforeStart?.Invoke(data);

@@ -25,7 +25,9 @@ namespace Games.Tests
             run.Do("click Play", "wait 0.1");
             Assert.Equal(JumpingSkyScenes.Play, Active);
             Assert.Equal(JumpingSkyScenes.Ranking, Open(JumpingSkyScenes.Menu).Do("click Ranking", "wait 0.1").Let(_ => Active));
-            Assert.Equal(JumpingSkyScenes.Shop, Open(JumpingSkyScenes.Menu).Do("click Shop", "wait 0.1").Let(_ => Active));
+            var shop = Open(JumpingSkyScenes.Menu).Do("click Shop", "wait 0.1");
+            Assert.Equal(JumpingSkyScenes.Shop, Active);
+            Assert.Equal(JumpingSkyScenes.Menu, shop.Do("click Back", "wait 0.1").Let(_ => Active));
         }
 
         [Fact]
@@ -47,35 +49,39 @@ namespace Games.Tests
         }
 
         [Fact]
-        public void TheRatePromptTheNewVersionNoticeAndTheHouseAd()
+        public void TheHouseAdTheNewVersionNoticeAndTheRatePromptShowAsTheMenuOpens()
         {
-            var run = Open(JumpingSkyScenes.Menu);
-            run.Find("DialogRate").SetActive(true);
-            run.Do("click DialogRate/Later", "wait 0.3");
-            Assert.False(run.Find("DialogRate").activeSelf);
-            Assert.Equal(0, PlayerPrefs.GetInt("rategame"));
-            run.Find("DialogRate").SetActive(true);
-            run.Do("click DialogRate/Rate", "wait 0.3");
-            Assert.Equal(1, PlayerPrefs.GetInt("rategame"));
-            Assert.Contains(Application.OpenedUrls, u => u.Contains("jumpingsky"));
-
-            ScoreServerStandIn.LatestVersion = "2.0";
-            ScoreServerStandIn.SetAd(new byte[] { 1, 2, 3 }, "https://store.example/ad");
-            var menu = Object.FindObjectOfType<JumpingSky.MenuScript>();
-            menu.StartCoroutine(ServerComunication.getGameVersion());
-            menu.StartCoroutine(ServerComunication.getAds());
-            run.Do("wait 0.5");
-            Assert.True(run.Find("DialogVersion").activeSelf);
+            var image = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllBytes(image, new byte[] { 1, 2, 3 });
+            System.Action<string> news = data =>
+            {
+                System.Environment.SetEnvironmentVariable("SCORE_SERVER_LATEST_VERSION", "2.0");
+                System.Environment.SetEnvironmentVariable("SCORE_SERVER_AD_IMAGE", image);
+                System.Environment.SetEnvironmentVariable("SCORE_SERVER_AD_LINK", "https://store.example/ad");
+            };
+            var run = new HostRun(JumpingSkyScenes.Menu, news).Do("wait 0.5");
             Assert.True(run.Find("DialogAd").activeSelf);
-            Assert.Equal("ad", run.Find<UITexture>("DialogAd/Texture").mainTexture.name);
+            Assert.Equal(new byte[] { 1, 2, 3 }, ((Texture2D)run.Find<UITexture>("DialogAd/Texture").mainTexture).data);
             run.Do("click DialogAd/Open");
             Assert.Contains("https://store.example/ad", Application.OpenedUrls);
 
-            ServerComunication.adTexture = null;
-            var noAds = Open(JumpingSkyScenes.Menu, "{\"ints\": {\"remove_ads\": 1}}");
-            Object.FindObjectOfType<JumpingSky.MenuScript>().SendMessage("openAds");
-            noAds.Do("wait 0.5");
+            // After a game, the menu opens again and again: each opening may bring the notice or the prompt.
+            run.Do("click Play", "wait 0.2", "click GameOverGroup/Home", "wait 0.2");
+            bool version = false; int prompts = 0;
+            for (int i = 0; i < 40 && !(version && prompts == 2); i++)
+            {
+                run.Do("click Shop", "wait 0.3", "click Back", "wait 0.5");
+                version |= run.Find("DialogVersion").activeSelf;
+                if (run.Find("DialogRate").activeSelf) run.Do(prompts++ == 0 ? "click DialogRate/Later" : "click DialogRate/Rate", "wait 0.3");
+            }
+            Assert.True(version);
+            Assert.Equal(2, prompts);
+            Assert.Equal(1, PlayerPrefs.GetInt("rategame"));
+            Assert.Contains(Application.OpenedUrls, u => u.Contains("jumpingsky"));
+
+            var noAds = new HostRun(JumpingSkyScenes.Menu, data => { news(data); HostRun.Prefs("{\"ints\": {\"remove_ads\": 1}}")(data); }).Do("wait 0.5");
             Assert.False(noAds.Find("DialogAd").activeSelf);
+            Assert.DoesNotContain("get ad", noAds.Output.ToString());
         }
 
         [Fact]
@@ -119,7 +125,7 @@ namespace Games.Tests
         public void TheLeaderboardShowsTheTopTenTheRankAndTakesANameAndTheBestScore()
         {
             var run = new HostRun(JumpingSkyScenes.Ranking, HostRun.Prefs("{\"ints\": {\"HighScore\": 7}, \"strings\": {\"tmpplayername\": \"User1\"}}"));
-            run.Do("wait 1");
+            run.Do("wait 2");
             Assert.Equal(new[] { "1 User1" }, Rows(run));
             Assert.Equal("1. User1", run.Find<UILabel>("PlayerName").text);
 

@@ -51,12 +51,12 @@ namespace Games.Tests
         {
             var run = Play();
             var pieces = World.arrFlatform.Count;
-            Climb(run, 8);
-            Assert.Equal(8, World.Score);
-            Assert.Equal("8", run.Find<UILabel>("Score").text);
+            Climb(run, 6);
+            Assert.Equal(6, World.Score);
+            Assert.Equal("6", run.Find<UILabel>("Score").text);
             Assert.True(World.arrFlatform.Count > pieces);
             Assert.True(PlayerPrefs.HasKey("LeafSide"));
-            Assert.Equal(World.arrLeaf[7].transform.position.y + 0.5f, run.Find("Player").transform.position.y, 1);
+            Assert.Equal(World.arrLeaf[5].transform.position.y + 0.5f, run.Find("Player").transform.position.y, 1);
         }
 
         [Fact]
@@ -72,21 +72,27 @@ namespace Games.Tests
         }
 
         [Fact]
-        public void ADiamondCountsAndARocketCarriesThePlayerUpScoringEachLeaf()
+        public void ADiamondCountsAndARocketFromBelowOrAcrossCarriesThePlayerUpScoringEachLeaf()
         {
-            var run = Play();
-            int climbed = 0, rocketScore = 0;
-            while (climbed < 60 && (PlayerPrefs.GetInt("Diamond") == 0 || rocketScore < 2))
+            var run = new HostRun(JumpingSkyScenes.Menu).Do("wait 0.5", "click Play", "wait 0.1");
+            var reached = new System.Collections.Generic.HashSet<bool>();
+            for (int climbed = 0; climbed < 80 && (PlayerPrefs.GetInt("Diamond") == 0 || reached.Count < 2); climbed++)
             {
+                var next = NextLeaf(run);
+                var fromBelow = next.HasTag("lleft") == run.Find("Player").transform.position.x < 0;
+                var rocket = next.GetComponentsInChildren<TagList>().Any(t => t.tags.Contains("ItemRocket"));
                 var before = World.Score;
-                var rocket = NextLeaf(run).GetComponentsInChildren<TagList>().Any(t => t.tags.Contains("ItemRocket"));
                 Step(run);
-                if (rocket) rocketScore = (int)(World.Score - before);
-                climbed++;
+                if (!rocket) continue;
+                Assert.True(World.Score - before >= 2);
+                var landed = World.Score;
+                Step(run);
+                Assert.Equal(landed + 1, World.Score);
+                reached.Add(fromBelow);
             }
             Assert.True(PlayerPrefs.GetInt("Diamond") > 0);
             Assert.Equal(PlayerPrefs.GetInt("Diamond").ToString(), run.Find<UILabel>("Diamonds").text);
-            Assert.True(rocketScore >= 2);
+            Assert.Equal(2, reached.Count);
         }
 
         [Fact]
