@@ -64,7 +64,7 @@ namespace Host.Scenes
             var scene = Build.Object("SceneContext").AddComponent<SceneContext>();
             var flow = scene.gameObject.AddComponent<ApplicationUIFlowInstaller>();
             scene.Installers.Add(flow);
-            Build.MainCamera();
+            Build.MainCamera().gameObject.AddComponent<AudioListener>();
             Build.Object("EventSystem").AddComponent<EventSystem>();
             Build.Object("DefaultSettings").AddComponent<LoadDefaultSettings>();
 
@@ -113,12 +113,13 @@ namespace Host.Scenes
 
             var scroll = Build.Object("ScrollArea", 0, 0, home);
             scroll.AddComponent<ScrollRect>();
-            scroll.AddComponent<ScrollAreaStartPosition>();
+            Build.Button("ResetScroll", home, "Back to the top").onClick.AddListener(scroll.AddComponent<ScrollAreaStartPosition>().TriggerScrollReset);
 
             var widget = Build.Prefab("SelectorWidget");
             var widgetScript = widget.AddComponent<ObjectSelectorPanelWidget>();
             widgetScript.OnSelected = new ObjectSelectorPanelWidget.SelectedEvent();
             widget.AddComponent<Image>();
+            widget.AddComponent<SelectorWidgetLook>();
             widget.AddComponent<Button>().onClick.AddListener(widgetScript.Press);
             var panel = Build.Object("Selector", 0, 0, home);
             panel.SetActive(false);
@@ -126,24 +127,36 @@ namespace Host.Scenes
             selector.selectorWidgetPrefab = widget;
             selector.selectableObjects = new[] { Build.Object("Option0", 0, 0, home), Build.Object("Option1", 0, 0, home) };
             selector.selectionListeners = new UnityEngine.Events.UnityEvent<GameObject>();
+            // The panel's caller shows the chosen object's name.
+            var selected = Build.Label("SelectedOption", home);
+            selector.selectionListeners.AddListener(option => selected.text = option.name);
             panel.SetActive(true);
 
-            Build.Panel<CanvasGroupControl>("GroupPanel", home, true);
+            Build.Button("ToggleGroup", home, "Toggle panel").onClick.AddListener(Build.Panel<CanvasGroupControl>("GroupPanel", home, true).Toggle);
             Build.Object("Orientation", 0, 0, home).AddComponent<SetScreenOrientation>().orientation = ScreenOrientation.Portrait;
             var audio = Build.Object("Audio", 0, 0, home);
-            audio.AddComponent<AudioSettingsService>();
+            var volumes = audio.AddComponent<AudioSettingsService>();
+            VolumeSlider("MusicVolume", home, volumes.SetMusicVolume);
+            VolumeSlider("SFXVolume", home, volumes.SetSFXVolume);
             var sounds = audio.AddComponent<AnimationSounds>();
             sounds.splash = audio.AddComponent<AudioSource>();
             sounds.splash2 = audio.AddComponent<AudioSource>();
             sounds.die = audio.AddComponent<AudioSource>();
-            var stopper = Build.Object("StopAllAudio", 0, 0, home);
-            stopper.SetActive(false);
-            stopper.AddComponent<StopAllAudio>();
+            Build.Button("PlaySplash", home, "Splash").onClick.AddListener(sounds.PlaySplashSound);
+            Build.Button("PlaySplash2", home, "Splash 2").onClick.AddListener(sounds.PlaySplashSound2);
+            Build.Button("PlayDead", home, "Dead").onClick.AddListener(sounds.PlayDeadSound);
             var floor = Build.Object("RisingWater", 0, 0, home);
             floor.SetActive(false);
             floor.AddComponent<RisingWaterFloor>().triggerInterval = 2f;
             for (int i = 0; i < 3; i++) Build.Object("Hazard" + i, 0, 0, floor.transform).AddComponent<TriggerAnimator>();
             floor.SetActive(true);
+        }
+
+        static void VolumeSlider(string name, Transform parent, UnityEngine.Events.UnityAction<float> setVolume)
+        {
+            var slider = Build.Ui<Slider>(name, parent);
+            slider.value = 1f;
+            slider.onValueChanged.AddListener(setVolume);
         }
 
         static InputField ValidatedInput(string name, Transform parent, string pattern, out ValidatedInputField validator, bool interactable = false)
@@ -197,6 +210,8 @@ namespace Host.Scenes
 
             Build.Button("FacebookSignOn", t, "Continue with Facebook").gameObject.AddComponent<FBLoginUISignalTrigger>();
             page.SetActive(false);
+            // Opening the settings stops what plays.
+            Build.Object("StopAllAudio", 0, 0, t).AddComponent<StopAllAudio>();
             return page;
         }
 
@@ -216,5 +231,13 @@ namespace Host.Scenes
             Build.Label("Text", dialog);
             Build.Button("Button", dialog, "OK").onClick.AddListener(alert.TransitionOut);
         }
+    }
+
+    /// <summary>The selector widget's look: tinted while selected or pressed, plain otherwise.</summary>
+    public class SelectorWidgetLook : SelectorWidgetStateListener
+    {
+        public override void SelectedState() { GetComponent<Image>().color = Color.green; }
+        public override void PressedState() { SelectedState(); }
+        public override void DeselectedState() { GetComponent<Image>().color = Color.white; }
     }
 }

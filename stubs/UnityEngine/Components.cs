@@ -49,7 +49,7 @@ namespace UnityEngine
         public Vector3 WorldToViewportPoint(Vector3 w) { return ScreenToViewportPoint(WorldToScreenPoint(w)); }
         public Ray ScreenPointToRay(Vector3 p) { var w = ScreenToWorldPoint(p); return new Ray(new Vector3(w.x, w.y, transform.position.z), transform.forward); }
 
-        public override string HostState() { return Join(base.HostState(), orthographic ? "orthographicSize " + Vector2.F(orthographicSize) : "fieldOfView " + Vector2.F(fieldOfView)); }
+        public override string HostState() { return Join(base.HostState(), orthographic ? "orthographicSize " + Vector2.F(orthographicSize) : "fieldOfView " + Vector2.F(fieldOfView), "screen " + Screen.orientation); }
         internal static string Join(params string[] parts) { return string.Join(", ", parts.Where(p => !string.IsNullOrEmpty(p))); }
     }
 
@@ -182,5 +182,6 @@ namespace UnityEngine
     {
         public static float volume { get; set; } = 1f;
         public static bool pause { get; set; }
+        public override string HostState() { return Camera.Join(base.HostState(), "volume " + Vector2.F(volume)); }
     }
 }

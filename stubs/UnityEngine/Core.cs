@@ -177,7 +177,8 @@ namespace UnityEngine
         public static int width { get; set; } = 720;
         public static int height { get; set; } = 1280;
         public static float dpi { get { return 320f; } }
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
+        /// <summary>A device with no setting rotates freely; the engine starts each run there.</summary>
+        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.AutoRotation;
         public static bool autorotateToPortrait { get; set; }
         public static bool autorotateToPortraitUpsideDown { get; set; }
         public static bool autorotateToLandscapeLeft { get; set; }

@@ -69,29 +69,30 @@ namespace Games.Tests
             Assert.True(run.Shown("TopPage"));
 
             var scroll = run.Find<ScrollRect>("ScrollArea");
-            scroll.verticalNormalizedPosition = 0.2f;
-            run.Find<ScrollAreaStartPosition>("ScrollArea").TriggerScrollReset();
-            run.Do("wait 0.1");
+            run.Do("drag ScrollArea 0 640 0.1");
+            Assert.Equal(0.5f, scroll.verticalNormalizedPosition, 3);
+            run.Do("click Canvas/Auth/Anonymous", "wait 0.2", "click ResetScroll", "wait 0.1");
             Assert.Equal(1f, scroll.verticalNormalizedPosition);
 
-            GameObject picked = null;
-            run.Find<ObjectSelectorPanel>("Selector").selectionListeners.AddListener(g => picked = g);
-            run.Do("click Canvas/Auth/Anonymous", "wait 0.2", "click Selector/objSel1");
-            Assert.Equal("Option1", picked.name);
+            run.Do("click Selector/objSel1");
+            Assert.Equal("Option1", run.Find<Text>("SelectedOption").text);
+            Assert.Equal(Color.green, run.Find<Image>("Selector/objSel1").color);
+            run.Do("click Selector/objSel0");
+            Assert.Equal("Option0", run.Find<Text>("SelectedOption").text);
+            Assert.Equal(Color.white, run.Find<Image>("Selector/objSel1").color);
 
-            var group = run.Find<CanvasGroupControl>("GroupPanel");
-            group.Toggle();
+            run.Do("click ToggleGroup");
             Assert.False(run.Shown("GroupPanel"));
-            group.Toggle();
+            run.Do("click ToggleGroup");
             Assert.True(run.Shown("GroupPanel"));
             Assert.Equal(ScreenOrientation.Portrait, Screen.orientation);
 
-            var sounds = run.Find<AnimationSounds>("Audio");
-            sounds.PlaySplashSound();
-            run.Find<AudioSettingsService>("Audio").SetMusicVolume(0.4f);
-            Assert.Equal(0.4f, AudioListener.volume);
-            run.Find("StopAllAudio").SetActive(true);
-            Assert.False(sounds.splash.isPlaying);
+            run.Do("drag MusicVolume -288 0 0.1");
+            Assert.Equal(0.6f, AudioListener.volume, 3);
+            run.Do("click PlaySplash");
+            Assert.True(run.Find<AnimationSounds>("Audio").splash.isPlaying);
+            run.Do("click Canvas/Home/OpenSettings");
+            Assert.False(run.Find<AnimationSounds>("Audio").splash.isPlaying);
             run.Do("wait 2.1");
             Assert.Single(Enumerable.Range(0, 3).Where(i => run.Find<Animator>("Hazard" + i).HostState().Contains("Trigger=trigger")));
         }

@@ -70,6 +70,7 @@ namespace UnityEngine.Hosting
             PlayerPrefs.Load();
             Physics2D.Reset();
             Random.InitState(12345);
+            Screen.orientation = ScreenOrientation.AutoRotation;
             mainThread = new EngineSynchronizationContext();
             System.Threading.SynchronizationContext.SetSynchronizationContext(mainThread);
         }

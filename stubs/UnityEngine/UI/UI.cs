@@ -1,5 +1,6 @@
 // Stand-in for the engine's UI widgets: they keep their values (text, fill, sprite, interactable)
-// for the host's `show`; a Button answers the host's `click`, an InputField the host's `type`.
+// for the host's `show`; a Button answers the host's `click`, an InputField the host's `type`, and
+// a Slider and a ScrollRect the host's `drag` (a drag across the whole screen spans the range).
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -101,13 +102,15 @@ namespace UnityEngine.UI
         public override string HostState() { return Camera.Join(base.HostState(), on ? "on" : "off"); }
     }
 
-    public class Slider : Selectable
+    public class Slider : Selectable, IDragHandler
     {
         [Serializable] public class SliderEvent : UnityEvent<float> { }
         public SliderEvent onValueChanged = new SliderEvent();
         public float minValue, maxValue = 1f;
         float v;
         public float value { get { return v; } set { v = Mathf.Clamp(value, minValue, maxValue); onValueChanged.Invoke(v); } }
+        public void OnDrag(PointerEventData eventData) { if (IsInteractable()) value += eventData.delta.x / Screen.width * (maxValue - minValue); }
+        public override string HostState() { return Camera.Join(base.HostState(), "value " + Vector2.F(v)); }
     }
 
     public class InputField : Selectable, IHostTypable
@@ -132,9 +135,11 @@ namespace UnityEngine.UI
         public override string HostState() { return Camera.Join(base.HostState(), "text \"" + value + "\""); }
     }
 
-    public class ScrollRect : UIBehaviour
+    public class ScrollRect : UIBehaviour, IDragHandler
     {
         public float verticalNormalizedPosition = 1f;
+        /// <summary>Dragging the content up moves the view down its length.</summary>
+        public void OnDrag(PointerEventData eventData) { verticalNormalizedPosition = Mathf.Clamp01(verticalNormalizedPosition - eventData.delta.y / Screen.height); }
         public float horizontalNormalizedPosition;
         public RectTransform content;
         public override string HostState() { return Camera.Join(base.HostState(), "vertical " + Vector2.F(verticalNormalizedPosition)); }
