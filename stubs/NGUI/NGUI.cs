@@ -78,8 +78,6 @@ public class UITexture : UIWidget
     public override string HostState() { return Camera.Join(base.HostState(), "texture " + (mainTexture == null ? "none" : mainTexture.name)); }
 }
 
-public class UIPanel : UIRect { }
-
 public class UIButton : MonoBehaviour, IHostClickable
 {
     public List<EventDelegate> onClick = new List<EventDelegate>();
@@ -124,7 +122,6 @@ public class UIGrid : MonoBehaviour
 {
     public Transform GetChild(int index) { return transform.GetChild(index); }
     public void AddChild(Transform child) { child.SetParent(transform, false); }
-    public List<Transform> GetChildList() { return transform.Cast<Transform>().ToList(); }
     /// <summary>Lays the children out in a column, one cell apart.</summary>
     public void Reposition()
     {
@@ -156,7 +153,6 @@ public class UICenterOnChild : MonoBehaviour
         });
     }
 
-    public void Recenter() { if (centeredObject != null) CenterOn(centeredObject.transform); }
     public override string HostState() { return Camera.Join(base.HostState(), "centered " + (centeredObject == null ? "none" : centeredObject.name)); }
 }
 
@@ -184,7 +180,6 @@ public abstract class UITweener : MonoBehaviour
     int direction = 1;
 
     public void PlayForward() { direction = 1; enabled = true; }
-    public void PlayReverse() { direction = -1; enabled = true; }
     public void ResetToBeginning() { elapsed = 0; tweenFactor = direction > 0 ? 0 : 1; Sample(tweenFactor); }
 
     protected abstract void OnUpdate(float factor);

@@ -81,7 +81,6 @@ namespace PlayFab
     {
         public PlayFabErrorCode Error;
         public string ErrorMessage;
-        public int HttpCode = 400;
         public string GenerateErrorReport() { return ErrorMessage; }
         public override string ToString() { return Error + ": " + ErrorMessage; }
     }

@@ -38,10 +38,6 @@ namespace Spine
             return Current;
         }
 
-        public TrackEntry AddAnimation(int trackIndex, string animationName, bool loop, float delay) { return SetAnimation(trackIndex, animationName, loop); }
-        public TrackEntry GetCurrent(int trackIndex) { return Current; }
-        public void ClearTracks() { if (Current != null) End?.Invoke(this, Current.TrackIndex); Current = null; }
-
         internal void Update(float delta)
         {
             if (Current == null || Current.Ended) return;

@@ -103,8 +103,6 @@ namespace UniRx
             return instance;
         }
 
-        public static Coroutine StartUpdateMicroCoroutine(IEnumerator routine) { return Ensure().StartCoroutine(routine); }
-
         void Update() { MainThreadScheduler.Instance.Tick(); }
     }
 
@@ -122,7 +120,6 @@ namespace UniRx
 
         public bool HasError { get { return Error != null; } }
         public bool HasResult { get; private set; }
-        public bool IsDone { get { return done; } }
         public bool IsCanceled { get; private set; }
         public T Result { get; private set; }
         public Exception Error { get; private set; }
@@ -369,7 +366,6 @@ namespace UniRx
     {
         public static IObservable<Unit> OnClickAsObservable(this UnityEngine.UI.Button button) { return button.onClick.AsObservable(); }
         public static IObservable<string> OnEndEditAsObservable(this UnityEngine.UI.InputField input) { return input.onEndEdit.AsObservable(); }
-        public static IObservable<string> OnValueChangedAsObservable(this UnityEngine.UI.InputField input) { return input.onValueChanged.AsObservable(); }
         public static IDisposable SubscribeToText(this IObservable<string> source, UnityEngine.UI.Text text) { return source.Subscribe(s => text.text = s); }
 
         public static IObservable<Unit> AsObservable(this UnityEngine.Events.UnityEvent e)

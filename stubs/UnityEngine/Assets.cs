@@ -26,7 +26,6 @@ namespace UnityEngine
     {
         readonly ulong high, low;
         public Hash128(ulong high, ulong low) { this.high = high; this.low = low; }
-        public bool isValid { get { return high != 0 || low != 0; } }
         public static Hash128 Parse(string hex)
         {
             hex = (hex ?? "").Trim().PadRight(32, '0');
@@ -118,7 +117,6 @@ namespace UnityEngine
         }
 
         public static void UnloadAsset(Object asset) { }
-        public static AsyncOperation UnloadUnusedAssets() { return AsyncOperation.Begin(null); }
     }
 
     public class AssetBundleManifest : Object
@@ -134,18 +132,12 @@ namespace UnityEngine
         public string[] GetAllAssetBundlesWithVariant() { return GetAllAssetBundles().Where(b => b.Contains(".")).ToArray(); }
         public Hash128 GetAssetBundleHash(string name) { return bundles.TryGetValue(name, out var e) ? Hash128.Parse(e.hash) : new Hash128(); }
         public string[] GetAllDependencies(string name) { return bundles.TryGetValue(name, out var e) ? e.dependencies ?? new string[0] : new string[0]; }
-        public string[] GetDirectDependencies(string name) { return GetAllDependencies(name); }
     }
 
     public class AssetBundleRequest : AsyncOperation
     {
         public Object asset { get { return allAssets.FirstOrDefault(); } }
         public Object[] allAssets { get; internal set; } = new Object[0];
-    }
-
-    public class AssetBundleCreateRequest : AsyncOperation
-    {
-        public AssetBundle assetBundle { get; internal set; }
     }
 
     public class AssetBundle : Object
@@ -195,11 +187,8 @@ namespace UnityEngine
             return bundle;
         }
 
-        public static AssetBundle LoadFromFile(string path) { return File.Exists(path) ? FromBytes(File.ReadAllBytes(path)) : null; }
         public static IEnumerable<AssetBundle> GetAllLoadedAssetBundles() { return loaded.ToArray(); }
 
-        public bool isStreamedSceneAssetBundle { get { return scenes.Count > 0; } }
-        public string[] GetAllScenePaths() { return scenes.ToArray(); }
         public string[] GetAllAssetNames() { return assets.Select(a => a.name).Concat(aliases.Keys).ToArray(); }
         public bool Contains(string name) { return assets.Any(a => a.name == name) || aliases.ContainsKey(name); }
 

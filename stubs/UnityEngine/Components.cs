@@ -7,18 +7,12 @@ using UnityEngine.Hosting;
 
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
-
     public class Camera : Behaviour
     {
         public bool orthographic = true;
         public float orthographicSize = 5f;
         public float fieldOfView = 60f;
-        public float nearClipPlane = 0.3f, farClipPlane = 1000f;
         public float depth;
-        public Color backgroundColor = Color.black;
-        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-        public int cullingMask = -1;
 
         public static Camera main
         {
@@ -28,10 +22,6 @@ namespace UnityEngine
                     .Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
             }
         }
-        public static Camera[] allCameras { get { return Object.FindObjectsOfType<Camera>(); } }
-        public int pixelWidth { get { return Screen.width; } }
-        public int pixelHeight { get { return Screen.height; } }
-        public float aspect { get { return (float)Screen.width / Screen.height; } }
         float UnitsPerPixel { get { return orthographicSize * 2f / Screen.height; } }
 
         public Vector3 ScreenToWorldPoint(Vector3 p)
@@ -44,20 +34,9 @@ namespace UnityEngine
             var c = transform.position;
             return new Vector3((w.x - c.x) / UnitsPerPixel + Screen.width / 2f, (w.y - c.y) / UnitsPerPixel + Screen.height / 2f, w.z - c.z);
         }
-        public Vector3 ScreenToViewportPoint(Vector3 p) { return new Vector3(p.x / Screen.width, p.y / Screen.height, p.z); }
-        public Vector3 ViewportToWorldPoint(Vector3 v) { return ScreenToWorldPoint(new Vector3(v.x * Screen.width, v.y * Screen.height, v.z)); }
-        public Vector3 WorldToViewportPoint(Vector3 w) { return ScreenToViewportPoint(WorldToScreenPoint(w)); }
-        public Ray ScreenPointToRay(Vector3 p) { var w = ScreenToWorldPoint(p); return new Ray(new Vector3(w.x, w.y, transform.position.z), transform.forward); }
 
         public override string HostState() { return Join(base.HostState(), orthographic ? "orthographicSize " + Vector2.F(orthographicSize) : "fieldOfView " + Vector2.F(fieldOfView), "screen " + Screen.orientation); }
         internal static string Join(params string[] parts) { return string.Join(", ", parts.Where(p => !string.IsNullOrEmpty(p))); }
-    }
-
-    public struct Ray
-    {
-        public Vector3 origin, direction;
-        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-        public Vector3 GetPoint(float d) { return origin + direction * d; }
     }
 
     public class Renderer : Component
@@ -67,8 +46,6 @@ namespace UnityEngine
         public string sortingLayerName = "Default";
         public Material material = new Material();
         public Material sharedMaterial { get { return material; } set { material = value; } }
-        public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
-        public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
         public override string HostState() { return enabled ? "" : "disabled"; }
     }
 
@@ -93,15 +70,11 @@ namespace UnityEngine
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
         public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
         public bool LoadImage(byte[] bytes) { data = bytes; return bytes != null && bytes.Length > 0; }
-        public byte[] EncodeToPNG() { return data ?? new byte[0]; }
-        public void Apply() { }
     }
 
     public class Sprite : Object
     {
         public Texture2D texture;
-        public Rect rect;
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture, rect = rect, name = texture?.name ?? "sprite" }; }
     }
 
     public class SpriteRenderer : Renderer
@@ -117,25 +90,18 @@ namespace UnityEngine
     }
 
     public class MeshRenderer : Renderer { }
-    public class LineRenderer : Renderer { public int positionCount; public void SetPosition(int index, Vector3 p) { } }
-
-    public class RuntimeAnimatorController : Object { }
 
     public class Animator : Behaviour
     {
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-        public RuntimeAnimatorController runtimeAnimatorController;
         public float speed = 1f;
         public string playing = "";
 
         public void SetBool(string name, bool value) { parameters[name] = value; }
         public bool GetBool(string name) { return parameters.TryGetValue(name, out var v) && v is bool b && b; }
-        public void SetInteger(string name, int value) { parameters[name] = value; }
-        public int GetInteger(string name) { return parameters.TryGetValue(name, out var v) && v is int i ? i : 0; }
         public void SetFloat(string name, float value) { parameters[name] = value; }
         public float GetFloat(string name) { return parameters.TryGetValue(name, out var v) && v is float f ? f : 0f; }
         public void SetTrigger(string name) { parameters[name] = "trigger"; }
-        public void ResetTrigger(string name) { parameters.Remove(name); }
         public void Play(string stateName) { playing = stateName; }
         public void Play(string stateName, int layer) { playing = stateName; }
         public void Play(string stateName, int layer, float normalizedTime) { playing = stateName; }
@@ -157,20 +123,17 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1f;
         public float pitch = 1f;
-        public bool loop, mute, playOnAwake = true;
+        public bool loop, mute;
         public bool isPlaying { get; private set; }
         /// <summary>The clips played with PlayOneShot, in order.</summary>
         public readonly List<string> oneShots = new List<string>();
         public void Play() { isPlaying = true; plays++; }
         public int plays;
         public void Play(ulong delay) { Play(); }
-        public void PlayDelayed(float delay) { Play(); }
         public void Stop() { isPlaying = false; }
         public void Pause() { isPlaying = false; }
-        public void UnPause() { isPlaying = true; }
         public void PlayOneShot(AudioClip clip) { oneShots.Add(clip == null ? "none" : clip.name); }
         public void PlayOneShot(AudioClip clip, float volumeScale) { PlayOneShot(clip); }
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { }
         public override string HostState()
         {
             return Camera.Join(base.HostState(), isPlaying ? "playing " + (clip == null ? "none" : clip.name) : "", mute ? "mute" : "",
@@ -181,7 +144,6 @@ namespace UnityEngine
     public class AudioListener : Behaviour
     {
         public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
         public override string HostState() { return Camera.Join(base.HostState(), "volume " + Vector2.F(volume)); }
     }
 }

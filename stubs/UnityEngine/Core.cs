@@ -15,12 +15,10 @@ namespace UnityEngine
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return time; } }
         static float frameDelta;
         internal static bool inFixed;
         public static float deltaTime { get { return inFixed ? fixedDeltaTime : frameDelta; } }
         public static float unscaledDeltaTime { get; private set; }
-        public static float smoothDeltaTime { get { return deltaTime; } }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float fixedTime { get; private set; }
         public static float timeScale { get; set; } = 1f;
@@ -49,13 +47,10 @@ namespace UnityEngine
         public static bool isDebugBuild { get { return true; } }
         public static void Log(object message) { Write("log", message); }
         public static void Log(object message, Object context) { Log(message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { Write("warning", message); }
         public static void LogWarning(object message, Object context) { LogWarning(message); }
-        public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
         public static void LogError(object message) { Write("error", message); }
         public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
         public static void LogException(Exception e) { Write("error", e.GetType().Name + ": " + e.Message + FirstFrame(e)); }
         public static void LogException(Exception e, Object context) { LogException(e); }
         public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
@@ -64,7 +59,6 @@ namespace UnityEngine
         public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
         public static void DrawRay(Vector3 a, Vector3 d) { }
         public static void DrawRay(Vector3 a, Vector3 d, Color c) { }
-        public static void Break() { }
 
         static string FirstFrame(Exception e)
         {
@@ -126,8 +120,6 @@ namespace UnityEngine
     }
 
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17 }
-    public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
-    public enum SystemLanguage { English = 10, Unknown = 42 }
 
     public static class Application
     {
@@ -140,21 +132,12 @@ namespace UnityEngine
                 return Path.GetFullPath(string.IsNullOrEmpty(d) ? ".data" : d);
             }
         }
-        public static string dataPath { get { return AppContext.BaseDirectory; } }
         public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
-        public static string temporaryCachePath { get { return Path.Combine(persistentDataPath, "tmp"); } }
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static bool isEditor { get { return false; } }
-        public static bool isMobilePlatform { get { return false; } }
         public static bool isPlaying { get { return true; } }
         public static string version { get; set; } = "1.0";
-        public static string productName { get; set; } = "Games";
-        public static string identifier { get; set; } = "com.games.hub";
-        public static string bundleIdentifier { get { return identifier; } }
         public static int targetFrameRate { get; set; } = 60;
-        public static bool runInBackground { get; set; }
-        public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
-        public static NetworkReachability internetReachability { get { return HostInput.Online ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable; } }
 
         /// <summary>URLs that the code asked to open (the host prints them).</summary>
         public static readonly List<string> OpenedUrls = new List<string>();
@@ -167,7 +150,6 @@ namespace UnityEngine
 
         public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
         public static void LoadLevel(int index) { SceneManagement.SceneManager.LoadScene(index); }
-        public static string loadedLevelName { get { return SceneManagement.SceneManager.GetActiveScene().name; } }
     }
 
     public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
@@ -176,26 +158,13 @@ namespace UnityEngine
     {
         public static int width { get; set; } = 720;
         public static int height { get; set; } = 1280;
-        public static float dpi { get { return 320f; } }
         /// <summary>A device with no setting rotates freely; the engine starts each run there.</summary>
         public static ScreenOrientation orientation { get; set; } = ScreenOrientation.AutoRotation;
-        public static bool autorotateToPortrait { get; set; }
-        public static bool autorotateToPortraitUpsideDown { get; set; }
-        public static bool autorotateToLandscapeLeft { get; set; }
-        public static bool autorotateToLandscapeRight { get; set; }
-        public static int sleepTimeout { get; set; }
-        public static bool fullScreen { get; set; }
-        public static Rect safeArea { get { return new Rect(0, 0, width, height); } }
     }
-
-    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 
     public static class SystemInfo
     {
         public static string deviceUniqueIdentifier { get { return Environment.GetEnvironmentVariable("GAMES_DEVICE_ID") ?? "device-0001"; } }
-        public static string deviceModel { get { return "Host"; } }
-        public static string deviceName { get { return "host"; } }
-        public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
         public static int systemMemorySize { get { return 4096; } }
         public static int processorCount { get { return Environment.ProcessorCount; } }
     }
@@ -219,7 +188,6 @@ namespace UnityEngine
         public override bool keepWaiting { get { return Time.realtimeSinceStartup < until; } }
     }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -261,11 +229,8 @@ namespace UnityEngine
         public RequireComponent(Type type) { types = new[] { type }; }
         public RequireComponent(Type a, Type b) { types = new[] { a, b }; }
     }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
-    [AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
     [AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class CreateAssetMenuAttribute : Attribute { public string fileName { get; set; } public string menuName { get; set; } public int order { get; set; } }
     [AttributeUsage(AttributeTargets.Method)] public sealed class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
-    [AttributeUsage(AttributeTargets.Method)] public sealed class RuntimeInitializeOnLoadMethodAttribute : Attribute { }
 }

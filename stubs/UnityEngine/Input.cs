@@ -13,7 +13,6 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 rawPosition { get { return position; } }
         public Vector2 deltaPosition { get; set; }
         public float deltaTime { get; set; }
         public int tapCount { get; set; }
@@ -34,18 +33,10 @@ namespace UnityEngine
         public static int touchCount { get { return HostInput.touches.Count; } }
         public static Touch[] touches { get { return HostInput.touches.ToArray(); } }
         public static Touch GetTouch(int index) { return HostInput.touches[index]; }
-        public static bool touchSupported { get { return true; } }
-        public static bool multiTouchEnabled { get; set; } = true;
-        public static bool simulateMouseWithTouches { get; set; } = true;
         public static Vector3 mousePosition { get { return HostInput.mousePosition; } }
-        public static Vector2 mouseScrollDelta { get { return new Vector2(0, HostInput.Axis("Mouse ScrollWheel")); } }
-        public static bool anyKey { get { return HostInput.held.Count > 0; } }
-        public static bool anyKeyDown { get { return HostInput.down.Count > 0; } }
-        public static Vector3 acceleration { get { return Vector3.zero; } }
 
         public static bool GetMouseButtonDown(int button) { return HostInput.down.Contains("mouse" + button); }
         public static bool GetMouseButtonUp(int button) { return HostInput.up.Contains("mouse" + button); }
-        public static bool GetMouseButton(int button) { return HostInput.held.Contains("mouse" + button); }
         public static bool GetKeyDown(KeyCode key) { return HostInput.down.Contains(HostInput.KeyName(key)); }
         public static bool GetKeyUp(KeyCode key) { return HostInput.up.Contains(HostInput.KeyName(key)); }
         public static bool GetKey(KeyCode key) { return HostInput.held.Contains(HostInput.KeyName(key)); }
@@ -53,10 +44,7 @@ namespace UnityEngine
         public static bool GetKeyUp(string key) { return HostInput.up.Contains(key.ToLowerInvariant()); }
         public static bool GetKey(string key) { return HostInput.held.Contains(key.ToLowerInvariant()); }
         public static bool GetButtonDown(string button) { return HostInput.down.Contains(button.ToLowerInvariant()); }
-        public static bool GetButtonUp(string button) { return HostInput.up.Contains(button.ToLowerInvariant()); }
-        public static bool GetButton(string button) { return HostInput.held.Contains(button.ToLowerInvariant()); }
         public static float GetAxis(string axis) { return HostInput.Axis(axis); }
-        public static float GetAxisRaw(string axis) { return HostInput.Axis(axis); }
     }
 }
 

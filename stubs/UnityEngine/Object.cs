@@ -18,7 +18,6 @@ namespace UnityEngine
 
         public virtual string name { get { return objectName; } set { objectName = value; } }
         public HideFlags hideFlags { get; set; }
-        public int GetInstanceID() { return id; }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
         public static implicit operator bool(Object o) { return !IsNull(o); }
@@ -44,7 +43,6 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) { Engine.Destroy(obj, 0f); }
         public static void Destroy(Object obj, float t) { Engine.Destroy(obj, t); }
-        public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object target) { Engine.DontDestroyOnLoad(target); }
 
         public static T FindObjectOfType<T>() where T : Object { return Engine.FindObjectsOfType(typeof(T), false).OfType<T>().FirstOrDefault(); }
@@ -153,11 +151,9 @@ namespace UnityEngine
 
         public void SendMessage(string methodName) { Engine.SendMessage(this, methodName, null, false); }
         public void SendMessage(string methodName, object value) { Engine.SendMessage(this, methodName, value, false); }
-        public void BroadcastMessage(string methodName) { Engine.SendMessage(this, methodName, null, true); }
 
         public static GameObject Find(string name) { return Engine.Find(name); }
         public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
         public static GameObject[] FindGameObjectsWithTag(string tag) { return Engine.LiveObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray(); }
     }
 
@@ -208,8 +204,6 @@ namespace UnityEngine
     {
         internal bool awoken, started, enabledCalled;
         internal List<Coroutine> routines = new List<Coroutine>();
-
-        public bool useGUILayout { get; set; }
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.Coroutines.Start(this, routine); }
         public Coroutine StartCoroutine(string methodName)

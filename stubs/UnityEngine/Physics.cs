@@ -10,12 +10,11 @@ using UnityEngine.Hosting;
 namespace UnityEngine
 {
     public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
-    public enum CollisionDetectionMode { Discrete = 0, Continuous = 1 }
     [Flags] public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotation = 112, FreezePosition = 14, FreezeAll = 126 }
 
     public class PhysicMaterial : Object
     {
-        public float dynamicFriction = 0.6f, staticFriction = 0.6f, bounciness;
+        public float bounciness;
     }
 
     public class Rigidbody : Component
@@ -24,7 +23,6 @@ namespace UnityEngine
         public float mass = 1f, drag, angularDrag = 0.05f;
         public bool isKinematic, useGravity = true, detectCollisions = true, freezeRotation;
         public RigidbodyConstraints constraints;
-        public CollisionDetectionMode collisionDetectionMode;
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
         public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
         public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
@@ -58,7 +56,6 @@ namespace UnityEngine
         /// <summary>Half the size of the shape's box in world units.</summary>
         internal abstract Vector3 Extents { get; }
         internal virtual bool IsSphere { get { return false; } }
-        public Bounds bounds { get { return new Bounds(Center, Extents * 2f); } }
         internal Vector3 Scale { get { var s = transform.lossyScale; return new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z)); } }
         public Vector3 ClosestPoint(Vector3 p)
         {
@@ -85,9 +82,6 @@ namespace UnityEngine
         internal override bool IsSphere { get { return true; } }
     }
 
-    public class CapsuleCollider : BoxCollider { }
-    public class MeshCollider : BoxCollider { public bool convex; }
-
     public class Collision
     {
         public Collider collider { get; internal set; }
@@ -95,14 +89,6 @@ namespace UnityEngine
         public Transform transform { get { return collider.transform; } }
         public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
         public Vector3 relativeVelocity { get; internal set; }
-    }
-
-    public struct RaycastHit
-    {
-        public Collider collider { get; internal set; }
-        public Vector3 point { get; internal set; }
-        public float distance { get; internal set; }
-        public Transform transform { get { return collider == null ? null : collider.transform; } }
     }
 
     public static class Physics
@@ -175,27 +161,6 @@ namespace UnityEngine
             }
         }
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float maxDistance)
-        {
-            hit = default(RaycastHit);
-            var d = direction.normalized;
-            float best = float.PositiveInfinity;
-            foreach (var c in Live())
-            {
-                Vector3 lo = c.Center - c.Extents, hi = c.Center + c.Extents;
-                float tmin = 0, tmax = maxDistance;
-                bool miss = false;
-                for (int i = 0; i < 3 && !miss; i++)
-                {
-                    if (Math.Abs(d[i]) < 1e-9f) { miss = origin[i] < lo[i] || origin[i] > hi[i]; continue; }
-                    float t1 = (lo[i] - origin[i]) / d[i], t2 = (hi[i] - origin[i]) / d[i];
-                    tmin = Math.Max(tmin, Math.Min(t1, t2)); tmax = Math.Min(tmax, Math.Max(t1, t2));
-                    miss = tmin > tmax;
-                }
-                if (!miss && tmin < best) { best = tmin; hit = new RaycastHit { collider = c, distance = tmin, point = origin + d * tmin }; }
-            }
-            return hit.collider != null;
-        }
     }
 
     public class ParticleSystem : Component
@@ -228,7 +193,6 @@ namespace UnityEngine
         public string playing = "";
         public bool Play(string clipName) { playing = clipName; return true; }
         public bool Play() { return true; }
-        public bool IsPlaying(string clipName) { return playing == clipName; }
         public void Stop() { playing = ""; }
         public override string HostState() { return Camera.Join(base.HostState(), playing != "" ? "playing " + playing : ""); }
     }

@@ -49,7 +49,6 @@ namespace UnityEngine
     {
         public bool isTrigger;
         public Vector2 offset;
-        public bool usedByEffector;
         public PhysicsMaterial2D sharedMaterial;
 
         public Rigidbody2D attachedRigidbody { get { return gameObject.GetComponentInParent<Rigidbody2D>(); } }
@@ -60,7 +59,6 @@ namespace UnityEngine
         internal virtual bool IsCircle { get { return false; } }
         internal float Radius { get { return Extents.x; } }
 
-        public Bounds bounds { get { return new Bounds(Center, Extents * 2f); } }
         public bool OverlapPoint(Vector2 p) { return Physics2D.Contains(this, p); }
         public bool IsTouching(Collider2D other) { return Physics2D.Overlaps(this, other); }
         public bool IsTouchingLayers(int layerMask) { return Physics2D.Live().Any(c => c != this && ((1 << c.gameObject.layer) & layerMask) != 0 && Physics2D.Overlaps(this, c)); }
@@ -81,8 +79,6 @@ namespace UnityEngine
         internal override bool IsCircle { get { return true; } }
     }
 
-    public class CapsuleCollider2D : BoxCollider2D { }
-
     /// <summary>Points are kept; the shape is their bounding box.</summary>
     public class PolygonCollider2D : Collider2D
     {
@@ -97,8 +93,6 @@ namespace UnityEngine
         }
     }
 
-    public class EdgeCollider2D : PolygonCollider2D { }
-
     public class Collision2D
     {
         public Collider2D collider { get; internal set; }
@@ -106,7 +100,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return collider.gameObject; } }
         public Transform transform { get { return collider.transform; } }
         public Rigidbody2D rigidbody { get { return collider.attachedRigidbody; } }
-        public Rigidbody2D otherRigidbody { get { return otherCollider.attachedRigidbody; } }
         public Vector2 relativeVelocity { get; internal set; }
         public bool enabled { get { return true; } }
     }
@@ -129,8 +122,6 @@ namespace UnityEngine
         public int value;
         public static implicit operator int(LayerMask m) { return m.value; }
         public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
-        public static int NameToLayer(string name) { return names.IndexOf(name); }
-        public static string LayerToName(int layer) { return layer >= 0 && layer < names.Count ? names[layer] : ""; }
         /// <summary>Names a layer (the project's layer settings); returns its number.</summary>
         public static int Define(string name)
         {
@@ -140,23 +131,15 @@ namespace UnityEngine
             names.Add(name);
             return names.Count - 1;
         }
-        public static int GetMask(params string[] layerNames)
-        {
-            int m = 0;
-            foreach (var n in layerNames) { var i = NameToLayer(n); if (i >= 0) m |= 1 << i; }
-            return m;
-        }
     }
 
     public static class Physics2D
     {
         public const int AllLayers = -1;
         public const int DefaultRaycastLayers = ~(1 << 2);
-        public const int IgnoreRaycastLayer = 4;
         public static Vector2 gravity { get; set; } = new Vector2(0, -9.81f);
         public static bool queriesHitTriggers { get; set; } = true;
         public static bool queriesStartInColliders { get; set; } = true;
-        public static bool autoSimulation { get; set; } = true;
 
         static readonly HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>();
         static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
@@ -275,7 +258,6 @@ namespace UnityEngine
 
         public static Collider2D OverlapPoint(Vector2 point) { return OverlapPoint(point, DefaultRaycastLayers); }
         public static Collider2D OverlapPoint(Vector2 point, int layerMask) { return Live().FirstOrDefault(c => InMask(c, layerMask) && Contains(c, point)); }
-        public static Collider2D[] OverlapPointAll(Vector2 point) { return Live().Where(c => InMask(c, DefaultRaycastLayers) && Contains(c, point)).ToArray(); }
         public static Collider2D OverlapCircle(Vector2 point, float radius) { return OverlapCircle(point, radius, DefaultRaycastLayers); }
         public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask)
         {

@@ -14,7 +14,6 @@ namespace UnityEngine
         internal float step = 0.3f;
         public float progress { get; internal set; }
         public bool isDone { get; internal set; }
-        public int priority { get; set; }
         public bool allowSceneActivation { get; set; } = true;
         public event Action<AsyncOperation> completed;
 
@@ -58,10 +57,7 @@ namespace UnityEngine.SceneManagement
         internal Scene(SceneData data) { this.data = data; }
         public string name { get { return data?.name; } }
         public int handle { get { return data?.handle ?? 0; } }
-        public bool isLoaded { get { return data != null && data.loaded; } }
         public bool IsValid() { return data != null; }
-        public int buildIndex { get { return data == null ? -1 : SceneManager.BuildIndex(data.name); } }
-        public int rootCount { get { return GetRootGameObjects().Length; } }
         public GameObject[] GetRootGameObjects() { return Engine.Roots(this).ToArray(); }
         public static bool operator ==(Scene a, Scene b) { return a.data == b.data; }
         public static bool operator !=(Scene a, Scene b) { return a.data != b.data; }
@@ -85,10 +81,7 @@ namespace UnityEngine.SceneManagement
 
         internal static int BuildIndex(string name) { return Engine.SceneNames.ToList().IndexOf(name); }
 
-        public static int sceneCount { get { return Engine.scenes.Count; } }
-        public static int sceneCountInBuildSettings { get { return Engine.SceneNames.Count(); } }
         public static Scene GetActiveScene() { return new Scene(Engine.ActiveSceneData); }
-        public static Scene GetSceneAt(int index) { return new Scene(Engine.scenes[index]); }
         public static Scene GetSceneByName(string name) { return new Scene(Engine.scenes.FirstOrDefault(s => s.name == name)); }
         public static bool SetActiveScene(Scene scene)
         {

@@ -17,9 +17,7 @@ namespace UnityEngine
         Vector3 localScl = Vector3.one;
 
         public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
-        public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
         public Vector3 localScale { get { return localScl; } set { localScl = value; } }
-        public Vector3 localEulerAngles { get { return localRot.eulerAngles; } set { localRot = Quaternion.Euler(value); } }
 
         public Vector3 position
         {
@@ -49,18 +47,11 @@ namespace UnityEngine
             return new Vector3(Div(v.x, localScl.x), Div(v.y, localScl.y), Div(v.z, localScl.z));
         }
         static float Div(float a, float b) { return b == 0 ? 0 : a / b; }
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
         public Transform parent { get { return parentTr; } set { SetParent(value); } }
         public Transform root { get { var t = this; while (t.parentTr != null) t = t.parentTr; return t; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
-        public int GetSiblingIndex() { return parentTr == null ? 0 : parentTr.children.IndexOf(this); }
-        public void SetSiblingIndex(int index) { if (parentTr == null) return; parentTr.children.Remove(this); parentTr.children.Insert(Mathf.Clamp(index, 0, parentTr.children.Count), this); }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentTr) if (t == p) return true; return false; }
 
         public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
@@ -80,7 +71,6 @@ namespace UnityEngine
             }
             Engine.ActiveChanged(go, was);
         }
-        public void DetachChildren() { foreach (var c in children.ToArray()) c.SetParent(null); }
 
         public Transform Find(string path)
         {
@@ -94,7 +84,6 @@ namespace UnityEngine
             }
             return t;
         }
-        public Transform FindChild(string path) { return Find(path); }
 
         public void Translate(Vector3 v) { Translate(v, Space.Self); }
         public void Translate(Vector3 v, Space space) { position += space == Space.Self ? rotation * v : v; }
@@ -107,12 +96,6 @@ namespace UnityEngine
         }
         public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
         public void Rotate(Vector3 axis, float angle) { localRot = localRot * Quaternion.AngleAxis(angle, axis); }
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            var q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
-        }
         public void LookAt(Transform target) { LookAt(target.position); }
         public void LookAt(Vector3 target) { rotation = Quaternion.LookRotation(target - position); }
 

@@ -67,9 +67,6 @@ namespace Zenject
         public ConcreteBinder WithId(object id) { foreach (var b in bindings) b.id = id; return this; }
         public ConcreteBinder AsSingle() { Provider.single = true; return this; }
         public ConcreteBinder AsSingle(object id) { return AsSingle(); }
-        public ConcreteBinder AsCached() { return AsSingle(); }
-        public ConcreteBinder AsTransient() { Provider.single = false; return this; }
-        public ConcreteBinder NonLazy() { container.nonLazy.Add(bindings[0]); return this; }
         public ConcreteBinder When(Func<InjectContext, bool> condition) { foreach (var b in bindings) b.condition = condition; return this; }
         public ConcreteBinder WhenInjectedInto<T>() { return When(c => c.ObjectType != null && typeof(T).IsAssignableFrom(c.ObjectType)); }
         public ConcreteBinder WhenNotInjectedInto<T>() { return When(c => c.ObjectType == null || !typeof(T).IsAssignableFrom(c.ObjectType)); }
@@ -80,8 +77,6 @@ namespace Zenject
             container.QueueInject(instance);
             return this;
         }
-
-        public ConcreteBinder FromMethod(Func<InjectContext, object> method) { Provider.create = (c, ctx) => method(ctx); return this; }
 
         string group;
         public ConcreteBinder FromNewComponentOnNewGameObject()
@@ -435,7 +430,6 @@ namespace Zenject
         readonly List<THandler> listeners = new List<THandler>();
         /// <summary>The handlers listening now.</summary>
         public List<THandler> Listeners { get { return listeners; } }
-        public int NumListeners { get { return listeners.Count; } }
         public void Listen(THandler handler)
         {
             if (listeners.Contains(handler)) throw new ZenjectException("Tried to add method '" + handler.Method.Name + "' to signal '" + GetType().Name + "' but it has already been added");
@@ -529,8 +523,6 @@ namespace Zenject
     public class ProjectContext : Context
     {
         static ProjectContext instance;
-
-        public static bool HasInstance { get { return instance != null; } }
 
         public static ProjectContext Instance
         {

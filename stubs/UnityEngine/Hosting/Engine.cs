@@ -272,9 +272,6 @@ namespace UnityEngine.Hosting
         /// answers that arrive on a later frame).</summary>
         public static void Poll(Func<bool> done) { pollers.Add(done); }
 
-        /// <summary>Runs an action at the end of this frame.</summary>
-        public static void AtEndOfFrame(Action a) { endOfFrame.Add(a); }
-
         static MonoBehaviour[] Running()
         {
             return Ordered(behaviours.Where(b => !b.destroyed && b.started && b.isActiveAndEnabled)).ToArray();

@@ -21,10 +21,8 @@ namespace UnityEngine
         public string path { get { return folder; } }
         public bool valid { get { return folder != null && Caching.Registered(folder); } }
         public bool ready { get { return valid; } }
-        public bool readOnly { get { return false; } }
         public int expirationDelay { get; set; }
         public long maximumAvailableStorageSpace { get; set; }
-        public long spaceOccupied { get { return Directory.Exists(folder) ? new DirectoryInfo(folder).GetFiles("*", SearchOption.AllDirectories).Sum(f => f.Length) : 0; } }
         public bool ClearCache()
         {
             if (folder == null || !Directory.Exists(folder)) return false;
@@ -49,7 +47,6 @@ namespace UnityEngine
         internal static bool Registered(string folder) { return caches.Any(c => c.folder == folder); }
 
         public static bool ready { get { return true; } }
-        public static int cacheCount { get { return caches.Count; } }
         public static Cache currentCacheForWriting { get { return writing; } set { writing = value; } }
 
         public static Cache AddCache(string cachePath)

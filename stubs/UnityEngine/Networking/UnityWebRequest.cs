@@ -64,9 +64,7 @@ namespace UnityEngine.Networking
         public long responseCode { get; private set; }
         public bool isDone { get; private set; }
         public bool isNetworkError { get; private set; }
-        public bool isHttpError { get { return responseCode >= 400; } }
         public float downloadProgress { get { return isDone ? 1f : 0f; } }
-        public float uploadProgress { get { return isDone ? 1f : 0f; } }
         public int timeout { get; set; }
         internal bool fromCache;
         readonly Dictionary<string, string> headers = new Dictionary<string, string>();
@@ -88,8 +86,6 @@ namespace UnityEngine.Networking
         {
             return new UnityWebRequest(uri) { downloadHandler = new DownloadHandlerAssetBundle { cached = cachedAssetBundle } };
         }
-
-        public void SetRequestHeader(string name, string value) { headers[name] = value; }
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
@@ -154,7 +150,6 @@ namespace UnityEngine.Networking
             isDone = true;
         }
 
-        public void Abort() { isDone = true; error = "Request aborted"; }
         public void Dispose() { }
     }
 }

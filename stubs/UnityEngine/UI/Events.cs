@@ -12,9 +12,6 @@ namespace UnityEngine.Events
     public abstract class UnityEventBase
     {
         protected List<Delegate> listeners = new List<Delegate>();
-        public void RemoveAllListeners() { listeners.Clear(); }
-        public int GetPersistentEventCount() { return 0; }
-        public int ListenerCount { get { return listeners.Count; } }
         protected void Each<TDelegate>(Action<TDelegate> call) where TDelegate : Delegate
         {
             foreach (var l in listeners.ToArray())

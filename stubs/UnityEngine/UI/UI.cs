@@ -16,10 +16,7 @@ namespace UnityEngine
         public override string HostState() { return Camera.Join(base.HostState(), "alpha " + Vector2.F(alpha), interactable ? "" : "not interactable", blocksRaycasts ? "" : "no raycasts"); }
     }
 
-    public class RectTransform : Transform
-    {
-        public Vector2 anchoredPosition, sizeDelta, anchorMin, anchorMax, pivot;
-    }
+    public class RectTransform : Transform { }
 
     public class Canvas : Behaviour { public int sortingOrder; }
 
@@ -37,13 +34,11 @@ namespace UnityEngine.UI
     public class Graphic : UIBehaviour
     {
         public Color color = Color.white;
-        public bool raycastTarget = true;
     }
 
     public class Text : Graphic
     {
         public string text = "";
-        public int fontSize = 14;
         public override string HostState() { return Camera.Join(base.HostState(), "text \"" + text + "\""); }
     }
 
@@ -60,12 +55,9 @@ namespace UnityEngine.UI
         }
     }
 
-    public class RawImage : Graphic { public Texture texture; }
-
     public class Selectable : UIBehaviour
     {
         public bool interactable = true;
-        public Graphic targetGraphic;
         /// <summary>Interactable, enabled, and no CanvasGroup above it turns interaction off.</summary>
         public bool IsInteractable()
         {
@@ -121,8 +113,6 @@ namespace UnityEngine.UI
         public OnChangeEvent onValueChanged = new OnChangeEvent();
         string value = "";
         public string text { get { return value; } set { if (this.value == (value ?? "")) return; this.value = value ?? ""; onValueChanged.Invoke(this.value); } }
-        public int characterLimit;
-        public bool isFocused { get; private set; }
 
         /// <summary>The host's `type`: the player types the text and ends the edit.</summary>
         public void HostType(string typed)
@@ -140,7 +130,6 @@ namespace UnityEngine.UI
         public float verticalNormalizedPosition = 1f;
         /// <summary>Dragging the content up moves the view down its length.</summary>
         public void OnDrag(PointerEventData eventData) { verticalNormalizedPosition = Mathf.Clamp01(verticalNormalizedPosition - eventData.delta.y / Screen.height); }
-        public float horizontalNormalizedPosition;
         public RectTransform content;
         public override string HostState() { return Camera.Join(base.HostState(), "vertical " + Vector2.F(verticalNormalizedPosition)); }
     }
