@@ -11,7 +11,6 @@ public class Constant
     public static string GAME_COMPLETED = "completed";
     public static int TIME_OUT = 15;
     public static string LANGUAGE = "language";
-    // Followed by "{section}_{index}"; it must not be "level", the prefix of the progress keys.
     public static string LEVEL_VERSION = "levelVersion";
     public static string INTRO_SCENE_PLAYED = "introScenePlayed";
     public static string SECTION_ID = "sectionID";

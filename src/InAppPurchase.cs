@@ -41,7 +41,7 @@ public class InAppPurchase : MonoBehaviour
 	/// </summary>
 	public void querryItem()
 	{
-		AppStoreStandIn.Restore(owned =>
+		StoreBilling.Restore(owned =>
 		{
 			foreach (string product in owned)
 			{
@@ -82,7 +82,7 @@ public class InAppPurchase : MonoBehaviour
 
 	void Buy(string product, Action bought)
 	{
-		AppStoreStandIn.Purchase(product, (ok, reason) =>
+		StoreBilling.Purchase(product, (ok, reason) =>
 		{
 			if (ok)
 			{

@@ -1,4 +1,4 @@
-// Namespaces that the code imports and that hold no type of their own yet.
+// Namespaces that the code imports and that hold no type of their own.
 namespace _Common.Analytics._AdBreakSmart { }
 namespace Toybox.Common { }
 namespace _Common._Notifications { }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Text.Json;
+using SimpleJSON;
 using UnityEngine;
 using UnityEngine.Networking;
 using JumpingSky;
@@ -59,7 +59,7 @@ public static class ServerComunication
 		{
 			yield break;
 		}
-		var latest = JsonDocument.Parse(request.downloadHandler.text).RootElement.GetProperty("version").GetString();
+		string latest = JSON.Parse(request.downloadHandler.text)["version"];
 		if (new Version(latest) > new Version(Application.version) && onNewVersion != null)
 		{
 			onNewVersion();
@@ -74,16 +74,15 @@ public static class ServerComunication
 		{
 			yield break;
 		}
-		var ad = JsonDocument.Parse(request.downloadHandler.text).RootElement;
-		var image = UnityWebRequest.GetTexture(ad.GetProperty("image").GetString());
+		var ad = JSON.Parse(request.downloadHandler.text);
+		var image = UnityWebRequest.GetTexture(ad["image"]);
 		yield return image.SendWebRequest();
 		if (Failed(image))
 		{
 			yield break;
 		}
-		adStoreLink = ad.GetProperty("storeLink").GetString();
+		adStoreLink = ad["storeLink"];
 		var texture = DownloadHandlerTexture.GetContent(image);
-		texture.name = "ad";
 		if (onAdRecieved != null)
 		{
 			onAdRecieved(texture);
@@ -99,9 +98,10 @@ public static class ServerComunication
 			yield break;
 		}
 		var list = new List<UserScore>();
-		foreach (var entry in JsonDocument.Parse(request.downloadHandler.text).RootElement.EnumerateArray())
+		var entries = JSON.Parse(request.downloadHandler.text);
+		for (int i = 0; i < entries.Count; i++)
 		{
-			list.Add(new UserScore(entry.GetProperty("name").GetString(), entry.GetProperty("score").GetInt32().ToString()));
+			list.Add(new UserScore(entries[i]["name"], entries[i]["score"]));
 		}
 		userList = list;
 		if (onGetTop10 != null)
@@ -134,7 +134,7 @@ public static class ServerComunication
 		{
 			yield break;
 		}
-		userRanking = JsonDocument.Parse(request.downloadHandler.text).RootElement.GetProperty("rank").GetInt32();
+		userRanking = JSON.Parse(request.downloadHandler.text)["rank"].AsInt;
 		if (onGetCurrentRank != null)
 		{
 			onGetCurrentRank();
@@ -177,7 +177,7 @@ public static class ServerComunication
 		{
 			yield break;
 		}
-		if (JsonDocument.Parse(request.downloadHandler.text).RootElement.GetProperty("newBest").GetBoolean() && onSetHighscore != null)
+		if (JSON.Parse(request.downloadHandler.text)["newBest"].AsBool && onSetHighscore != null)
 		{
 			onSetHighscore();
 		}

@@ -284,6 +284,11 @@ namespace Host.Scenes
             BuildMenus(references, mover);
         }
 
+        static UnityEngine.Events.UnityAction Handler(Component target, string method)
+        {
+            return (UnityEngine.Events.UnityAction)System.Delegate.CreateDelegate(typeof(UnityEngine.Events.UnityAction), target, method);
+        }
+
         /// <summary>A button and the handler its onClick is wired to, as the editor wires it.</summary>
         static Button Wired(string name, Transform parent, UnityEngine.Events.UnityAction onClick, string label = "")
         {
@@ -318,58 +323,31 @@ namespace Host.Scenes
             }
             // The buying scripts keep their map's purchase on an object that is always there.
             var shop = Build.Object("MapShop", 0, 0, dead).transform;
-            T Buy<T>(GameObject lockImage, System.Func<T, UnityEngine.Events.UnityAction> handler) where T : MonoBehaviour
-            {
-                var script = Build.Object(typeof(T).Name, 0, 0, shop).AddComponent<T>();
-                Build.Button("Buy", lockImage.transform, "").onClick.AddListener(handler(script));
-                return script;
-            }
             references.Default = Build.Button("Default", maps, "Default").gameObject;
             var defaultMap = references.Default.AddComponent<Default>();
             defaultMap.mapCh = mapChange;
             references.Default.GetComponent<Button>().onClick.AddListener(defaultMap.DefaultM);
-
-            references.Desert = Preview("Desert", out references.Desert100);
-            var desert = references.Desert.AddComponent<Desert>(); desert.mapCh = mapChange;
-            references.Desert.GetComponent<Button>().onClick.AddListener(desert.DesertM);
-            var desertBuy = Buy<DesertPirkti>(references.Desert100, x => x.PirktiP);
-            desertBuy.goldText = references.goldText; desertBuy.goldTextEnd = references.goldTextEnd;
-
-            references.Winter = Preview("Winter", out references.Winter100);
-            var winter = references.Winter.AddComponent<Winter>(); winter.mapCh = mapChange;
-            references.Winter.GetComponent<Button>().onClick.AddListener(winter.WintertM);
-            var winterBuy = Buy<WinterPirkti>(references.Winter100, x => x.PirktiP);
-            winterBuy.goldText = references.goldText; winterBuy.goldTextEnd = references.goldTextEnd;
-
-            references.Swamp = Preview("Swamp", out references.Swamp100);
-            var swamp = references.Swamp.AddComponent<Swamp>(); swamp.mapCh = mapChange;
-            references.Swamp.GetComponent<Button>().onClick.AddListener(swamp.SwampM);
-            var swampBuy = Buy<SwampPirkti>(references.Swamp100, x => x.PirktiP);
-            swampBuy.goldText = references.goldText; swampBuy.goldTextEnd = references.goldTextEnd;
-
-            references.Island = Preview("Island", out references.Island100);
-            var island = references.Island.AddComponent<Island>(); island.mapCh = mapChange;
-            references.Island.GetComponent<Button>().onClick.AddListener(island.IslandM);
-            var islandBuy = Buy<IslandPirkti>(references.Island100, x => x.PirktiP);
-            islandBuy.goldText = references.goldText; islandBuy.goldTextEnd = references.goldTextEnd;
-
-            references.Spooky = Preview("Spooky", out references.Spooky100);
-            var spooky = references.Spooky.AddComponent<Spooky>(); spooky.mapCh = mapChange;
-            references.Spooky.GetComponent<Button>().onClick.AddListener(spooky.SpookyM);
-            var spookyBuy = Buy<SpookyPirkti>(references.Spooky100, x => x.PirktiP);
-            spookyBuy.goldText = references.goldText; spookyBuy.goldTextEnd = references.goldTextEnd;
-
-            references.Heaven = Preview("Heaven", out references.Heaven100);
-            var heaven = references.Heaven.AddComponent<Heaven>(); heaven.mapCh = mapChange;
-            references.Heaven.GetComponent<Button>().onClick.AddListener(heaven.HeavenM);
-            var heavenBuy = Buy<HeavenPirkti>(references.Heaven100, x => x.PirktiP);
-            heavenBuy.goldText = references.goldText; heavenBuy.goldTextEnd = references.goldTextEnd;
-
-            references.Space = Preview("Space", out references.Space100);
-            var space = references.Space.AddComponent<FallingDanger.Space>(); space.mapCh = mapChange;
-            references.Space.GetComponent<Button>().onClick.AddListener(space.SpaceM);
-            var spaceBuy = Buy<SpacePirkti>(references.Space100, x => x.PirktiP);
-            spaceBuy.goldText = references.goldText; spaceBuy.goldTextEnd = references.goldTextEnd;
+            // The bought maps, as the scene file holds them: fields and handlers by name.
+            var bought = new (string name, System.Type select, string handler, System.Type buy)[]
+            {
+                ("Desert", typeof(Desert), "DesertM", typeof(DesertPirkti)), ("Winter", typeof(Winter), "WintertM", typeof(WinterPirkti)),
+                ("Swamp", typeof(Swamp), "SwampM", typeof(SwampPirkti)), ("Island", typeof(Island), "IslandM", typeof(IslandPirkti)),
+                ("Spooky", typeof(Spooky), "SpookyM", typeof(SpookyPirkti)), ("Heaven", typeof(Heaven), "HeavenM", typeof(HeavenPirkti)),
+                ("Space", typeof(FallingDanger.Space), "SpaceM", typeof(SpacePirkti)),
+            };
+            foreach (var map in bought)
+            {
+                var preview = Preview(map.name, out var lockImage);
+                typeof(FD_References).GetField(map.name).SetValue(references, preview);
+                typeof(FD_References).GetField(map.name + "100").SetValue(references, lockImage);
+                var select = preview.AddComponent(map.select);
+                map.select.GetField("mapCh").SetValue(select, mapChange);
+                preview.GetComponent<Button>().onClick.AddListener(Handler(select, map.handler));
+                var buy = Build.Object(map.buy.Name, 0, 0, shop).AddComponent(map.buy);
+                map.buy.GetField("goldText").SetValue(buy, references.goldText);
+                map.buy.GetField("goldTextEnd").SetValue(buy, references.goldTextEnd);
+                Build.Button("Buy", lockImage.transform, "").onClick.AddListener(Handler(buy, "PirktiP"));
+            }
 
             var mapRight = Build.Button("MapRight", dead, ">").gameObject.AddComponent<DesineButton>();
             mapRight.GetComponent<Button>().onClick.AddListener(mapRight.Desine);

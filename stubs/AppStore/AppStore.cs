@@ -8,12 +8,12 @@ using UnityEngine.Hosting;
 
 namespace AppStore
 {
-    public static class AppStoreStandIn
+    public static class StoreBilling
     {
         static readonly HashSet<string> paid = new HashSet<string>();
         static readonly HashSet<string> owned = new HashSet<string>();
 
-        static AppStoreStandIn() { Engine.Resetting += () => { paid.Clear(); owned.Clear(); }; }
+        static StoreBilling() { Engine.Resetting += () => { paid.Clear(); owned.Clear(); }; }
 
         /// <summary>For tests only: the store takes the payment for this product from now on.</summary>
         public static void PayForTest(string productId) { paid.Add(productId); }

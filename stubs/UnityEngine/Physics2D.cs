@@ -1,7 +1,8 @@
 // Stand-in for the engine's 2D physics, with no physics engine: non-kinematic bodies fall under
 // gravity and move by their velocity; colliders are boxes or circles in world space; each fixed
 // step compares overlaps and sends OnTrigger*/OnCollision* Enter, Stay and Exit; Raycast and
-// OverlapPoint test the same shapes. There is no collision response.
+// OverlapPoint test the same shapes. The one collision response: a dynamic body falling onto a
+// static or kinematic solid comes to rest on its top.
 using System;
 using System.Collections.Generic;
 using System.Linq;

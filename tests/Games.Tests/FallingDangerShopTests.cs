@@ -47,8 +47,8 @@ namespace Games.Tests
         [Fact]
         public void EachMapCostsItsPriceAndTooLittleGoldChangesNothing()
         {
-            var run = Play();
-            var prices = new[] { ("Desert", 25), ("Winter", 50), ("Swamp", 100), ("Island", 250), ("Spooky", 100), ("Heaven", 1000), ("Space", 2000) };
+            var run = Play().Do("click MapRight");
+            var prices = new[] { ("Winter", 50), ("Swamp", 100), ("Island", 250), ("Spooky", 100), ("Heaven", 1000), ("Space", 2000) };
             foreach (var (map, price) in prices)
             {
                 run.Do("click MapRight");

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
-using _Common._Analytics;
 using _Common.AssetBundles;
 using Host.Scenes;
 using PlayFab;
@@ -40,7 +39,7 @@ namespace Games.Tests
             Assert.False(SceneManager.GetSceneByName(HubScenes.Loader).IsValid());
             Assert.Equal(new Vector2(0, -9.81f), Physics2D.gravity);
             Assert.Equal(ScreenOrientation.Portrait, Screen.orientation);
-            Assert.Equal("isawzombie", HostRun.App<GameSessionDurationTracker>().CurrentContextId);
+            Assert.Contains("log: Game session started: isawzombie", run.Output.ToString());
             run.Do("wait 1");
             Assert.Equal("die 2", run.Find<SkeletonAnimation>("Zombie").state.Current.Animation);
         }

@@ -36,7 +36,7 @@ namespace Games.Tests
             Assert.Equal(0f, AudioListener.volume);
             run.Do("click RemoveAds", "wait 0.3", "click DialogRemoveAds/Buy", "wait 0.1");
             Assert.Equal("Click to Restore Purchases", Text(run, "Toast/msg"));
-            AppStoreStandIn.PayForTest(InAppPurchase.RemoveAdsProduct);
+            StoreBilling.PayForTest(InAppPurchase.RemoveAdsProduct);
             run.Do("click DialogRemoveAds/Buy", "wait 0.1");
             Assert.Equal("Purchase Successful!", Text(run, "Toast/msg"));
             Assert.False(run.Find("RemoveAds").activeSelf);

@@ -91,7 +91,7 @@ namespace Games.Tests
             Assert.Equal(0, PlayerPrefs.GetInt("remove_ads"));
             run.Do("click Restore", "wait 0.2");
             Assert.True(run.Find("RemoveAd").activeSelf);
-            AppStoreStandIn.PayForTest(InAppPurchase.RemoveAdsProduct);
+            StoreBilling.PayForTest(InAppPurchase.RemoveAdsProduct);
             run.Do("click DialogRemoveAd/Buy", "wait 0.2");
             Assert.Equal(1, PlayerPrefs.GetInt("remove_ads"));
             Assert.Equal("Remove Ad Success!", Toast(run));
