@@ -12,7 +12,6 @@ namespace UnityEngine.Advertisements
 
     public static class Advertisement
     {
-        public static bool IsReady() { return false; }
         public static bool IsReady(string placementId) { return false; }
         public static void Show(string placementId, ShowOptions options)
         {

@@ -410,11 +410,7 @@ namespace PlayFab
         {
             Answer(() =>
             {
-                var self = LoggedIn();
-                var a = request.PlayFabId == null ? self : PlayFabStandIn.Accounts.FirstOrDefault(x => x.PlayFabId == request.PlayFabId);
-                if (a == null) Refuse(PlayFabErrorCode.AccountNotFound, "User not found");
-                var data = a.Data.Where(kv => (request.Keys == null || request.Keys.Contains(kv.Key)) && (a == self || kv.Value.Permission == UserDataPermission.Public))
-                    .ToDictionary(kv => kv.Key, kv => kv.Value);
+                var data = LoggedIn().Data.Where(kv => request.Keys == null || request.Keys.Contains(kv.Key)).ToDictionary(kv => kv.Key, kv => kv.Value);
                 return new GetUserDataResult { Data = data };
             }, resultCallback, errorCallback);
         }
