@@ -141,8 +141,6 @@ namespace UniRx
         public static IObservable<T> Create<T>(Func<IObserver<T>, IDisposable> subscribe) { return Rx.Create(subscribe); }
         public static IObservable<T> Return<T>(T value) { return Rx.Return(value, ImmediateScheduler.Instance); }
         public static IObservable<T> Empty<T>() { return Rx.Empty<T>(ImmediateScheduler.Instance); }
-        public static IObservable<T> Throw<T>(Exception error) { return Rx.Throw<T>(error, ImmediateScheduler.Instance); }
-        public static IObservable<T> Never<T>() { return Rx.Never<T>(); }
         public static IObservable<T> Defer<T>(Func<IObservable<T>> observableFactory) { return Rx.Defer(observableFactory); }
 
         public static IObservable<T> FromCoroutine<T>(Func<IObserver<T>, CancellationToken, IEnumerator> coroutine)
@@ -210,7 +208,6 @@ namespace UniRx
         }
 
         public static IObservable<long> Interval(TimeSpan period) { return Rx.Interval(period, Scheduler.MainThread); }
-        public static IObservable<long> Timer(TimeSpan dueTime) { return Rx.Timer(dueTime, Scheduler.MainThread); }
 
         public static IObservable<T[]> WhenAll<T>(params IObservable<T>[] sources)
         {

@@ -114,7 +114,6 @@ namespace UnityEngine
 
     public class AudioClip : Object
     {
-        public float length = 1f;
         public static AudioClip Create(string name) { return new AudioClip { name = name }; }
     }
 
@@ -122,7 +121,6 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public float volume = 1f;
-        public float pitch = 1f;
         public bool loop, mute;
         public bool isPlaying { get; private set; }
         /// <summary>The clips played with PlayOneShot, in order.</summary>

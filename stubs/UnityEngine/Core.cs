@@ -55,10 +55,6 @@ namespace UnityEngine
         public static void LogException(Exception e, Object context) { LogException(e); }
         public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
         public static void Assert(bool condition, object message) { if (!condition) LogError(message); }
-        public static void DrawLine(Vector3 a, Vector3 b) { }
-        public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
-        public static void DrawRay(Vector3 a, Vector3 d) { }
-        public static void DrawRay(Vector3 a, Vector3 d, Color c) { }
 
         static string FirstFrame(Exception e)
         {

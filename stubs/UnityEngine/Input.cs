@@ -37,12 +37,6 @@ namespace UnityEngine
 
         public static bool GetMouseButtonDown(int button) { return HostInput.down.Contains("mouse" + button); }
         public static bool GetMouseButtonUp(int button) { return HostInput.up.Contains("mouse" + button); }
-        public static bool GetKeyDown(KeyCode key) { return HostInput.down.Contains(HostInput.KeyName(key)); }
-        public static bool GetKeyUp(KeyCode key) { return HostInput.up.Contains(HostInput.KeyName(key)); }
-        public static bool GetKey(KeyCode key) { return HostInput.held.Contains(HostInput.KeyName(key)); }
-        public static bool GetKeyDown(string key) { return HostInput.down.Contains(key.ToLowerInvariant()); }
-        public static bool GetKeyUp(string key) { return HostInput.up.Contains(key.ToLowerInvariant()); }
-        public static bool GetKey(string key) { return HostInput.held.Contains(key.ToLowerInvariant()); }
         public static bool GetButtonDown(string button) { return HostInput.down.Contains(button.ToLowerInvariant()); }
         public static float GetAxis(string axis) { return HostInput.Axis(axis); }
     }

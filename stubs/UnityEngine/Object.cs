@@ -96,7 +96,6 @@ namespace UnityEngine
             }
         }
         public Scene scene { get { var root = tr.root.gameObject; return new Scene(root.sceneData); } }
-        public bool CompareTag(string t) { return tag == t; }
 
         public void SetActive(bool value)
         {
@@ -129,7 +128,6 @@ namespace UnityEngine
         public Component GetComponent(string type) { return components.FirstOrDefault(c => !c.destroyed && c.GetType().Name == type); }
         public T[] GetComponents<T>() { return components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray(); }
         public Component[] GetComponents(Type type) { return components.Where(c => !c.destroyed && type.IsInstanceOfType(c)).ToArray(); }
-        public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null; }
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
@@ -149,8 +147,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public void SendMessage(string methodName) { Engine.SendMessage(this, methodName, null, false); }
-        public void SendMessage(string methodName, object value) { Engine.SendMessage(this, methodName, value, false); }
 
         public static GameObject Find(string name) { return Engine.Find(name); }
         public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
@@ -165,19 +161,15 @@ namespace UnityEngine
         public Transform transform { get { return go.tr; } }
         public override string name { get { return go.name; } set { go.name = value; } }
         public string tag { get { return go.tag; } set { go.tag = value; } }
-        public bool CompareTag(string t) { return go.tag == t; }
 
         public T GetComponent<T>() { return go.GetComponent<T>(); }
         public Component GetComponent(Type type) { return go.GetComponent(type); }
         public T[] GetComponents<T>() { return go.GetComponents<T>(); }
-        public bool TryGetComponent<T>(out T component) { return go.TryGetComponent(out component); }
         public T GetComponentInChildren<T>() { return go.GetComponentInChildren<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive) { return go.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return go.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return go.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
-        public void SendMessage(string methodName) { go.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
 
         /// <summary>What the host's `show` prints of this component.</summary>
         public virtual string HostState() { return ""; }
@@ -220,8 +212,6 @@ namespace UnityEngine
         public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.Invokes.Add(this, methodName, time, repeatRate); }
         public void CancelInvoke() { Engine.Invokes.Cancel(this, null); }
         public void CancelInvoke(string methodName) { Engine.Invokes.Cancel(this, methodName); }
-        public bool IsInvoking(string methodName) { return Engine.Invokes.IsInvoking(this, methodName); }
-        public bool IsInvoking() { return Engine.Invokes.IsInvoking(this, null); }
 
         public static void print(object message) { Debug.Log(message); }
     }

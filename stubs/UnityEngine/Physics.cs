@@ -37,10 +37,6 @@ namespace UnityEngine
                 default: velocity += force / mass * Time.fixedDeltaTime; break;
             }
         }
-        public void MovePosition(Vector3 p) { position = p; }
-        public void MoveRotation(Quaternion q) { rotation = q; }
-        public void Sleep() { velocity = Vector3.zero; }
-        public void WakeUp() { }
         public override string HostState() { return "velocity " + velocity + (isKinematic ? ", kinematic" : "") + (useGravity ? "" : ", no gravity"); }
     }
 
@@ -87,7 +83,6 @@ namespace UnityEngine
         public Collider collider { get; internal set; }
         public GameObject gameObject { get { return collider.gameObject; } }
         public Transform transform { get { return collider.transform; } }
-        public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
         public Vector3 relativeVelocity { get; internal set; }
     }
 

@@ -17,12 +17,10 @@ namespace UnityEngine
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
-        public float angularVelocity;
         public float mass = 1f;
         public float gravityScale = 1f;
         public float drag, angularDrag;
         public bool simulated = true;
-        public bool freezeRotation;
         public RigidbodyType2D bodyType = RigidbodyType2D.Dynamic;
         public RigidbodyConstraints2D constraints;
         public bool isKinematic { get { return bodyType == RigidbodyType2D.Kinematic; } set { bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; } }
@@ -35,12 +33,6 @@ namespace UnityEngine
             if (bodyType != RigidbodyType2D.Dynamic || mass <= 0) return;
             velocity += mode == ForceMode2D.Impulse ? force / mass : force / mass * Time.fixedDeltaTime;
         }
-        public void AddTorque(float torque) { AddTorque(torque, ForceMode2D.Force); }
-        public void AddTorque(float torque, ForceMode2D mode) { angularVelocity += mode == ForceMode2D.Impulse ? torque / mass : torque / mass * Time.fixedDeltaTime; }
-        public void MovePosition(Vector2 p) { position = p; }
-        public void MoveRotation(float angle) { rotation = angle; }
-        public void Sleep() { velocity = Vector2.zero; }
-        public void WakeUp() { }
         public override string HostState() { return "velocity " + velocity + (bodyType != RigidbodyType2D.Dynamic ? ", " + bodyType.ToString().ToLowerInvariant() : ""); }
     }
 
@@ -62,8 +54,6 @@ namespace UnityEngine
 
         public bool OverlapPoint(Vector2 p) { return Physics2D.Contains(this, p); }
         public bool IsTouching(Collider2D other) { return Physics2D.Overlaps(this, other); }
-        public bool IsTouchingLayers(int layerMask) { return Physics2D.Live().Any(c => c != this && ((1 << c.gameObject.layer) & layerMask) != 0 && Physics2D.Overlaps(this, c)); }
-        public bool IsTouchingLayers() { return IsTouchingLayers(Physics2D.AllLayers); }
         public override string HostState() { return Camera.Join(base.HostState(), isTrigger ? "trigger" : ""); }
     }
 
@@ -100,7 +90,6 @@ namespace UnityEngine
         public Collider2D otherCollider { get; internal set; }
         public GameObject gameObject { get { return collider.gameObject; } }
         public Transform transform { get { return collider.transform; } }
-        public Rigidbody2D rigidbody { get { return collider.attachedRigidbody; } }
         public Vector2 relativeVelocity { get; internal set; }
         public bool enabled { get { return true; } }
     }
@@ -113,7 +102,6 @@ namespace UnityEngine
         public float distance { get; internal set; }
         public float fraction { get; internal set; }
         public Transform transform { get { return collider == null ? null : collider.transform; } }
-        public Rigidbody2D rigidbody { get { return collider == null ? null : collider.attachedRigidbody; } }
         public static implicit operator bool(RaycastHit2D hit) { return hit.collider != null; }
     }
 
@@ -136,7 +124,6 @@ namespace UnityEngine
 
     public static class Physics2D
     {
-        public const int AllLayers = -1;
         public const int DefaultRaycastLayers = ~(1 << 2);
         public static Vector2 gravity { get; set; } = new Vector2(0, -9.81f);
         public static bool queriesHitTriggers { get; set; } = true;
@@ -147,7 +134,6 @@ namespace UnityEngine
 
         internal static void Reset() { contacts.Clear(); ignoredLayers.Clear(); gravity = new Vector2(0, -9.81f); }
 
-        public static void IgnoreLayerCollision(int a, int b) { IgnoreLayerCollision(a, b, true); }
         public static void IgnoreLayerCollision(int a, int b, bool ignore)
         {
             if (ignore) { ignoredLayers.Add((a, b)); ignoredLayers.Add((b, a)); }
@@ -259,7 +245,6 @@ namespace UnityEngine
 
         public static Collider2D OverlapPoint(Vector2 point) { return OverlapPoint(point, DefaultRaycastLayers); }
         public static Collider2D OverlapPoint(Vector2 point, int layerMask) { return Live().FirstOrDefault(c => InMask(c, layerMask) && Contains(c, point)); }
-        public static Collider2D OverlapCircle(Vector2 point, float radius) { return OverlapCircle(point, radius, DefaultRaycastLayers); }
         public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask)
         {
             return Live().FirstOrDefault(c => InMask(c, layerMask) && (Contains(c, point) || DistanceTo(c, point) <= radius));

@@ -85,9 +85,6 @@ namespace UnityEngine
             return t;
         }
 
-        public void Translate(Vector3 v) { Translate(v, Space.Self); }
-        public void Translate(Vector3 v, Space space) { position += space == Space.Self ? rotation * v : v; }
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
         public void Rotate(Vector3 euler) { Rotate(euler, Space.Self); }
         public void Rotate(Vector3 euler, Space space)
         {
@@ -96,8 +93,6 @@ namespace UnityEngine
         }
         public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
         public void Rotate(Vector3 axis, float angle) { localRot = localRot * Quaternion.AngleAxis(angle, axis); }
-        public void LookAt(Transform target) { LookAt(target.position); }
-        public void LookAt(Vector3 target) { rotation = Quaternion.LookRotation(target - position); }
 
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 

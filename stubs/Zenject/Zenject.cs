@@ -233,7 +233,6 @@ namespace Zenject
         }
         public ConcreteBinder BindInstance<T>(T instance) { return Bind<T>().FromInstance(instance); }
         public ConcreteBinder BindInterfacesAndSelfTo<T>() { return Bind(new[] { typeof(T) }.Concat(typeof(T).GetInterfaces()).ToArray()).To<T>(); }
-        public ConcreteBinder BindInterfacesTo<T>() { return Bind(typeof(T).GetInterfaces()).To<T>(); }
 
         public FactoryBinder<TParam, TValue> BindFactory<TParam, TValue, TFactory>() where TFactory : Factory<TParam, TValue>
         {
@@ -269,10 +268,8 @@ namespace Zenject
             return bindings.LastOrDefault(b => b.contract == contract && Equals(b.id, id) && (b.condition == null || b.condition(ctx ?? new InjectContext())));
         }
 
-        public bool HasBinding<T>() { return Find(typeof(T), null, null) != null || (ParentContainer != null && ParentContainer.HasBinding<T>()); }
 
         public T Resolve<T>() { return (T)Resolve(typeof(T), null, false, null); }
-        public T ResolveId<T>(object id) { return (T)Resolve(typeof(T), id, false, null); }
         public T TryResolve<T>() where T : class { return (T)Resolve(typeof(T), null, true, null); }
         public object Resolve(Type type) { return Resolve(type, null, false, null); }
 
