@@ -64,11 +64,6 @@ namespace UnityEngine
         public static Vector3 Cross(Vector3 a, Vector3 b) { return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x); }
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
         public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
-        public static float Angle(Vector3 a, Vector3 b)
-        {
-            var d = (float)Math.Sqrt(a.sqrMagnitude * b.sqrMagnitude);
-            return d < 1e-15f ? 0 : (float)(Math.Acos(Mathf.Clamp(Dot(a, b) / d, -1, 1)) * Mathf.Rad2Deg);
-        }
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
         public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
         public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
@@ -131,14 +126,6 @@ namespace UnityEngine
             set { this = Euler(value); }
         }
         static float Norm(double r) { var d = (float)(r * Mathf.Rad2Deg); d %= 360f; if (d < 0) d += 360f; return Math.Abs(d - 360f) < 1e-3f ? 0 : d; }
-        public static Quaternion LookRotation(Vector3 forward, Vector3 up)
-        {
-            forward = forward.normalized;
-            if (forward.sqrMagnitude < 1e-10f) return identity;
-            var yaw = (float)(Math.Atan2(forward.x, forward.z) * Mathf.Rad2Deg);
-            var pitch = (float)(-Math.Asin(Mathf.Clamp(forward.y, -1, 1)) * Mathf.Rad2Deg);
-            return Euler(pitch, yaw, 0);
-        }
         public static Quaternion Lerp(Quaternion a, Quaternion b, float t) { return Slerp(a, b, t); }
         public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
         {

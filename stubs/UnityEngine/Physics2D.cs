@@ -130,15 +130,9 @@ namespace UnityEngine
         public static bool queriesStartInColliders { get; set; } = true;
 
         static readonly HashSet<(Collider2D, Collider2D)> contacts = new HashSet<(Collider2D, Collider2D)>();
-        static readonly HashSet<(int, int)> ignoredLayers = new HashSet<(int, int)>();
 
-        internal static void Reset() { contacts.Clear(); ignoredLayers.Clear(); gravity = new Vector2(0, -9.81f); }
+        internal static void Reset() { contacts.Clear(); gravity = new Vector2(0, -9.81f); }
 
-        public static void IgnoreLayerCollision(int a, int b, bool ignore)
-        {
-            if (ignore) { ignoredLayers.Add((a, b)); ignoredLayers.Add((b, a)); }
-            else { ignoredLayers.Remove((a, b)); ignoredLayers.Remove((b, a)); }
-        }
 
         internal static IEnumerable<Collider2D> Live()
         {
@@ -191,7 +185,6 @@ namespace UnityEngine
                     var ra = a.attachedRigidbody; var rb = b.attachedRigidbody;
                     if ((ra == null && rb == null) || (ra != null && ra == rb)) continue;
                     if ((ra != null && !ra.simulated) || (rb != null && !rb.simulated)) continue;
-                    if (ignoredLayers.Contains((a.gameObject.layer, b.gameObject.layer))) continue;
                     if (Overlaps(a, b)) now.Add((a, b));
                 }
             foreach (var pair in now) Send(pair, contacts.Contains(pair) ? "Stay" : "Enter");
@@ -215,7 +208,7 @@ namespace UnityEngine
                         if (solid.isTrigger || solid == c) continue;
                         var rb = solid.attachedRigidbody;
                         if (rb != null && rb.bodyType == RigidbodyType2D.Dynamic) continue;
-                        if (ignoredLayers.Contains((c.gameObject.layer, solid.gameObject.layer)) || !Overlaps(c, solid)) continue;
+                        if (!Overlaps(c, solid)) continue;
                         float top = solid.Center.y + solid.Extents.y, bottom = c.Center.y - c.Extents.y;
                         if (bottom - rise < top - 1e-3f) continue;
                         body.transform.position += new Vector3(0, top - bottom, 0);
@@ -245,19 +238,6 @@ namespace UnityEngine
 
         public static Collider2D OverlapPoint(Vector2 point) { return OverlapPoint(point, DefaultRaycastLayers); }
         public static Collider2D OverlapPoint(Vector2 point, int layerMask) { return Live().FirstOrDefault(c => InMask(c, layerMask) && Contains(c, point)); }
-        public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask)
-        {
-            return Live().FirstOrDefault(c => InMask(c, layerMask) && (Contains(c, point) || DistanceTo(c, point) <= radius));
-        }
-
-        static float DistanceTo(Collider2D c, Vector2 p)
-        {
-            var d = p - c.Center;
-            if (c.IsCircle) return Math.Max(0, d.magnitude - c.Radius);
-            var e = c.Extents;
-            var closest = new Vector2(Mathf.Clamp(d.x, -e.x, e.x), Mathf.Clamp(d.y, -e.y, e.y));
-            return (d - closest).magnitude;
-        }
 
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction) { return Raycast(origin, direction, float.PositiveInfinity, DefaultRaycastLayers); }
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance) { return Raycast(origin, direction, distance, DefaultRaycastLayers); }

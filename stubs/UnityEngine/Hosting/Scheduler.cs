@@ -126,10 +126,6 @@ namespace UnityEngine.Hosting
             entries.RemoveAll(e => e.owner == (object)owner && (method == null || e.method == method));
         }
 
-        public bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return entries.Any(e => e.owner == (object)owner && (method == null || e.method == method));
-        }
 
         public void Tick()
         {
