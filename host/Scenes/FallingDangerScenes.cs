@@ -386,41 +386,27 @@ namespace Host.Scenes
                 Status(tile.transform, false);
                 return tile.gameObject;
             }
-            T Skin<T>(GameObject tile, System.Func<T, UnityEngine.Events.UnityAction> handler) where T : MonoBehaviour
-            {
-                var script = tile.AddComponent<T>();
-                tile.GetComponent<Button>().onClick.AddListener(handler(script));
-                return script;
-            }
-            T SkinBuy<T>(GameObject price, System.Func<T, UnityEngine.Events.UnityAction> handler) where T : MonoBehaviour
-            {
-                var script = price.AddComponent<T>();
-                price.AddComponent<Button>().onClick.AddListener(handler(script));
-                return script;
-            }
             references.DefaultB = Build.Button("DefaultB", wardrobe, null).gameObject;
             Label("Status", references.DefaultB.transform);
-            Skin<Defaultskin>(references.DefaultB, x => x.defaultB);
-            references.BeachB = Tile("BeachB", out references.Beach50);
-            Skin<Beachskin>(references.BeachB, x => x.beachB);
-            var beachBuy = SkinBuy<BeachSkinPirkti>(references.Beach50, x => x.PirktiP);
-            beachBuy.goldText = references.goldText; beachBuy.goldTextEnd = references.goldTextEnd;
-            references.RockerB = Tile("RockerB", out references.Rocker50);
-            Skin<RockerSkin>(references.RockerB, x => x.rockerB);
-            var rockerBuy = SkinBuy<RockerSkinPirkti>(references.Rocker50, x => x.PirktiP);
-            rockerBuy.goldText = references.goldText; rockerBuy.goldTextEnd = references.goldTextEnd;
-            references.SpookyB = Tile("SpookyB", out references.Spooky50);
-            Skin<SpookySkin>(references.SpookyB, x => x.spookyB);
-            var spookyBuySkin = SkinBuy<SpookySkinPirkti>(references.Spooky50, x => x.PirktiP);
-            spookyBuySkin.goldText = references.goldText; spookyBuySkin.goldTextEnd = references.goldTextEnd;
-            references.AngelB = Tile("AngelB", out references.Angel50);
-            Skin<Angelskin>(references.AngelB, x => x.angelB);
-            var angelBuy = SkinBuy<AngelSkinPirkti>(references.Angel50, x => x.PirktiP);
-            angelBuy.goldText = references.goldText; angelBuy.goldTextEnd = references.goldTextEnd;
-            references.AstronautB = Tile("AstronautB", out references.Astronaut50);
-            Skin<Astronautskin>(references.AstronautB, x => x.astronautB);
-            var astronautBuy = SkinBuy<AstronautSkinPirkti>(references.Astronaut50, x => x.PirktiP);
-            astronautBuy.goldText = references.goldText; astronautBuy.goldTextEnd = references.goldTextEnd;
+            references.DefaultB.GetComponent<Button>().onClick.AddListener(references.DefaultB.AddComponent<Defaultskin>().defaultB);
+            // The bought skins, as the scene file holds them: fields and handlers by name.
+            var skins = new (string name, System.Type wear, System.Type buy)[]
+            {
+                ("Beach", typeof(Beachskin), typeof(BeachSkinPirkti)), ("Rocker", typeof(RockerSkin), typeof(RockerSkinPirkti)),
+                ("Spooky", typeof(SpookySkin), typeof(SpookySkinPirkti)), ("Angel", typeof(Angelskin), typeof(AngelSkinPirkti)),
+                ("Astronaut", typeof(Astronautskin), typeof(AstronautSkinPirkti)),
+            };
+            foreach (var skin in skins)
+            {
+                var tile = Tile(skin.name + "B", out var price);
+                typeof(FD_References).GetField(skin.name + "B").SetValue(references, tile);
+                typeof(FD_References).GetField(skin.name + "50").SetValue(references, price);
+                tile.GetComponent<Button>().onClick.AddListener(Handler(tile.AddComponent(skin.wear), skin.name.ToLowerInvariant() + "B"));
+                var buy = price.AddComponent(skin.buy);
+                price.AddComponent<Button>().onClick.AddListener(Handler(buy, "PirktiP"));
+                skin.buy.GetField("goldText").SetValue(buy, references.goldText);
+                skin.buy.GetField("goldTextEnd").SetValue(buy, references.goldTextEnd);
+            }
 
             var skinRight = Build.Button("SkinRight", wardrobe, ">").gameObject.AddComponent<Desine>();
             skinRight.GetComponent<Button>().onClick.AddListener(skinRight.Desines);
