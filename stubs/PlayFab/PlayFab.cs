@@ -189,14 +189,16 @@ namespace PlayFab
 
         static PlayFabStandIn.Account Current { get { return PlayFabStandIn.Current; } }
 
-        static void Answer<T>(Func<T> work, Action<T> ok, Action<PlayFabError> fail) where T : PlayFabResultCommon
+        /// <summary>Does the work now and answers on a later frame; a call that changes the accounts
+        /// or the session writes them to the file.</summary>
+        static void Answer<T>(Func<T> work, Action<T> ok, Action<PlayFabError> fail, bool changes = true) where T : PlayFabResultCommon
         {
             T result = null; PlayFabError error = null;
             try
             {
                 if (!HostInput.Online) Refuse(PlayFabErrorCode.ServiceUnavailable, "Cannot resolve destination host");
                 result = work();
-                PlayFabStandIn.Save();
+                if (changes) PlayFabStandIn.Save();
             }
             catch (Refusal r) { error = r.Error; }
             var frame = Time.frameCount;
@@ -384,7 +386,7 @@ namespace PlayFab
                 if (!PlayFabStandIn.Accounts.Any(x => string.Equals(x.Email, request.Email, StringComparison.OrdinalIgnoreCase))) Refuse(PlayFabErrorCode.AccountNotFound, "No account with that email address");
                 PlayFabStandIn.RecoveryEmails.Add(request.Email);
                 return new SendAccountRecoveryEmailResult();
-            }, resultCallback, errorCallback);
+            }, resultCallback, errorCallback, changes: false);
         }
 
         public static void GetAccountInfo(GetAccountInfoRequest request, Action<GetAccountInfoResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
@@ -403,7 +405,7 @@ namespace PlayFab
                         PrivateInfo = new UserPrivateAccountInfo { Email = a.Email }
                     }
                 };
-            }, resultCallback, errorCallback);
+            }, resultCallback, errorCallback, changes: false);
         }
 
         public static void GetUserData(GetUserDataRequest request, Action<GetUserDataResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
@@ -412,7 +414,7 @@ namespace PlayFab
             {
                 var data = LoggedIn().Data.Where(kv => request.Keys == null || request.Keys.Contains(kv.Key)).ToDictionary(kv => kv.Key, kv => kv.Value);
                 return new GetUserDataResult { Data = data };
-            }, resultCallback, errorCallback);
+            }, resultCallback, errorCallback, changes: false);
         }
 
         public static void UpdateUserData(UpdateUserDataRequest request, Action<UpdateUserDataResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
@@ -437,7 +439,7 @@ namespace PlayFab
                 if (string.IsNullOrEmpty(request.Key)) Refuse(PlayFabErrorCode.InvalidParams, "Invalid input parameters: Key is required");
                 PlayFabStandIn.ContentRequests.Add(request);
                 return new GetContentDownloadUrlResult { URL = PlayFabStandIn.ContentBaseUrl + request.Key.TrimStart('/') };
-            }, resultCallback, errorCallback);
+            }, resultCallback, errorCallback, changes: false);
         }
     }
 }
