@@ -46,22 +46,26 @@ namespace FallingDanger
 		}
 
 		/// <summary>
-		/// Steps through the frames every 0.1 s and loops at 0.7 s. Fire6 is never switched off and
-		/// Fire7 is never switched on, so once 6 shows it stays visible.
+		/// Steps through the eight frames every 0.1 s and loops at 0.8 s.
 		/// </summary>
 		private void Update()
 		{
 			ctime += Time.deltaTime;
-			if (ctime >= 0.7f)
+			if (ctime >= 0.8f)
 			{
 				f8.SetActive(false);
 				f1.SetActive(true);
 				ctime = 0f;
 			}
-			else if (ctime >= 0.6f)
+			else if (ctime >= 0.7f)
 			{
 				f7.SetActive(false);
 				f8.SetActive(true);
+			}
+			else if (ctime >= 0.6f)
+			{
+				f6.SetActive(false);
+				f7.SetActive(true);
 			}
 			else if (ctime >= 0.5f)
 			{

@@ -50,12 +50,13 @@ namespace FallingDanger {
 		}
 
 		/// <summary>
-		/// Starts the first stage of the mode. The high-score key is set before the first stage is
-		/// activated.
+		/// Starts the first stage of the mode, also for a later game in the same mode. The high-score
+		/// key is set before the first stage is activated.
 		/// </summary>
 		public void Begin() {
 			// assuming this method is called after OnEnable has happened on other chaps...
 			progressCount = 0;
+			gameModeSettings.firstItem = true;
 			Score.highscorePrefsKey = HighScorePrefsKey;
 			int[] nextStageSkew = gameModeSettings.GetNextStageInSequence();
 			Debug.Log(string.Format("Game Mode Begin at {0}/{1}", nextStageSkew[0], nextStageSkew[1]));

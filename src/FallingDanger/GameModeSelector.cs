@@ -23,16 +23,17 @@ namespace FallingDanger
 		public GameModeProgression currentProgression;
 
 		/// <summary>
-		/// Keeps the first GameModeSelector found in the scene. Any other copy destroys its own
-		/// GameObject.
+		/// Keeps the first GameModeSelector that wakes. Any later copy destroys its own GameObject
+		/// and leaves the instance as it is.
 		/// </summary>
 		private void Awake()
 		{
-			_instance = Object.FindObjectOfType<GameModeSelector>();
-			if (_instance != this)
+			if (_instance != null && _instance != this)
 			{
 				Object.Destroy(base.gameObject);
+				return;
 			}
+			_instance = this;
 			Object.DontDestroyOnLoad(this);
 		}
 

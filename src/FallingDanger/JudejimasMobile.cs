@@ -82,7 +82,7 @@ namespace FallingDanger {
 			this.endPos = transform.position;
 
 			// Both listeners bind to the progression that is current at enable time. OnDisable
-			// removes only the stage-switch listener.
+			// removes both.
 			GameModeProgression.onStageSwitchTrigger.AddListener (StageReset);
 			GameModeProgression.onStageBeginTrigger.AddListener (ModeReset);
 		}
@@ -102,6 +102,7 @@ namespace FallingDanger {
 		void OnDisable() {
 			if (GameModeProgression.onStageSwitchTrigger != null) {
 				GameModeProgression.onStageSwitchTrigger.RemoveListener (StageReset);
+				GameModeProgression.onStageBeginTrigger.RemoveListener (ModeReset);
 			}
 		}
 		

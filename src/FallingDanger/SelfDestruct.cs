@@ -6,12 +6,13 @@ namespace FallingDanger
 	{
 		private float timer;
 		public float countDown = 10f;
+		private UnityEngine.Events.UnityAction transitionCb;
 
 		void OnEnable()
 		{
 			// Reset on each enable, so re-enabling restarts the full countDown.
 			timer = countDown;
-			UnityEngine.Events.UnityAction transitionCb = () =>
+			transitionCb = () =>
 			{
 				if (gameObject != null)
 				{
@@ -20,6 +21,11 @@ namespace FallingDanger
 			};
 			// A stage switch also destroys it before the timer runs out.
 			GameModeProgression.onStageSwitchTrigger.AddListener(transitionCb);
+		}
+
+		void OnDisable()
+		{
+			GameModeProgression.onStageSwitchTrigger.RemoveListener(transitionCb);
 		}
 
 		void Update()

@@ -61,8 +61,8 @@ namespace FallingDanger {
 				return;
 			}
 			Debug.Log (string.Format("running wave {0}", this.waveNumber));
-			// Adds a listener on every Run, so CancelWave can be registered many times. The
-			// running and cancelled guard keeps it from firing twice.
+			// Each Run registers CancelWave once: an earlier run's registration is removed first.
+			GameObject.FindObjectOfType<JudejimasMobile> ().playerDied.RemoveListener (CancelWave);
 			GameObject.FindObjectOfType<JudejimasMobile> ().playerDied.AddListener (CancelWave);
 			running = true;
 			spawnedCount = 0;

@@ -62,6 +62,12 @@ namespace Games.Tests
             Assert.Equal("1", run.Find<UnityEngine.UI.Text>("stageTitle").text);
             Assert.True(run.Find("Maps/DefaultM/stage1").activeSelf);
             Assert.Equal(1, Count(run, "log: running wave 3"));
+
+            // A new game in the same mode starts again at the mode's first stage.
+            run.Find("GameModes").SetActive(false);
+            run.Find("GameModes").SetActive(true);
+            Assert.Equal(2, Count(run, "log: Game Mode Begin at 0/0"));
+            Assert.False(run.Find("Maps/DefaultM/stage1").activeSelf);
         }
 
         [Fact]
