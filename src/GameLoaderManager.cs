@@ -252,6 +252,7 @@ public class GameLoaderManager : MonoBehaviour
 						: loadPhysics.Result.FirstOrDefault()
 				)
 			);
+			gameLoadTimeoutCounter.Dispose();
 			yield break;
 		}
 
@@ -269,7 +270,6 @@ public class GameLoaderManager : MonoBehaviour
 
         // A failed timescale load is not fatal; the current timescale stays in force.
         if (loadTimescale.HasError){
-			ShowErrorUI();
             Debug.LogError(
 				string.Format("Failed to retrieve timescale settings asset.\n{0}\nReturned:{1},{2}",
 					loadTimescale.Error,
@@ -315,6 +315,7 @@ public class GameLoaderManager : MonoBehaviour
 						: loadRuntime.Result.FirstOrDefault()
 				)
 			);
+			gameLoadTimeoutCounter.Dispose();
 			yield break;
 		}
 
@@ -346,6 +347,7 @@ public class GameLoaderManager : MonoBehaviour
 			GameToLoadManifest.bundleLoadingContext.contextId + "_scenes";
 		
 		bool loaded = false;
+		bool failed = false;
 
 		// The bootstrap scene is made active again before the Single-mode level load.
 		SceneManager.SetActiveScene(
@@ -380,6 +382,7 @@ public class GameLoaderManager : MonoBehaviour
                     );
                 },
                 error => {           
+            failed = true;
             ShowErrorUI();
             Debug.LogError(
 					string.Format("Failed to load game scene from bundle.\n{0}", error)
@@ -389,8 +392,8 @@ public class GameLoaderManager : MonoBehaviour
 
 		// The ad starts while the scene bundle is still loading.
 		ads.ShowNonRewardedVideo(null);
-		// If the level load errors, loaded never turns true and this loop keeps waiting.
-		while( !loaded) {
+		// If the level load errors, the loop ends and the load stops after the watchdog.
+		while( !loaded && !failed) {
 			yield return null;
 		}
 
@@ -399,10 +402,13 @@ public class GameLoaderManager : MonoBehaviour
 		if(gameLoadTimeoutCounter != null) {
 			gameLoadTimeoutCounter.Dispose();
 		}
+		if (failed) { yield break; }
 
         Debug.Log(String.Format("Activating Scene {0}", entryScene));
 		sceneLoader.allowSceneActivation = true;
 		progress.Report(1f);
+		// The entry scene can be made active only once its load has finished.
+		yield return sceneLoader;
 
 		SceneManager.SetActiveScene(
 			SceneManager.GetSceneByName(
@@ -435,10 +441,12 @@ public class GameLoaderManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Each call adds another click subscription and overwrites obs, so only the latest can be
-	/// disposed.
+	/// Each call replaces the click subscription of the call before it.
 	/// </summary>
 	void ShowErrorUI(){
+		if (obs != null) {
+			obs.Dispose ();
+		}
 		// setup the error UI button click catcher:
 		obs = ErrorUI.GetComponentInChildren<Button>()
 			.OnClickAsObservable()

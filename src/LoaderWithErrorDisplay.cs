@@ -86,9 +86,7 @@ public class LoaderWithErrorDisplay : MonoBehaviour
         if (asyncProc.Current is String)
         {
             m_error = asyncProc.Current as String;
-            // IsLoading stays true on the error path, so the spinner keeps showing next to the
-            // message.
-            ErrorMessage.Value = m_error;
+            Error(m_error);
         }
         else
         {

@@ -85,6 +85,11 @@ namespace Capsules
 
                 prevMidpointDelta = midpointDelta;
             }
+            else
+            {
+                // A new gesture starts from no baseline.
+                prevMidpointDelta = Vector2.zero;
+            }
 
             prevMousePosition = Input.mousePosition;
         }

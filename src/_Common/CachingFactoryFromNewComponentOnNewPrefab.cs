@@ -37,7 +37,7 @@ namespace _Common
 		#region IValidatable implementation
 		public virtual void Validate ()
 		{
-			_container.Instantiate<TVal>();
+			_container.InstantiatePrefabForComponent<TVal>(prefab, _parentTransformGetter());
 		}
 		#endregion
     }

@@ -218,32 +218,7 @@ namespace UniRx
         public static IObservable<T> Merge<T>(IEnumerable<IObservable<T>> sources) { return Rx.Merge(sources); }
         public static IObservable<T> Merge<T>(params IObservable<T>[] sources) { return Rx.Merge(sources); }
 
-        /// <summary>Emits when every source has a value newer than the last emission.</summary>
-        public static IObservable<TR> ZipLatest<T1, T2, T3, T4, TR>(IObservable<T1> s1, IObservable<T2> s2, IObservable<T3> s3, IObservable<T4> s4, Func<T1, T2, T3, T4, TR> selector)
-        {
-            return Rx.Create<TR>(observer =>
-            {
-                var values = new object[4];
-                var fresh = new bool[4];
-                Action<int, object> on = (i, v) =>
-                {
-                    values[i] = v; fresh[i] = true;
-                    if (fresh.All(f => f))
-                    {
-                        for (int k = 0; k < 4; k++) fresh[k] = false;
-                        observer.OnNext(selector((T1)values[0], (T2)values[1], (T3)values[2], (T4)values[3]));
-                    }
-                };
-                var all = new System.Reactive.Disposables.CompositeDisposable
-                {
-                    s1.Subscribe(v => on(0, v), observer.OnError),
-                    s2.Subscribe(v => on(1, v), observer.OnError),
-                    s3.Subscribe(v => on(2, v), observer.OnError),
-                    s4.Subscribe(v => on(3, v), observer.OnError)
-                };
-                return all;
-            });
-        }
+        public static IObservable<TR> CombineLatest<T1, T2, T3, T4, TR>(IObservable<T1> s1, IObservable<T2> s2, IObservable<T3> s3, IObservable<T4> s4, Func<T1, T2, T3, T4, TR> selector) { return Rx.CombineLatest(s1, s2, s3, s4, selector); }
 
         public static IObservable<TR> Select<T, TR>(this IObservable<T> source, Func<T, TR> selector) { return Rx.Select(source, selector); }
         public static IObservable<T> Where<T>(this IObservable<T> source, Func<T, bool> predicate) { return Rx.Where(source, predicate); }

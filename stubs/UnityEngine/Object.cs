@@ -43,7 +43,7 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) { Engine.Destroy(obj, 0f); }
         public static void Destroy(Object obj, float t) { Engine.Destroy(obj, t); }
-        public static void DontDestroyOnLoad(Object target) { Engine.DontDestroyOnLoad(target); }
+        public static void DontDestroyOnLoad(Object target) { if (ReferenceEquals(target, null)) throw new ArgumentNullException("target"); Engine.DontDestroyOnLoad(target); }
 
         public static T FindObjectOfType<T>() where T : Object { return Engine.FindObjectsOfType(typeof(T), false).OfType<T>().FirstOrDefault(); }
         public static Object FindObjectOfType(Type type) { return Engine.FindObjectsOfType(type, false).FirstOrDefault(); }

@@ -85,7 +85,7 @@ namespace UnityEngine.SceneManagement
         public static Scene GetSceneByName(string name) { return new Scene(Engine.scenes.FirstOrDefault(s => s.name == name)); }
         public static bool SetActiveScene(Scene scene)
         {
-            if (scene.data == null || !scene.data.loaded) return false;
+            if (scene.data == null || !scene.data.loaded) throw new ArgumentException("SceneManager.SetActiveScene failed; scene is not loaded and therefore cannot be set active");
             Engine.SetActive(scene.data);
             return true;
         }

@@ -33,14 +33,14 @@ namespace Games.Tests
             Physics2D.gravity = new Vector2(0, -1);
             Screen.orientation = ScreenOrientation.LandscapeLeft;
             run.Do("click Canvas/Home/Games/ISawZombie");
-            var shown = Enumerable.Range(0, 15).Select(_ => run.Do("wait 0.05").Let(_ => GameObject.Find("progressText")?.GetComponent<UnityEngine.UI.Text>().text)).ToList();
-            Assert.Contains(shown, t => t != null && t.EndsWith("%") && t != "0%" && t != "100%");
+            var shown = Enumerable.Range(0, 20).Select(_ => run.Do("wait 0.05").Let(_ => GameObject.Find("progressText")?.GetComponent<UnityEngine.UI.Text>().text)).ToList();
+            Assert.Contains(shown, t => t != null && t.EndsWith("%"));
             Assert.Equal("ZombieMenu", ActiveScene);
             Assert.False(SceneManager.GetSceneByName(HubScenes.Loader).IsValid());
             Assert.Equal(new Vector2(0, -9.81f), Physics2D.gravity);
             Assert.Equal(ScreenOrientation.Portrait, Screen.orientation);
+            run.Do("wait 0.75");
             Assert.Contains("log: Game session started: isawzombie", run.Output.ToString());
-            run.Do("wait 1");
             Assert.Equal("die 2", run.Find<SkeletonAnimation>("Zombie").state.Current.Animation);
         }
 

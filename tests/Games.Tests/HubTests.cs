@@ -118,7 +118,10 @@ namespace Games.Tests
                 "click AddAccountInfo", "type UsernameInput bob_1", "type PasswordInput secret12", "type ConfirmPasswordInput secret12",
                 "type EmailInput ann@example.com", "click ResetPassword", "wait 0.3");
             Assert.Equal(new[] { "ann@example.com" }, PlayFabStandIn.RecoveryEmails);
-            run.Do("type EmailInput bob@example.com", "click AddAccountInfo", "wait 0.5");
+            // Submit follows the validators: an e-mail made invalid again locks it.
+            run.Do("type EmailInput ann@", "wait 0.1");
+            Assert.False(run.Find<UnityEngine.UI.Button>("AddAccountInfo").interactable);
+            run.Do("type EmailInput bob@example.com", "wait 0.1", "click AddAccountInfo", "wait 0.5");
             Assert.Equal("bob@example.com", run.Find<UnityEngine.UI.Text>("UserEmail").text);
             Assert.Contains(PlayFabStandIn.Accounts, a => a.Username == "bob_1" && a.CustomIds.Contains(SystemInfo.deviceUniqueIdentifier));
         }

@@ -110,11 +110,14 @@ namespace _Common.AssetBundles
 
             var loadLevel = LoadSceneFromBundle(levelName, sceneMode, bundle, loadAsync, unloadBundle, progress);
 
-            loadLevel.Subscribe(
+            var levelLoad = loadLevel.Subscribe(
                 a => { observer.OnNext(a); },
                 (e) => { observer.OnError(e);},
                 () => { observer.OnCompleted(); }
                 );
+            // The level load is disposed with this one, which also lets its scene activate.
+            while (!cancellationToken.IsCancellationRequested) { yield return null; }
+            levelLoad.Dispose();
         }
 
         private IEnumerator LoadAllAssetsFullProc<TAsset>(string bundleName, IObserver<IEnumerable<TAsset>> observer, CancellationToken cancellationToken,  bool loadAsync = true, bool unloadBundle = false, IProgress<float> progress = null) where TAsset : UnityEngine.Object {
@@ -261,9 +264,8 @@ namespace _Common.AssetBundles
                     yield break;
                 }
 
-                // The hash is stored before the download succeeds. If the download then fails,
-                // loadedHash already names the new version while loadedBundle is unchanged.
-                loadedHash = hash;
+                // A new version replaces the bundle loaded before it.
+                if (loadedBundle != null) { DoBundleUnload(loadedBundle, false); }
 
                 // The relative path is name/hash/name, so each content version gets its own URL
                 // and cache path. For example, bundle "ui" with hash H becomes "ui/H/ui".
@@ -293,12 +295,14 @@ namespace _Common.AssetBundles
                 }
 
                 loadedBundle = loadBundle.Result;
+                // The hash is stored only once its version has loaded, so a failed download is
+                // tried again.
+                loadedHash = hash;
 
                 List<IObservable<AssetBundle>> loadAllDeps = new List<IObservable<AssetBundle>>();
-                // Dependencies are looked up under the name as requested, not the variant-remapped
-                // name, and each dependency name is remapped on its own before it gets a separate
-                // loader from the factory.
-                foreach (var depName in manifest.GetAllDependencies(bundleName)) {
+                // Dependencies are looked up under the variant-remapped name, and each dependency
+                // name is remapped on its own before it gets its loader from the factory.
+                foreach (var depName in manifest.GetAllDependencies(remappedBundleName)) {
                     string remappedDepName = Utility.RemapVariantName(manifest, depName, bundleLoadingContext.activeBundleVariants);
 
                     AssetBundleLoader depLoader = dependencyLoaderFactory.Create(remappedDepName);
@@ -490,8 +494,8 @@ namespace _Common.AssetBundles
             if (bundle != null) {
                 Debug.Log(string.Format("Unloading bundle {0} {1}", bundle == null ? "null" : bundle.name, unloadAssets ? "and all its loaded assets." : ", keeping loaded assets."));
                 bundle.Unload(unloadAssets);
-                // This clears only the local parameter; the field loadedBundle still holds the
-                // unloaded bundle, so later loads may short-circuit on it.
+                // The loader forgets an unloaded bundle, so a later load fetches it again.
+                if (bundle == loadedBundle) { loadedBundle = null; }
                 bundle = null;
             } else {
                 Debug.Log("Bundle to unload is null.");

@@ -43,8 +43,8 @@ namespace _Common.AssetBundles
 			// fake report progress
             var time = Time.time;
 			// Simulated progress that starts when this method is called, not when the result is
-			// subscribed. It ticks every 128 ms.
-			Observable.Interval(TimeSpan.FromMilliseconds(128)).Subscribe(l =>
+			// subscribed. It ticks every 128 ms until the result's subscription ends.
+			var ticker = Observable.Interval(TimeSpan.FromMilliseconds(128)).Subscribe(l =>
 			{
 				var progressVal = Mathf.Clamp01((Time.time - time) / 1f);
 				// An ease-in over one second: after 0.5 s the value is 1 - cos(π/4), about 0.29,
@@ -103,7 +103,7 @@ namespace _Common.AssetBundles
                     _.OnCompleted();
 				}
 				
-				return Disposable.Create(() => { });
+				return ticker;
 			});
 
 			return wrapper;

@@ -168,9 +168,15 @@ namespace _Common.Auth
 
             // Decides between linking and logging in: an account already tied to Facebook or an
             // email is linked to rather than replaced by a new Facebook login.
-            var checkIdSignon = HasIdentifiedSignOn.ToYieldInstruction();
+            var checkIdSignon = HasIdentifiedSignOn.ToYieldInstruction(throwOnError: false);
 
             yield return checkIdSignon;
+
+			if (checkIdSignon.HasError)
+			{
+				observer.OnError(checkIdSignon.Error);
+				yield break;
+			}
 
 			if (checkIdSignon.Result)
 			{
@@ -398,10 +404,9 @@ namespace _Common.Auth
                 null, null
                 );
 
-            // No cancellation check: the loop also waits until PlayFab reports the client logged
-            // out, which this method does not cause itself, so it can run for as long as a login
-            // stays active.
-            while (!done || PlayFabClientAPI.IsClientLoggedIn())
+            // The loop also waits until PlayFab reports the client logged out, which the anonymous
+            // provider's logout beside this one causes, and ends on cancellation.
+            while ((!done || PlayFabClientAPI.IsClientLoggedIn()) && !cancellationToken.IsCancellationRequested)
             {
                 yield return null;
             }

@@ -108,7 +108,6 @@ namespace _Common.Auth
 				(error) =>
 					{
 						observer.OnError(new Exception(error.GenerateErrorReport()));
-						observer.OnCompleted();
 						done = true;
 					},
 				null,

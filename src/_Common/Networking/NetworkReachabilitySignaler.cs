@@ -22,9 +22,9 @@ namespace _Common.Networking
 		}
 
 		/// <summary>
-		/// Both statuses start at the enum default until the first change.
+		/// All three statuses start at the enum default until the first change.
 		/// </summary>
-		ReachabilityStatus prevStatus, curStatus;
+		ReachabilityStatus prevStatus, curStatus, settledStatus;
 
 		public void Initialize()
 		{
@@ -52,21 +52,22 @@ namespace _Common.Networking
 				new IValue<ReachabilityStatus> (this.curStatus)
 			);
 
-			// Pending updates skip the transition checks. Because prevStatus is still overwritten,
-			// a verified to pending to verified sequence fires neither lost nor verified.
+			// Pending updates skip the transition checks, which compare with the last status that
+			// was not pending, so a loss after a pending update is still seen.
 			if (this.curStatus.IsPendingStatus()) { return; }
 
-			if (this.prevStatus.IsReachableStatus() && !this.curStatus.IsReachableStatus())
+			if (this.settledStatus.IsReachableStatus() && !this.curStatus.IsReachableStatus())
 			{
 				Debug.Log ("Firing NetLost signal");
 				_netLostSignal.Fire ();
 			}
 
-			if (!this.prevStatus.IsReachableStatus() && this.curStatus.IsReachableStatus())
+			if (!this.settledStatus.IsReachableStatus() && this.curStatus.IsReachableStatus())
 			{
 				Debug.Log ("Firing NetVerified signal");
 				_netVerifiedSignal.Fire ();
 			}
+			this.settledStatus = this.curStatus;
 		}
 	}
 }

@@ -40,7 +40,7 @@ namespace _Common._GameObject
                 if(ddolSceneAccessHook == null)
                 {
                     ddolSceneAccessHook = GameObject.Find("_ddolSceneAccessHook");
-                    GameObject.DontDestroyOnLoad(ddolSceneAccessHook);
+                    if (ddolSceneAccessHook != null) GameObject.DontDestroyOnLoad(ddolSceneAccessHook);
                 }
 
                 if (ddolSceneAccessHook == null)

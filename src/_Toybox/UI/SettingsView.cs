@@ -275,7 +275,7 @@ namespace _Toybox.UI
 
                         // Enables submit only when all four validators report valid. It is
                         // disposed on submit so it cannot re-enable the button afterwards.
-                        var obs = Observable.ZipLatest(
+                        var obs = Observable.CombineLatest(
                             usernameFilledReferences,
                             passwordFilledReferences,
                             confirmPasswordFilledReferences,
@@ -288,15 +288,19 @@ namespace _Toybox.UI
                             )
                         .Subscribe(__ => addAccountInfoBtn.interactable = __);
 
-                    // Once each of the four fields has finished editing at least once, this
-                    // enables submit no matter what the validators say.
+                    // Once each of the four fields has finished editing at least once, submit
+                    // follows the four validators.
                     Observable
                         .WhenAll(
                             inpUserName.OnEndEditAsObservable().Take(1).AsUnitObservable(),
                             inpUserEmail.OnEndEditAsObservable().Take(1).AsUnitObservable(),
                             inpUserPassword.OnEndEditAsObservable().Take(1).AsUnitObservable(),
                             inpConfirmPassword.OnEndEditAsObservable().Take(1).AsUnitObservable())
-                        .Subscribe(__ => addAccountInfoBtn.interactable = true);
+                        .Subscribe(__ => addAccountInfoBtn.interactable =
+                            inpUserNameValidator.IsInputValid.Value &&
+                            inpUserPasswordValidator.IsInputValid.Value &&
+                            inpConfirmPasswordValidator.IsInputValid.Value &&
+                            inpUserEmailValidator.IsInputValid.Value);
 
                     addAccountInfoBtn
                         .OnClickAsObservable()
