@@ -162,14 +162,19 @@ namespace Hexapipe
                 progress = "downloaded " + (www.progress * 100).ToString() + "%...";
                 yield return null;
             }
-            // Overwrites any earlier copy of this level in persistentDataPath.
-            string fullPath = Application.persistentDataPath + "/" + item.fileName;
-            File.WriteAllBytes(fullPath, www.bytes);
-            progress = "downloaded, unzipping...  "+Application.persistentDataPath + "/" + item.fileName;
-            // The new version is recorded only after the file is written, so an interrupted
-            // download is retried on the next check.
-            PlayerPrefs.SetString(item.versionkey, item.version);
-            PlayerPrefs.Save();
+            // A failed download writes nothing and records no version, so it is retried on the
+            // next check.
+            if (string.IsNullOrEmpty(www.error))
+            {
+                // Overwrites any earlier copy of this level in persistentDataPath.
+                string fullPath = Application.persistentDataPath + "/" + item.fileName;
+                File.WriteAllBytes(fullPath, www.bytes);
+                progress = "downloaded, unzipping...  "+Application.persistentDataPath + "/" + item.fileName;
+                // The new version is recorded only after the file is written, so an interrupted
+                // download is retried on the next check.
+                PlayerPrefs.SetString(item.versionkey, item.version);
+                PlayerPrefs.Save();
+            }
         }
         //khởi tạo cho level
         private void initLevel(int level)
@@ -1487,7 +1492,7 @@ namespace Hexapipe
             AndroidJavaClass uriClass = new AndroidJavaClass("android.net.Uri");
             AndroidJavaObject uriObject = uriClass.CallStatic<AndroidJavaObject>("parse", "file://" + path);
             intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_STREAM"), uriObject);
-            intentObject.Call<AndroidJavaObject>("setType", "image/jpeg");
+            intentObject.Call<AndroidJavaObject>("setType", "image/png");
             intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_SUBJECT"),
                 "Max Pipe Flow");
             intentObject.Call<AndroidJavaObject>("putExtra", intentClass.GetStatic<string>("EXTRA_TEXT"),

@@ -115,7 +115,7 @@ namespace Hexapipe
 
         /// <summary>
         /// Writes the downloaded bytes to persistentDataPath, then records the new version so the
-        /// file is not fetched again.
+        /// file is not fetched again. A failed download is fetched again on the next check.
         /// </summary>
         IEnumerator downloadLevel(ServerLevel item)
         {
@@ -126,13 +126,17 @@ namespace Hexapipe
                 progress = "downloaded " + (www.progress * 100).ToString() + "%...";
                 yield return null;
             }
-            // Content available after request is complete.
-            string fullPath = Application.persistentDataPath + "/" + item.fileName;
-            File.WriteAllBytes(fullPath, www.bytes);
-            progress = "downloaded, unzipping...  " + Application.persistentDataPath + "/" + item.fileName;
+            // Content available after request is complete; a failed download writes nothing and
+            // records no version.
+            if (string.IsNullOrEmpty(www.error))
+            {
+                string fullPath = Application.persistentDataPath + "/" + item.fileName;
+                File.WriteAllBytes(fullPath, www.bytes);
+                progress = "downloaded, unzipping...  " + Application.persistentDataPath + "/" + item.fileName;
 
-            PlayerPrefs.SetString(item.versionkey, item.version);
-            PlayerPrefs.Save();
+                PlayerPrefs.SetString(item.versionkey, item.version);
+                PlayerPrefs.Save();
+            }
         }
 
         // load level progress, init level buttons

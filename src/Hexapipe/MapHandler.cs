@@ -118,8 +118,8 @@ namespace Hexapipe
                 }
                 else
                 {
-                    // The text arrays are only allocated here, so this path parses a null string
-                    // for any level whose asset was not found.
+                    // A level whose asset was not found is read from its downloaded file.
+                    currentLevelListText[i] = readTextFile(Application.persistentDataPath + "/lv" + section + "_" + (i + 1) + ".txt");
                     jsonMapList[i] = ProcessInboundData(currentLevelListText[i]);
                 }
             }

@@ -58,16 +58,15 @@ namespace Hexapipe
         void centerOnLastSection()
         {
             // Converts the 1-based section id to an array index, then keeps it within the four
-            // entries. For example, id 1 gives 0, which becomes 1, and id 5 gives 4, which becomes
-            // 3. Any other value is used unchanged as the index.
+            // entries. For example, id 1 gives 0, and id 5 gives 4, which becomes 3.
             int lastSectionPlayed = LevelScript.getSectionID() - 1;
             if (lastSectionPlayed == 4)
             {
                 lastSectionPlayed = 3;
             }
-            if (lastSectionPlayed == 0)
+            if (lastSectionPlayed < 0)
             {
-                lastSectionPlayed = 1;
+                lastSectionPlayed = 0;
             }
             scrollView.GetComponent<UICenterOnChild>().CenterOn(sectionList[lastSectionPlayed].transform);
         }

@@ -18,5 +18,6 @@ namespace UnityEngine
         public float progress { get { return request.downloadProgress; } }
         public string text { get { return request.downloadHandler.text; } }
         public byte[] bytes { get { return request.downloadHandler.data; } }
+        public string error { get { return request.error; } }
     }
 }
