@@ -108,10 +108,10 @@ namespace JumpingSky
 
 		GameObject CreatePlannet(int id){
 			GameObject plannet = null;
-			// Ids above 1 are rerolled to 0..2, so only the first two planets get fixed prefabs;
-			// cases 3 and 4 need an id of exactly 3 or 4.
+			// Ids above 1 are rerolled to any of the five planets; only the first two get fixed
+			// prefabs.
 			if (id > 1) {
-				id = UnityEngine.Random.Range (0, 3);
+				id = UnityEngine.Random.Range (0, 5);
 			}
 			switch (id) {
 			case 0:

@@ -104,6 +104,7 @@ namespace JumpingSky
 		static bool adOpened = false;
 		void openAds(){
 			if (PlayerPrefs.GetInt ("remove_ads") == 0 && !adOpened) {
+				adOpened = true;
 				// With no cached texture this only starts the download; the dialog opens later
 				// from adRecieved.
 				if (ServerComunication.adTexture == null) {

@@ -13,7 +13,7 @@ namespace JumpingSky {
 		}
 
 		void OnTweenFinished() {
-			Flicker(0.5f, 1f, Random.Range(1, 2));
+			Flicker(0.5f, 1f, Random.Range(1f, 2f));
 		}
 
 		public override void SetPosition(float x, float y) {

@@ -177,8 +177,8 @@ namespace JumpingSky
 								}
 							}
 						}
+						countStep++;
 					}
-					countStep++;
 				}
 			}
 		}
@@ -234,7 +234,8 @@ namespace JumpingSky
 
 		/// <summary>
 		/// Removes colliders of leaves more than 2 units below the character; during a rocket every
-		/// leaf passed below also scores once, while its collider still exists.
+		/// leaf passed below also scores once, while its collider still exists. A leaf handled as
+		/// more than 2 units below is not handled again as merely below.
 		/// </summary>
 		public void DeleteCollider () // xóa lá cây mà bắn trúng hoặc vượt quá nhân vật 2m
 		{
@@ -247,8 +248,7 @@ namespace JumpingSky
 						}
 						Destroy (item.transform.Find ("colider").gameObject.GetComponent<Collider2D> ());
 						Destroy (item.transform.Find ("checkPoint").gameObject.GetComponent<Collider2D> ());
-					}
-					if (item.transform.position.y < posFloor && isRocket) {
+					} else if (item.transform.position.y < posFloor && isRocket) {
 						if (item.transform.Find ("colider").gameObject.GetComponent<Collider2D> () != null && isRocket) {
 							World.UpdateScore ();
 						}

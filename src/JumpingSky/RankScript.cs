@@ -56,7 +56,9 @@ namespace JumpingSky
 		void openLoadingDialog()
 		{
 			dialogLoading.SetActive(true);
-			// The loading dialog closes itself after 15 s even when no reply comes back.
+			// The loading dialog closes itself after 15 s even when no reply comes back; an
+			// earlier dialog's close is replaced.
+			CancelInvoke("closeLoadingDialog");
 			Invoke("closeLoadingDialog" , 15);
 		}
 

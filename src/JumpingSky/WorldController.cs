@@ -71,7 +71,7 @@ namespace JumpingSky
 		}
 
 		void OnDisable(){
-
+			ServerComunication.onAdRecieved-=adRecieved;
 		}
 
 		void adRecieved(Texture2D text){

@@ -82,9 +82,12 @@ namespace Games.Tests
                 var fromBelow = next.HasTag("lleft") == run.Find("Player").transform.position.x < 0;
                 var rocket = next.GetComponentsInChildren<TagList>().Any(t => t.tags.Contains("ItemRocket"));
                 var before = World.Score;
+                var solid = World.arrLeaf.Where(l => l != null && l.transform.Find("colider").GetComponent<Collider2D>() != null).ToList();
                 Step(run);
                 if (!rocket) continue;
                 Assert.True(World.Score - before >= 2);
+                // The landing scores, and each leaf left below with its collider scores once.
+                Assert.True(World.Score - before <= 1 + solid.Count(l => l != null && l.transform.position.y < run.Find("Player").transform.position.y));
                 var landed = World.Score;
                 Step(run);
                 Assert.Equal(landed + 1, World.Score);
