@@ -62,8 +62,9 @@ namespace FallingDanger {
 			}
 			Debug.Log (string.Format("running wave {0}", this.waveNumber));
 			// Each Run registers CancelWave once: an earlier run's registration is removed first.
-			GameObject.FindObjectOfType<JudejimasMobile> ().playerDied.RemoveListener (CancelWave);
-			GameObject.FindObjectOfType<JudejimasMobile> ().playerDied.AddListener (CancelWave);
+			JudejimasMobile mover = GameObject.FindObjectOfType<JudejimasMobile> ();
+			mover.playerDied.RemoveListener (CancelWave);
+			mover.playerDied.AddListener (CancelWave);
 			running = true;
 			spawnedCount = 0;
 			cancelled = false;
