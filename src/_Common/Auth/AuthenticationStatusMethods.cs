@@ -5,17 +5,17 @@ namespace _Common.Auth
 {
     internal static class AuthenticationStatusMethods
     {
-        public static  bool IsSignedOnStatus(this AuthenticationStatus s1)
+        public static  bool IsSignedOnStatus(this AuthenticationStatus status)
         {
             // Every status other than Unauthenticated counts as signed on, anonymous sessions
             // included.
-            return  !s1.Equals(AuthenticationStatus.Unauthenticated);
+            return  !status.Equals(AuthenticationStatus.Unauthenticated);
         }   
         
-        public static bool IsIdentifiedOnStatus(this AuthenticationStatus s1)
+        public static bool IsIdentifiedOnStatus(this AuthenticationStatus status)
         {
             // Only Identified passes; an anonymous session is signed on but not identified.
-            return  s1.Equals(AuthenticationStatus.Identified);
+            return  status.Equals(AuthenticationStatus.Identified);
         }
     }
 }

@@ -55,11 +55,11 @@ namespace _Common.Auth
         {
             return Observable.FromCoroutine<PlayFabResultCommon>((observer, cancellationToken) => LinkDeviceAsyncProc(observer, cancellationToken));
         }
-        public IObservable<PlayFabResultCommon> LoginWithFacebookToAccount(AccessToken _at)
+        public IObservable<PlayFabResultCommon> LoginWithFacebookToAccount(AccessToken accessToken)
         {
-            return Observable.FromCoroutine<PlayFabResultCommon>((observer, cancellationToken) => AuthenticateWithFacebookAsyncProc(_at, observer, cancellationToken));
+            return Observable.FromCoroutine<PlayFabResultCommon>((observer, cancellationToken) => AuthenticateWithFacebookAsyncProc(accessToken, observer, cancellationToken));
         }
-        public IObservable<PlayFabResultCommon> LinkFacebookToAccount(AccessToken _at)
+        public IObservable<PlayFabResultCommon> LinkFacebookToAccount(AccessToken accessToken)
         {
             // The token argument is not used; linking always reads AccessToken.CurrentAccessToken
             // from the Facebook SDK.
@@ -150,10 +150,10 @@ namespace _Common.Auth
                 yield return null;
         }
 
-        private IEnumerator AuthenticateWithFacebookAsyncProc(AccessToken _at, IObserver<PlayFabResultCommon> observer, CancellationToken cancellationToken)
+        private IEnumerator AuthenticateWithFacebookAsyncProc(AccessToken accessToken, IObserver<PlayFabResultCommon> observer, CancellationToken cancellationToken)
 		{
 			// Fails fast without any network call when there is no token string to send.
-			if (_at == null || _at.TokenString == null)
+			if (accessToken == null || accessToken.TokenString == null)
 			{
 				observer.OnError(new Exception("Facebook Authenticate: Invalid FB Access Token was given"));
                 observer.OnCompleted();
@@ -162,7 +162,7 @@ namespace _Common.Auth
 
 			// Only the hash of the token is logged, so the token text itself stays out of the
 			// logs.
-			Debug.Log("Logging into Playfab using Facebook user account. Token hash: " + _at.TokenString.GetHashCode());
+			Debug.Log("Logging into Playfab using Facebook user account. Token hash: " + accessToken.TokenString.GetHashCode());
 
 			bool done = false;
 
@@ -192,7 +192,7 @@ namespace _Common.Auth
 				PlayFabClientAPI.LoginWithFacebook(
 					new LoginWithFacebookRequest 
 					{ 
-						AccessToken = _at.TokenString, 
+						AccessToken = accessToken.TokenString, 
 						CreateAccount = true, 
 						TitleId = PlayFabSettings.TitleId 
 					},
@@ -205,7 +205,7 @@ namespace _Common.Auth
 					},
 					(error) => 
 					{
-						Debug.LogError("Failed logging into Playfab using Facebook user account. Token hash: " + _at.TokenString.GetHashCode());
+						Debug.LogError("Failed logging into Playfab using Facebook user account. Token hash: " + accessToken.TokenString.GetHashCode());
 						observer.OnError(new Exception(error.GenerateErrorReport()));
 						observer.OnCompleted();
 						done = true;

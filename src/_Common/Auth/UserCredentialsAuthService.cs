@@ -16,8 +16,8 @@ namespace _Common.Auth
         IObservable<PlayFabResultCommon> AuthenticateWithEmail(string useremail, string password);
         IObservable<PlayFabResultCommon> Signup(string useremail, string username, string password, bool requireUsernameAndEmail);
         IObservable<PlayFabResultCommon> AccountRecoveryAction(string useremail);
-        IObservable<PlayFabResultCommon> LoginWithFacebookToAccount(AccessToken _at);
-        IObservable<PlayFabResultCommon> LinkFacebookToAccount(AccessToken _at);
+        IObservable<PlayFabResultCommon> LoginWithFacebookToAccount(AccessToken accessToken);
+        IObservable<PlayFabResultCommon> LinkFacebookToAccount(AccessToken accessToken);
         IObservable<PlayFabResultCommon> UnlinkFacebook();
         IObservable<PlayFabResultCommon> LinkDeviceToUserAccount();
         IObservable<Unit> Logout();

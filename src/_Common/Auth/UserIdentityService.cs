@@ -38,7 +38,7 @@ namespace _Common.Auth
 
 		public IObservable<UserAccountInfo> UserAccountInfo
 		{
-			get { return Observable.FromCoroutine<UserAccountInfo>((obs, can) => GetUserAccountInfoAsyncProc(obs, can)); }
+			get { return Observable.FromCoroutine<UserAccountInfo>((observer, cancellationToken) => GetUserAccountInfoAsyncProc(observer, cancellationToken)); }
 		}
 
 		public IObservable<LoginResult> AnonymousLogin()

@@ -39,12 +39,12 @@ namespace _Common.Networking
 			verifier.statusChangedDelegate -= VerifierStatusChangeDelegate;
 		}
 
-		void VerifierStatusChangeDelegate(InternetReachabilityVerifier.Status st)
+		void VerifierStatusChangeDelegate(InternetReachabilityVerifier.Status status)
 		{
 			this.prevStatus = this.curStatus;
-			this.curStatus = ReachabilityStatusMethods.FromIRVStatus (st);
+			this.curStatus = ReachabilityStatusMethods.FromIRVStatus (status);
 
-			Debug.Log (string.Format ("Network Status Changed: {0}, {1}, {2}", st.ToString (), this.prevStatus.ToString (), this.curStatus.ToString ()));
+			Debug.Log (string.Format ("Network Status Changed: {0}, {1}, {2}", status.ToString (), this.prevStatus.ToString (), this.curStatus.ToString ()));
 
 			// The changed signal fires on every update, including pending ones.
 			_netStatusChangeSignal.Fire (

@@ -10,19 +10,19 @@ namespace _Common.Networking
 		/// <summary>
 		/// Only NetVerified counts as reachable.
 		/// </summary>
-		public static bool IsReachableStatus(this ReachabilityStatus s1)
+		public static bool IsReachableStatus(this ReachabilityStatus status)
 		{
-			return s1.Equals (ReachabilityStatus.NetVerified);
+			return status.Equals (ReachabilityStatus.NetVerified);
 		}
 
-		public static bool IsPendingStatus(this ReachabilityStatus s1)
+		public static bool IsPendingStatus(this ReachabilityStatus status)
 		{
-			return s1.Equals (ReachabilityStatus.PendingVerification);
+			return status.Equals (ReachabilityStatus.PendingVerification);
 		}
 
-		public static ReachabilityStatus FromIRVStatus(this InternetReachabilityVerifier.Status st)
+		public static ReachabilityStatus FromIRVStatus(this InternetReachabilityVerifier.Status status)
 		{
-			switch (st)
+			switch (status)
 			{
 			case InternetReachabilityVerifier.Status.Error: 
 				return ReachabilityStatus.Error;
