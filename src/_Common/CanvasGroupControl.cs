@@ -4,7 +4,7 @@ namespace _Common
 {
     /// <summary>
     /// Toggles a CanvasGroup instantly between fully shown and fully hidden. The fade times are not
-    /// used by the code shown.
+    /// used.
     /// </summary>
     [RequireComponent(typeof(CanvasGroup))]
     public class CanvasGroupControl : MonoBehaviour
@@ -45,10 +45,9 @@ namespace _Common
         {
             get
             {
-                bool blocks = true;
                 // Active means both interactable and raycast-blocking are on, whatever the alpha
                 // is.
-                return Group.interactable && Group.blocksRaycasts == blocks;
+                return Group.interactable && Group.blocksRaycasts;
             }
         }
 

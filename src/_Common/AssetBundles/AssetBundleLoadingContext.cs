@@ -45,7 +45,7 @@ namespace _Common.AssetBundles
 
 		public string ManifestBundleHashCacheKey
 		{
-			get { return string.Format("{0}/{1}", ManifestBundleName, "manifest_bundle_hash"); }
+			get { return string.Format("{0}/{1}", ManifestBundleName, manifestBundleHashResourceName); }
 		}
 
 		/// <summary>

@@ -193,13 +193,13 @@ namespace _Common.AssetBundles
 
                 // Always has a value here: every path that leaves it null has already ended with
                 // an error.
-                var h = cachedHash.Value;
+                var bundleHash = cachedHash.Value;
 
 
                 string bundleManifestUrl;
 
                 // construct bundle download url
-                var assetBundleUrlResourceLoadingPath = string.Format("{0}/{1}/{2}", this._assetBundleName, h, this._assetBundleName);
+                var assetBundleUrlResourceLoadingPath = string.Format("{0}/{1}/{2}", this._assetBundleName, bundleHash, this._assetBundleName);
 
                 // construct the asset bundle url
                 var assetBundleDownloadUrlObservable = urlResolver.ResolveUrlForResource(assetBundleUrlResourceLoadingPath, progress).ToYieldInstruction(false);
@@ -222,7 +222,7 @@ namespace _Common.AssetBundles
                 // The bundle's cache entry is keyed by the versioned path and the hash, so a new
                 // hash never reuses an older cached bundle.
                 var loadAssetBundleObservable = LoadAssetBundle(bundleManifestUrl,
-                    new CachedAssetBundleWithCachePath(bundleLoadingContext.BundlePathKey, assetBundleUrlResourceLoadingPath, h),
+                    new CachedAssetBundleWithCachePath(bundleLoadingContext.BundlePathKey, assetBundleUrlResourceLoadingPath, bundleHash),
                     progress).ToYieldInstruction(false);
                 yield return loadAssetBundleObservable;
                 progress.Report(0f);
@@ -281,9 +281,7 @@ namespace _Common.AssetBundles
 
         IEnumerator LoadVersionHashProc(string resourceUrl, IObserver<Hash128> observer, CancellationToken cancellationToken, IProgress<float> progress = null)
         {
-            WebRequestWrapper web = null;
-
-            web = new UnityWebRequestWrapper(UnityWebRequest.Get(resourceUrl));
+            WebRequestWrapper web = new UnityWebRequestWrapper(UnityWebRequest.Get(resourceUrl));
             using (web)
             {
                 web.Send();

@@ -31,7 +31,7 @@ namespace _Common._GameObject
 
         GameObject ddolSceneAccessHook;
 
-        GameObject _ddolSceneAccessHook
+        GameObject DdolSceneAccessHook
         {
             get
             {
@@ -60,7 +60,7 @@ namespace _Common._GameObject
         public void Dispose()
         {
             // Calling the getter here creates the marker first if it does not exist yet.
-            GameObject.Destroy(_ddolSceneAccessHook);
+            GameObject.Destroy(DdolSceneAccessHook);
         }
 
         /// <summary>
@@ -68,12 +68,12 @@ namespace _Common._GameObject
         /// </summary>
         public void SetObjectsToKeep() {
             // Only root objects are recorded; each child is kept along with its root.
-            Scene _everything = _ddolSceneAccessHook.scene;
-            GameObject[] everything = _everything.GetRootGameObjects();
+            Scene ddolScene = DdolSceneAccessHook.scene;
+            GameObject[] everything = ddolScene.GetRootGameObjects();
             foreach (GameObject g in everything) {
-                if (!ObjectsToKeep.Contains(g.gameObject))
+                if (!ObjectsToKeep.Contains(g))
                 {
-                    ObjectsToKeep.Add(g.gameObject);
+                    ObjectsToKeep.Add(g);
                 }
             }
         }
@@ -83,19 +83,19 @@ namespace _Common._GameObject
         /// </summary>
         public void DestroyAllOtherObjects() {
             List<GameObject> destroySweep = new List<GameObject>();
-            Scene _everything = _ddolSceneAccessHook.scene;
-            GameObject[] everything = _everything.GetRootGameObjects();
+            Scene ddolScene = DdolSceneAccessHook.scene;
+            GameObject[] everything = ddolScene.GetRootGameObjects();
             foreach (GameObject g in everything)
             {
                 // Destroy acts at the end of the frame, so each root is destroyed once and the
                 // sweep list does not outlive the call.
                 if( g != null && 
-                    !ObjectsToKeep.Contains(g.gameObject)                    &&
-                    !destroySweep.Contains(g.gameObject)
+                    !ObjectsToKeep.Contains(g)                    &&
+                    !destroySweep.Contains(g)
                 )
                 {
-                    destroySweep.Add(g.gameObject);
-                    GameObject.Destroy(g.gameObject);
+                    destroySweep.Add(g);
+                    GameObject.Destroy(g);
                 }
             }
             destroySweep.Clear();
