@@ -2,7 +2,7 @@ using UnityEngine;
 
 namespace FallingDanger
 {
-		[ScriptOrder(10000)] // make sure that all other script Awake() methods will be executed after this script
+		[ScriptOrder(10000)] // make sure that all other script Awake() methods will be executed before this script
 		public class MapScript : MonoBehaviour
 		{
 
@@ -67,7 +67,7 @@ namespace FallingDanger
 
 				//Done
 				private string levelDonePrefsKeyFormat = "{0}:LevelDone";
-				int on_;
+				int levelDone;
 				
 				//Level reward
 				public int levelCompleteRewardGold;
@@ -191,7 +191,7 @@ namespace FallingDanger
 						_playerShadowMat = FD_References.Instance.Player.transform.Find("playerShadow").GetComponent<Renderer>().material;
 
 						// Done
-						on_ = PlayerPrefs.GetInt(LevelDonePrefsKey, 0);
+						levelDone = PlayerPrefs.GetInt(LevelDonePrefsKey, 0);
 
 						// Stage
 						stageId = PlayerPrefs.GetInt(LevelStagePrefsKey, 0); //If there is no key - assign 0. Otherwise - return key

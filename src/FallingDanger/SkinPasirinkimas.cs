@@ -14,7 +14,7 @@ namespace FallingDanger
         public static string BUY_PREVIOUS_FIRST = "PURCHASE PREVIOUS FIRST";
         public static string TAP_TO_SELECT_SKIN = "TAP CHARACTER TO SELECT";
 
-        private GameObject deafaultSkin;
+        private GameObject defaultSkin;
         private GameObject beachSkin;
         private GameObject astronautSkin;
         private GameObject angelSkin;
@@ -33,7 +33,7 @@ namespace FallingDanger
             skin = PlayerPrefs.GetInt("skinPref", 1);
             // Child names must match exactly. Find returns null on a miss, and .gameObject then
             // throws.
-            deafaultSkin = FD_References.Instance.Žaidėjas.transform.Find("defaultss").gameObject;
+            defaultSkin = FD_References.Instance.Žaidėjas.transform.Find("defaultss").gameObject;
             beachSkin = FD_References.Instance.Žaidėjas.transform.Find("beachss").gameObject;
             astronautSkin = FD_References.Instance.Žaidėjas.transform.Find("astronautss").gameObject;
             angelSkin = FD_References.Instance.Žaidėjas.transform.Find("angelss").gameObject;
@@ -56,7 +56,7 @@ namespace FallingDanger
 
             if (skin == 1)
             {
-                deafaultSkin.SetActive(true);
+                defaultSkin.SetActive(true);
                 beachSkin.SetActive(false);
                 astronautSkin.SetActive(false);
                 angelSkin.SetActive(false);
@@ -67,7 +67,7 @@ namespace FallingDanger
             if (skin == 2)
             {
                 beachSkin.SetActive(true);
-                deafaultSkin.SetActive(false);
+                defaultSkin.SetActive(false);
                 astronautSkin.SetActive(false);
                 angelSkin.SetActive(false);
                 rockerSkin.SetActive(false);
@@ -79,7 +79,7 @@ namespace FallingDanger
                 rockerSkin.SetActive(true);
                 beachSkin.SetActive(false);
                 astronautSkin.SetActive(false);
-                deafaultSkin.SetActive(false);
+                defaultSkin.SetActive(false);
                 angelSkin.SetActive(false);
                 spookySkin.SetActive(false);
             }
@@ -87,7 +87,7 @@ namespace FallingDanger
             if (skin == 4)
             {
                 spookySkin.SetActive(true);
-                deafaultSkin.SetActive(false);
+                defaultSkin.SetActive(false);
                 beachSkin.SetActive(false);
                 angelSkin.SetActive(false);
                 rockerSkin.SetActive(false);
@@ -97,7 +97,7 @@ namespace FallingDanger
             if (skin == 5)
             {
                 angelSkin.SetActive(true);
-                deafaultSkin.SetActive(false);
+                defaultSkin.SetActive(false);
                 beachSkin.SetActive(false);
                 astronautSkin.SetActive(false);
                 spookySkin.SetActive(false);
@@ -107,7 +107,7 @@ namespace FallingDanger
             if (skin == 6)
             {
                 astronautSkin.SetActive(true);
-                deafaultSkin.SetActive(false);
+                defaultSkin.SetActive(false);
                 beachSkin.SetActive(false);
                 rockerSkin.SetActive(false);
                 angelSkin.SetActive(false);

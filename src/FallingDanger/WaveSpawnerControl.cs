@@ -76,10 +76,10 @@ namespace FallingDanger {
 		}
 
 		IEnumerator RunProc() {
-			float timer_ = 0f;
+			float startDelayTimer = 0f;
 
-			while(timer_ < delayStartSpawning && !cancelled) {
-				timer_ += Time.deltaTime;
+			while(startDelayTimer < delayStartSpawning && !cancelled) {
+				startDelayTimer += Time.deltaTime;
 				yield return null;
 			}
 			// The pre-increment counts spawns from 1. With spawnCount 3 the loop spawns #1 to #3;
@@ -88,9 +88,9 @@ namespace FallingDanger {
 				SpawnerConfiguration toSpawn = spawns[UnityEngine.Random.Range(0, spawns.Length)];
 				float wait = UnityEngine.Random.Range(spawnNextMinWait, spawnNextMaxWait);
 				Debug.Log (string.Format("wave {0} spawning object {1} of {2} in {3}s", waveNumber, spawnedCount, spawnCount, wait));
-				float timer__ = 0f;
-				while(timer__ < wait && !cancelled) {
-					timer__ += Time.deltaTime;
+				float waitTimer = 0f;
+				while(waitTimer < wait && !cancelled) {
+					waitTimer += Time.deltaTime;
 					yield return null;
 				}
 				if (cancelled) {
@@ -134,23 +134,22 @@ namespace FallingDanger {
 			if (toSpawn == null || target == null) {
 				return null;
 			}
-			int r = 0;
+			int x = 0;
 			int y = 0;
-			int l = 0;
+			int z = 0;
 			if (toSpawn.targeted) {
 				Vector3 targetPos = target.transform.position;
 				// Integer Random.Range excludes the max, so the range (-1, 1) yields only -1 or 0.
-				r = (int)(Mathf.Clamp ((int)Mathf.Round(targetPos.x - UnityEngine.Random.Range ((int)toSpawn.spawnRangeX.x, (int)toSpawn.spawnRangeX.y)), -2.0f, 2.0f));
+				x = (int)(Mathf.Clamp ((int)Mathf.Round(targetPos.x - UnityEngine.Random.Range ((int)toSpawn.spawnRangeX.x, (int)toSpawn.spawnRangeX.y)), -2.0f, 2.0f));
 				y = (int)(UnityEngine.Random.Range((int)toSpawn.spawnRangeY.x, (int)toSpawn.spawnRangeY.y));
-				l = (int)(Mathf.Clamp ((int)Mathf.Round(target.transform.position.z - UnityEngine.Random.Range ((int)toSpawn.spawnRangeZ.x, (int)toSpawn.spawnRangeZ.y)), -2.0f, 2.0f));
+				z = (int)(Mathf.Clamp ((int)Mathf.Round(target.transform.position.z - UnityEngine.Random.Range ((int)toSpawn.spawnRangeZ.x, (int)toSpawn.spawnRangeZ.y)), -2.0f, 2.0f));
 			} else {
-				r = (int)(Mathf.Clamp (UnityEngine.Random.Range ((int)toSpawn.spawnRangeX.x, (int)toSpawn.spawnRangeX.y), -2.0f, 2.0f));
+				x = (int)(Mathf.Clamp (UnityEngine.Random.Range ((int)toSpawn.spawnRangeX.x, (int)toSpawn.spawnRangeX.y), -2.0f, 2.0f));
 				y = (int)(UnityEngine.Random.Range((int)toSpawn.spawnRangeY.x, (int)toSpawn.spawnRangeY.y));
-				l = (int)(Mathf.Clamp (UnityEngine.Random.Range ((int)toSpawn.spawnRangeZ.x, (int)toSpawn.spawnRangeZ.y), -2.0f, 2.0f));
+				z = (int)(Mathf.Clamp (UnityEngine.Random.Range ((int)toSpawn.spawnRangeZ.x, (int)toSpawn.spawnRangeZ.y), -2.0f, 2.0f));
 			}
-			var tmp = Instantiate (toSpawn.fallingDangerPrefabs [UnityEngine.Random.Range (0, toSpawn.fallingDangerPrefabs.Length)], 
-				       	new Vector3 (r, y, l), Quaternion.identity);
-			return tmp;
+			return Instantiate (toSpawn.fallingDangerPrefabs [UnityEngine.Random.Range (0, toSpawn.fallingDangerPrefabs.Length)], 
+				       	new Vector3 (x, y, z), Quaternion.identity);
 		}
 	}
 }
