@@ -31,9 +31,9 @@ namespace FallingDanger
 
 		private void OnEnable()
 		{
-			source = base.gameObject.GetComponent<AudioSource>();
+			source = gameObject.GetComponent<AudioSource>();
 			// Requires a child named "Fire" that has an AudioSource, or this throws.
-			source1 = base.transform.Find("Fire").GetComponent<AudioSource>();
+			source1 = transform.Find("Fire").GetComponent<AudioSource>();
 			moveScript = FD_References.Instance.Player.GetComponent<JudejimasMobile>();
 			ast = FD_References.Instance.Lvl7.GetComponent<Asteroidlvl>();
 		}
@@ -42,12 +42,12 @@ namespace FallingDanger
 		{
 			if (Tags.HasTag(col.gameObject, "AsteroidGrindys"))
 			{
-				particles.SetActive(value: true);
+				particles.SetActive(true);
 				Object.Destroy(plane);
 				// The target is removed 6 seconds later, so the fire effect plays out first.
 				Object.Destroy(target, 6f);
 				asteroid.enabled = false;
-				fire.SetActive(value: true);
+				fire.SetActive(true);
 				source.enabled = true;
 				source1.enabled = true;
 				// Made kinematic so the asteroid stops falling through the ground after impact.

@@ -31,7 +31,7 @@ namespace FallingDanger
 			if (Tags.HasTag(col.gameObject, "AsteroidGrindys"))
 			{
 				rigb.isKinematic = true;
-				particles.SetActive(value: true);
+				particles.SetActive(true);
 				// The plane is destroyed, while the rest of the object stays where it landed.
 				Object.Destroy(plane);
 			}

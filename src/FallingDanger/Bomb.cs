@@ -32,7 +32,7 @@ namespace FallingDanger
 		{
 			if (Tags.HasTag(col.gameObject, "Grindys"))
 			{
-				particles.SetActive(value: true);
+				particles.SetActive(true);
 				Object.Destroy(plane);
 				// The bomb animator may be unassigned, so it is checked for null first.
 				if (bomba != null)

@@ -19,7 +19,7 @@ namespace FallingDanger
 		private void OnEnable()
 		{
 			animc = FD_References.Instance.Chicken.GetComponent<Animator>();
-			animb = base.gameObject.GetComponent<Animator>();
+			animb = gameObject.GetComponent<Animator>();
 			moveScript = FD_References.Instance.Player.GetComponent<JudejimasMobile>();
 		}
 
@@ -52,8 +52,8 @@ namespace FallingDanger
 			animb.enabled = false;
 			// Toggling the object off and on resets the chicken's state before change goes back to
 			// 0.
-			chicken.SetActive(value: false);
-			chicken.SetActive(value: true);
+			chicken.SetActive(false);
+			chicken.SetActive(true);
 			change = 0;
 		}
 

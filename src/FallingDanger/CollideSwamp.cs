@@ -18,7 +18,7 @@ namespace FallingDanger
 		private void Start()
 		{
 			moveScript = FD_References.Instance.Player.GetComponent<JudejimasMobile>();
-			coll = base.gameObject.GetComponent<BoxCollider>();
+			coll = gameObject.GetComponent<BoxCollider>();
 		}
 
 		/// <summary>
@@ -36,7 +36,7 @@ namespace FallingDanger
 				Object.Destroy(plane);
 				Object.Destroy(target, 0.5f);
 				coll.enabled = false;
-				particles.SetActive(value: true);
+				particles.SetActive(true);
 			}
 		}
 	}

@@ -13,7 +13,7 @@ namespace FallingDanger
 		{
 			// The checks stop this throwing when FD_References or the light is destroyed first
 			// during a scene unload.
-			if ((bool)FD_References.Instance && (bool)FD_References.Instance.Light)
+			if (FD_References.Instance && FD_References.Instance.Light)
 			{
 				FD_References.Instance.Light.SetActive(true);
 			}

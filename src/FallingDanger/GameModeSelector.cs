@@ -30,7 +30,7 @@ namespace FallingDanger
 		{
 			if (_instance != null && _instance != this)
 			{
-				Object.Destroy(base.gameObject);
+				Object.Destroy(gameObject);
 				return;
 			}
 			_instance = this;

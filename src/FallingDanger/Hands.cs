@@ -32,7 +32,7 @@ namespace FallingDanger
 
 		public void Boom()
 		{
-			Object.Destroy(base.gameObject);
+			Object.Destroy(gameObject);
 		}
 	}
 }

@@ -400,7 +400,7 @@ namespace FallingDanger {
 			if(firstMove){
 				this.dead = false;
 				this.movementBypass = false;
-				if ((bool) FallingStones.Instance) {
+				if (FallingStones.Instance) {
 					FallingStones.Instance.enabled = true;
 					FallingStones.Instance.InitSpawners ();
 				}

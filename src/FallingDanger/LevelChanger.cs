@@ -21,7 +21,7 @@ namespace FallingDanger
 			swipe.SetActive(false);
 			on.SetActive(true);
 			exit.SetActive(true);
-			base.gameObject.GetComponent<Text>().enabled = false;
+			gameObject.GetComponent<Text>().enabled = false;
 			resetI.SetActive(true);
 		}
 	}

@@ -17,7 +17,7 @@ namespace FallingDanger
 		{
 			moveScript = FD_References.Instance.Player.GetComponent<JudejimasMobile>();
 			thunder = FD_References.Instance.Lvl3.GetComponent<Lighting>();
-			collid = base.GetComponent<BoxCollider>();
+			collid = GetComponent<BoxCollider>();
 		}
 
 		private void Update()
@@ -32,7 +32,7 @@ namespace FallingDanger
 			}
 			if (time >= 2f)
 			{
-				Object.Destroy(base.gameObject);
+				Object.Destroy(gameObject);
 			}
 		}
 
@@ -44,7 +44,7 @@ namespace FallingDanger
 				{
 					moveScript.Kill();
 				}
-				Debug.Log($"Destroying thunder object.");
+				Debug.Log("Destroying thunder object.");
 				// Destroying Lighting stops further strikes after a death.
 				Object.Destroy(thunder);
 			}

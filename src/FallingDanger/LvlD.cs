@@ -44,25 +44,25 @@ namespace FallingDanger
 		public void LevelDisable()
 		{
 			StartCoroutine(MyCoroutine());
-			mapCh.SetActive(value: true);
+			mapCh.SetActive(true);
 		}
 
 		private IEnumerator MyCoroutine()
 		{
 			yield return new WaitForSeconds(0.35f);
-			off.SetActive(value: true);
+			off.SetActive(true);
 			Score.lvlc = 0;
 			vidinis.enabled = true;
-			lvlE.SetActive(value: true);
-			lvlNr.SetActive(value: false);
-			dLight.SetActive(value: true);
-			mapB.SetActive(value: true);
+			lvlE.SetActive(true);
+			lvlNr.SetActive(false);
+			dLight.SetActive(true);
+			mapB.SetActive(true);
 			LvlE.lvlPref = 1;
 			// Resets the saved level to 1 as well as the in-memory value.
 			PlayerPrefs.SetInt("lvlPref", LvlE.lvlPref);
 			// Turning this object off last also stops this coroutine, so nothing may follow this
 			// line.
-			base.gameObject.SetActive(value: false);
+			gameObject.SetActive(false);
 		}
 
 		/// <summary>
@@ -71,16 +71,16 @@ namespace FallingDanger
 		/// </summary>
 		public void _textAdjustPosOnButtonDown()
 		{
-			Vector3 localPosition = base.transform.GetChild(0).localPosition;
+			Vector3 localPosition = transform.GetChild(0).localPosition;
 			localPosition -= new Vector3(0f, 18f, 0f);
-			base.transform.GetChild(0).localPosition = localPosition;
+			transform.GetChild(0).localPosition = localPosition;
 		}
 
 		public void _textAdjustPosOnButtonUp()
 		{
-			Vector3 localPosition = base.transform.GetChild(0).localPosition;
+			Vector3 localPosition = transform.GetChild(0).localPosition;
 			localPosition += new Vector3(0f, 18f, 0f);
-			base.transform.GetChild(0).localPosition = localPosition;
+			transform.GetChild(0).localPosition = localPosition;
 		}
 	}
 }

@@ -19,7 +19,6 @@ namespace FallingDanger
 
         void Start ()
         {
-            PlayerPrefs.GetInt("lvlPref");
             lvlPref = PlayerPrefs.GetInt("lvlPref");
 
             lvlD = FD_References.Instance.LvlD;

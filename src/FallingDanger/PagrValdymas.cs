@@ -43,12 +43,9 @@ namespace FallingDanger
 		{
 			ads = FD_References.Instance.ADS;
 			ads.SetActive(false);
-			PlayerPrefs.GetFloat("timerPref");
 			tpref = PlayerPrefs.GetFloat("timerPref");
 			timer = tpref;
-			PlayerPrefs.GetInt("mapsOff");
 			mapsOff = PlayerPrefs.GetInt("mapsOff");
-			PlayerPrefs.GetInt("skinsOff");
 			skinsOff = PlayerPrefs.GetInt("skinsOff");
 			def = FD_References.Instance.DefaultM.GetComponent<AudioSource>();
 			des = FD_References.Instance.DesertM.GetComponent<AudioSource>();
