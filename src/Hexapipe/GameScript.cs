@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.IO;
 using System.Collections.Generic;
-using System.IO;
 using System.Text;
 using System;
 using System.Xml.Serialization;
@@ -585,19 +584,19 @@ namespace Hexapipe
         {
             // Level data holds numbers as strings. int.Parse throws if a value is missing or not
             // numeric.
-            int polutionID = int.Parse((string)MapHandler.jsonMapList[level]["soilList"][pos]["polutionID"]);
+            int polutionID = int.Parse(MapHandler.jsonMapList[level]["soilList"][pos]["polutionID"]);
             soilList[pos].GetComponent<Soil>().PolutionID = polutionID;
         }
 
         public int getPolutionID(int level, int pos)
         {
-            int polutionID = int.Parse((string)MapHandler.jsonMapList[level]["soilList"][pos]["polutionID"]);
+            int polutionID = int.Parse(MapHandler.jsonMapList[level]["soilList"][pos]["polutionID"]);
             return polutionID;
         }
 
         public int getPurifierID(int level, int pos)
         {
-            int purifierID = int.Parse((string)MapHandler.jsonMapList[level]["soilList"][pos]["purifierID"]);
+            int purifierID = int.Parse(MapHandler.jsonMapList[level]["soilList"][pos]["purifierID"]);
             return purifierID;
 
         }
@@ -1270,7 +1269,7 @@ namespace Hexapipe
         //lấy isEnd theo level
         private bool isEndSoil(int level, int i)
         {
-            string soilEnds = ((string)MapHandler.jsonMapList[level]["soilList"][i]["isEnd"]);
+            string soilEnds = MapHandler.jsonMapList[level]["soilList"][i]["isEnd"];
             bool soilEnd;
             // Matched without regard to case. Any other text reads as false.
             if (soilEnds.Equals("true", StringComparison.InvariantCultureIgnoreCase))
@@ -1287,7 +1286,7 @@ namespace Hexapipe
         //lấy has water theo level
         private bool soilHasWater(int level, int i)
         {
-            string soilWaters = ((string)MapHandler.jsonMapList[level]["soilList"][i]["hasWater"]);
+            string soilWaters = MapHandler.jsonMapList[level]["soilList"][i]["hasWater"];
             bool soilWater;
             if (soilWaters.Equals("true", StringComparison.InvariantCultureIgnoreCase))
             {
@@ -1303,7 +1302,7 @@ namespace Hexapipe
         //lấy has purifier theo level
         private bool soilHasPurifier(int level, int i)
         {
-            string soilPurifiers = ((string)MapHandler.jsonMapList[level]["soilList"][i]["hasPurifier"]);
+            string soilPurifiers = MapHandler.jsonMapList[level]["soilList"][i]["hasPurifier"];
             bool soilPurifier;
             if (soilPurifiers.Equals("true", StringComparison.InvariantCultureIgnoreCase))
             {
@@ -1319,7 +1318,7 @@ namespace Hexapipe
         //lấy has Polution theo level
         private bool soilHasPolution(int level, int i)
         {
-            string soilPolutions = ((string)MapHandler.jsonMapList[level]["soilList"][i]["hasPolution"]);
+            string soilPolutions = MapHandler.jsonMapList[level]["soilList"][i]["hasPolution"];
             bool soilPolution;
             if (soilPolutions.Equals("true", StringComparison.InvariantCultureIgnoreCase))
             {
@@ -1335,7 +1334,7 @@ namespace Hexapipe
         //lấy soil id theo level
         private int getSoilID(int level, int i)
         {
-            int soilID = int.Parse((string)MapHandler.jsonMapList[level]["soilList"][i]["soilID"]);
+            int soilID = int.Parse(MapHandler.jsonMapList[level]["soilList"][i]["soilID"]);
             return soilID;
         }
 
@@ -1348,7 +1347,7 @@ namespace Hexapipe
                 return 0;
             }
             // A present field must hold numeric text, or int.Parse throws.
-            int rCount = int.Parse((string)MapHandler.jsonMapList[level]["turn"]);
+            int rCount = int.Parse(MapHandler.jsonMapList[level]["turn"]);
             return rCount;
         }
 
@@ -1358,14 +1357,14 @@ namespace Hexapipe
             {
                 return 0;
             }
-            int rTime = int.Parse((string)MapHandler.jsonMapList[level]["time"]);
+            int rTime = int.Parse(MapHandler.jsonMapList[level]["time"]);
             return rTime;
         }
 
         //lấy giá trị thay đổi đơn vị của object
         private int getSoilRotation(int level, int i)
         {
-            int rotation = int.Parse((string)MapHandler.jsonMapList[level]["soilList"][i]["rotation"]);
+            int rotation = int.Parse(MapHandler.jsonMapList[level]["soilList"][i]["rotation"]);
             return rotation;
         }
 
