@@ -82,7 +82,7 @@ using System.Collections.Generic;
 
       void OnEnable()
       {
-           SceneManager.activeSceneChanged += SceneLoadedDelegate;
+           SceneManager.activeSceneChanged += ActiveSceneChangedDelegate;
            // Handlers added here must be the same members removed in OnDisable. The Panel getter
            // returns a cached instance, which keeps the delegates consistent.
            _eventManager.StartListening(showToyboxNavBarEventName, Panel.TransitionIn);
@@ -92,13 +92,13 @@ using System.Collections.Generic;
 
       void OnDisable()
       {
-           SceneManager.activeSceneChanged -= SceneLoadedDelegate;
+           SceneManager.activeSceneChanged -= ActiveSceneChangedDelegate;
            _eventManager.StopListening(showToyboxNavBarEventName, Panel.TransitionIn);
            _eventManager.StopListening(hideToyboxNavBarEventName, Panel.TransitionOut);
            _eventManager.StopListening(Capsules.TwoFingerSwipeActionEventTrigger.twoFingerSwipeActionEventName, SwipeActionEventRespond);
       }
 
-      private void SceneLoadedDelegate(Scene s1, Scene s2)
+      private void ActiveSceneChangedDelegate(Scene previous, Scene next)
       {
           // Ensure we hide the Toybox Navigation Bar by default.
           Hide();

@@ -12,14 +12,14 @@ namespace ISawZombie
         {
             // Sound plays only if an object named "UIScript" exists. That object must carry an
             // AudioSource and a GamePlayUIScript.
-            GameObject gameObject = GameObject.Find("UIScript");
-            if (gameObject != null)
+            GameObject uiScript = GameObject.Find("UIScript");
+            if (uiScript != null)
             {
-                gameObject.GetComponent<AudioSource>().PlayOneShot(gameObject.GetComponent<GamePlayUIScript>().bombSound);
+                uiScript.GetComponent<AudioSource>().PlayOneShot(uiScript.GetComponent<GamePlayUIScript>().bombSound);
             }
             // Hides the effect when its Spine animation ends, so each spawned explosion removes
             // itself.
-            this.GetComponent<SkeletonAnimation>().state.End += delegate (Spine.AnimationState a, int b)
+            this.GetComponent<SkeletonAnimation>().state.End += delegate (Spine.AnimationState state, int trackIndex)
             {
                 this.gameObject.SetActive(false);
             };

@@ -170,8 +170,8 @@ namespace _Toybox.UI
                     // While editing, the submit button follows the validator, so an invalid number
                     // cannot be submitted.
                     var btnLockReferences = inpUserPhoneValidator
-                        .ObserveEveryValueChanged(__ => __.IsInputValid)
-                        .Subscribe(__ => editPhoneBtn.interactable = __.Value);
+                        .ObserveEveryValueChanged(validator => validator.IsInputValid)
+                        .Subscribe(valid => editPhoneBtn.interactable = valid.Value);
 
                     // This subscription is created inside the first click's handler, so it never
                     // receives that same click. Only the next click submits.
@@ -235,19 +235,19 @@ namespace _Toybox.UI
 
                     var usernameFilledReferences =
                         inpUserNameValidator
-                            .ObserveEveryValueChanged(__ => __.IsInputValid);
+                            .ObserveEveryValueChanged(validator => validator.IsInputValid);
 
                     var passwordFilledReferences =
                         inpUserPasswordValidator
-                            .ObserveEveryValueChanged(__ => __.IsInputValid);
+                            .ObserveEveryValueChanged(validator => validator.IsInputValid);
 
                     var confirmPasswordFilledReferences =
                         inpConfirmPasswordValidator
-                            .ObserveEveryValueChanged(__ => __.IsInputValid);
+                            .ObserveEveryValueChanged(validator => validator.IsInputValid);
 
                     var emailFilledReferences =
                         inpUserEmailValidator
-                            .ObserveEveryValueChanged(__ => __.IsInputValid);
+                            .ObserveEveryValueChanged(validator => validator.IsInputValid);
 
                     inpUserNameValidator
                         .ValidationPassedAsObservable
@@ -275,18 +275,18 @@ namespace _Toybox.UI
 
                         // Enables submit only when all four validators report valid. It is
                         // disposed on submit so it cannot re-enable the button afterwards.
-                        var obs = Observable.CombineLatest(
+                        var submitLock = Observable.CombineLatest(
                             usernameFilledReferences,
                             passwordFilledReferences,
                             confirmPasswordFilledReferences,
                             emailFilledReferences,
-                            (__1, __2, __3, __4) =>
-                                __1.Value &&
-                                __2.Value &&
-                                __3.Value &&
-                                __4.Value
+                            (usernameValid, passwordValid, confirmPasswordValid, emailValid) =>
+                                usernameValid.Value &&
+                                passwordValid.Value &&
+                                confirmPasswordValid.Value &&
+                                emailValid.Value
                             )
-                        .Subscribe(__ => addAccountInfoBtn.interactable = __);
+                        .Subscribe(allValid => addAccountInfoBtn.interactable = allValid);
 
                     // Once each of the four fields has finished editing at least once, submit
                     // follows the four validators.
@@ -307,9 +307,9 @@ namespace _Toybox.UI
                         .Take(1)
                         .Subscribe(__ =>
                         {
-                            // Only obs is disposed. The other observers in this flow are not
-                            // disposed here.
-                            obs.Dispose();
+                            // Only submitLock is disposed. The other observers in this flow are
+                            // not disposed here.
+                            submitLock.Dispose();
                             Debug.Log("Submitting new user account info.");
                             AddEmailPassword()
                                     .Subscribe(
