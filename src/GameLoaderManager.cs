@@ -94,8 +94,8 @@ public class GameLoaderManager : MonoBehaviour
 						_unloadAllBundles.Fire();
 						// load gameloader scene additively:
 						SceneManager.LoadSceneAsync(m_ToyboxSettings.loadSceneName, LoadSceneMode.Additive).AsObservable().Subscribe(
-							__ => { 
-								if(__.isDone){
+							loaderLoad => { 
+								if(loaderLoad.isDone){
 									SceneManager.SetActiveScene(
 										SceneManager.GetSceneByName(
 											m_ToyboxSettings.loadSceneName
@@ -222,8 +222,6 @@ public class GameLoaderManager : MonoBehaviour
 	    }
 
 		// load all shared settings assets from bundle for this game
-        float t0 = Time.time;
-
 		var ctx = contextFactory.Create(GameToLoadManifest.bundleLoadingContext);
 
         // Physics, timescale and runtime settings all come from the one
@@ -323,8 +321,7 @@ public class GameLoaderManager : MonoBehaviour
 
         Screen.orientation = loadedRuntime.defaultScreenOrientation;
 
-		string entryScene = string.Empty;
-		entryScene = loadedRuntime.entrySceneName;
+		string entryScene = loadedRuntime.entrySceneName;
 
 		var resourcesBundleName =
 				GameToLoadManifest.bundleLoadingContext.contextId + "_resources";
@@ -427,7 +424,7 @@ public class GameLoaderManager : MonoBehaviour
 
 	GameObject errorUIRoot;
 
-	IDisposable obs;
+	IDisposable errorButtonClick;
 	/// <summary>
 	/// Found by name once and then cached. If no "ErrorUI" object exists, the later calls fail.
 	/// </summary>
@@ -444,11 +441,11 @@ public class GameLoaderManager : MonoBehaviour
 	/// Each call replaces the click subscription of the call before it.
 	/// </summary>
 	void ShowErrorUI(){
-		if (obs != null) {
-			obs.Dispose ();
+		if (errorButtonClick != null) {
+			errorButtonClick.Dispose ();
 		}
 		// setup the error UI button click catcher:
-		obs = ErrorUI.GetComponentInChildren<Button>()
+		errorButtonClick = ErrorUI.GetComponentInChildren<Button>()
 			.OnClickAsObservable()
 			.Subscribe(_ => _appLoader.ReloadFirstScene());
 		// bring in the error UI:
@@ -456,8 +453,8 @@ public class GameLoaderManager : MonoBehaviour
 	}
 
 	void HideErrorUI(){
-		if (obs != null) {
-			obs.Dispose ();
+		if (errorButtonClick != null) {
+			errorButtonClick.Dispose ();
 		}
 		ErrorUI.GetComponent<UIPanelControl> ().TransitionOut();
 	}
@@ -507,9 +504,9 @@ public class GameLoaderManager : MonoBehaviour
 		get {
 			if (_activeSceneName.Equals (m_ToyboxSettings.loadSceneName)) {
                 if (_loadingFillTxt == null) {
-					var img = GameObject.Find ("progressText");
-					if (img != null) {
-						_loadingFillTxt = img.GetComponent<Text> ();
+					var txt = GameObject.Find ("progressText");
+					if (txt != null) {
+						_loadingFillTxt = txt.GetComponent<Text> ();
 					}
 				}
 				return _loadingFillTxt;
@@ -530,13 +527,13 @@ public class GameLoaderManager : MonoBehaviour
 		}
 	}
 
-    void applyPhysicsContext(PhysicsSettings ctx) {
+    void applyPhysicsContext(PhysicsSettings settings) {
         Debug.Log("Loading Physics settings for game unit " );
-        PhysicsSettingsLoader.LoadPhysicsContext(ctx);
+        PhysicsSettingsLoader.LoadPhysicsContext(settings);
     }
 
-    void applyTimescaleContext(TimescaleSettings ctx) {
+    void applyTimescaleContext(TimescaleSettings settings) {
         Debug.Log("Loading Timescale settings for game unit ");
-        PhysicsSettingsLoader.LoadTimescale(ctx);
+        PhysicsSettingsLoader.LoadTimescale(settings);
     }
 }

@@ -34,11 +34,11 @@ public class LoaderWithErrorDisplay : MonoBehaviour
 
         // The error panel is visible exactly when the message is non-empty.
         ErrorMessage.Subscribe(
-            (a) =>
+            (message) =>
             {
                 if (errorDisplay != null)
                 {
-                    errorDisplay.SetActive(!string.IsNullOrEmpty(a));
+                    errorDisplay.SetActive(!string.IsNullOrEmpty(message));
                 }
             }
         );
@@ -77,7 +77,6 @@ public class LoaderWithErrorDisplay : MonoBehaviour
     /// </summary>
     public IEnumerator DoAsyncWithErrorCatch(IEnumerator asyncProc)
     {
-        string m_error = null;
         Loading();
 
         yield return StartCoroutine(asyncProc);
@@ -85,8 +84,7 @@ public class LoaderWithErrorDisplay : MonoBehaviour
         // check if the caller is returning an error
         if (asyncProc.Current is String)
         {
-            m_error = asyncProc.Current as String;
-            Error(m_error);
+            Error(asyncProc.Current as String);
         }
         else
         {
@@ -119,9 +117,9 @@ public class LoaderWithErrorDisplay : MonoBehaviour
     }
 
     /// <summary>load failed with error</summary>
-    public void Error(string m_error)
+    public void Error(string error)
     {
         IsLoading.SetValueAndForceNotify(false);
-        ErrorMessage.SetValueAndForceNotify(m_error);
+        ErrorMessage.SetValueAndForceNotify(error);
     }
 }

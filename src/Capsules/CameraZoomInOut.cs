@@ -21,7 +21,7 @@ namespace Capsules
         {
             m_Camera = GetComponent<Camera>();
 
-            // Captured at Awake but not read anywhere shown.
+            // Captured at Awake but not read anywhere.
             defaultSize = m_Camera.orthographicSize;
         }
 

@@ -76,16 +76,16 @@ namespace ISawZombie{
 			switch (randomZombieSkin)
 			{
 			case 0:
-				GetComponents<AudioSource>()[0].Play(); ;
+				GetComponents<AudioSource>()[0].Play();
 				break;
 			case 1: 
-				GetComponents<AudioSource>()[0].Play(); ;
+				GetComponents<AudioSource>()[0].Play();
 				break;
 			case 2: 
-				GetComponents<AudioSource>()[1].Play(); ;
+				GetComponents<AudioSource>()[1].Play();
 				break;
 			case 3: 
-				GetComponents<AudioSource>()[1].Play(); ;
+				GetComponents<AudioSource>()[1].Play();
 				break;
 					
 			}
