@@ -115,29 +115,24 @@ namespace JumpingSky
 			}
 			switch (id) {
 			case 0:
-				GameObject ob1 = GameObject.Instantiate (Plannet1
+				plannet = GameObject.Instantiate (Plannet1
 					, new Vector3 (), Quaternion.identity) as GameObject;
-				plannet = ob1;
 				break;
 			case 1:
-				GameObject ob2 = GameObject.Instantiate (Plannet2
+				plannet = GameObject.Instantiate (Plannet2
 					, new Vector3 (), Quaternion.identity) as GameObject;
-				plannet = ob2;
 				break;
 			case 2:
-				GameObject ob3 = GameObject.Instantiate (Plannet3
+				plannet = GameObject.Instantiate (Plannet3
 					, new Vector3 (), Quaternion.identity) as GameObject;
-				plannet = ob3;
 				break;
 			case 3:
-				GameObject ob4 = GameObject.Instantiate (Plannet4
+				plannet = GameObject.Instantiate (Plannet4
 					, new Vector3 (), Quaternion.identity) as GameObject;
-				plannet = ob4;
 				break;
 			case 4:
-				GameObject ob5 = GameObject.Instantiate (Plannet5
+				plannet = GameObject.Instantiate (Plannet5
 					, new Vector3 (), Quaternion.identity) as GameObject;
-				plannet = ob5;
 				break;
 			}
 			return plannet;

@@ -161,8 +161,8 @@ namespace JumpingSky
 			// stack subscriptions on the static events.
 			InAppPurchase.onRemoveAd += (new InAppPurchase.OnRemoveAd (removeAd));
 			InAppPurchase.onRestore += (new InAppPurchase.OnRestore (restorePurchase));
-			ServerComunication.onNewVersion += (new ServerComunication.OnNewVersion (newVersion));
-			ServerComunication.onAdRecieved += (new ServerComunication.OnAdRecieved (adRecieved));
+			ServerComunication.onNewVersion += newVersion;
+			ServerComunication.onAdRecieved += adRecieved;
 		}
 
 		void newVersion(){
@@ -174,11 +174,11 @@ namespace JumpingSky
 			dialogVersion.GetComponent<UIScaleAnimation> ().close ();
 		}
 
-		void adRecieved(Texture2D text){
+		void adRecieved(Texture2D texture){
 			print ("adRecieved");
 			// Only the first received texture is cached and shown; later deliveries are ignored.
 			if (ServerComunication.adTexture == null) {
-				ServerComunication.adTexture = text;
+				ServerComunication.adTexture = texture;
 				dialogAd.transform.Find ("Texture").GetComponent<UITexture> ().mainTexture = ServerComunication.adTexture;
 
 				dialogAd.GetComponent<UIScaleAnimation> ().open ();
@@ -190,8 +190,8 @@ namespace JumpingSky
 			// unsubscribes the one added in OnEnable.
 			InAppPurchase.onRemoveAd -= (new InAppPurchase.OnRemoveAd (removeAd));
 			InAppPurchase.onRestore -= (new InAppPurchase.OnRestore (restorePurchase));
-			ServerComunication.onNewVersion -= (new ServerComunication.OnNewVersion (newVersion));
-			ServerComunication.onAdRecieved -= (new ServerComunication.OnAdRecieved (adRecieved));
+			ServerComunication.onNewVersion -= newVersion;
+			ServerComunication.onAdRecieved -= adRecieved;
 		}
 
 		public void removeAd(){

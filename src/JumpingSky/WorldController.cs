@@ -74,7 +74,7 @@ namespace JumpingSky
 			ServerComunication.onAdRecieved-=adRecieved;
 		}
 
-		void adRecieved(Texture2D text){
+		void adRecieved(Texture2D texture){
 		}
 		public void playRecordedVideo(){
 		}
